@@ -1,0 +1,730 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace App.Controls
+{
+    /// <summary>
+    /// Tree whose nodes, connector lines and tag captions are all painted by OnDrawNode.
+    /// FlatTreeNode instances supply per-node colours and icons; plain TreeNode instances get
+    /// system colours.
+    /// </summary>
+    public sealed class FlatTreeView : TreeView
+    {
+        private ImageList __imageList;
+
+        private int __imageIndex;
+
+        private string __imageKey;
+
+        private bool __selectable = true;
+
+        private TreeNode __pressedNode;
+
+        private bool __showLines = true;
+
+        private DashStyle __selectionDashStyle = DashStyle.Dot, __lineStyle = DashStyle.Dot;
+
+        public FlatTreeView()
+        {
+            this.BorderStyle = BorderStyle.None;
+            // OwnerDrawAll hands every pixel of each row to OnDrawNode, so the native lines are
+            // switched off on the base and drawn here instead.
+            this.DrawMode = TreeViewDrawMode.OwnerDrawAll;
+            this.ItemHeight = 21;
+            base.ShowLines = false;
+            this.ShowPlusMinus = false;
+        }
+
+        /// <summary>
+        /// An error-level Obsolete attribute makes any use of this a compile error. The value stays
+        /// in this class and never reaches the base tree; icons come only from
+        /// FlatTreeNode.IconList.
+        /// </summary>
+        [Bindable(false)]
+        [Obsolete("This property has been deprecated and should no longer be used.", true)]
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public new ImageList ImageList
+        {
+            get
+            {
+                return this.__imageList;
+            }
+
+            set
+            {
+                this.__imageList = value;
+            }
+        }
+
+        /// <summary>
+        /// Hidden and kept local like ImageList.
+        /// </summary>
+        [Bindable(false)]
+        [Obsolete("This property has been deprecated and should no longer be used.", true)]
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public new int ImageIndex
+        {
+            get
+            {
+                return this.__imageIndex;
+            }
+
+            set
+            {
+                this.__imageIndex = value;
+            }
+        }
+
+        /// <summary>
+        /// Hidden and kept local like ImageList.
+        /// </summary>
+        [Bindable(false)]
+        [Obsolete("This property has been deprecated and should no longer be used.", true)]
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public new string ImageKey
+        {
+            get
+            {
+                return this.__imageKey;
+            }
+
+            set
+            {
+                this.__imageKey = value;
+            }
+        }
+
+        /// <summary>
+        /// When false, WndProc swallows left presses and OnBeforeSelect cancels every selection
+        /// change. The control style change also stops the control taking focus as a selectable
+        /// control.
+        /// </summary>
+        public bool Selectable
+        {
+            get
+            {
+                return this.__selectable;
+            }
+            set
+            {
+                if (this.__selectable != value)
+                {
+                    this.__selectable = value;
+                    this.SetStyle(ControlStyles.Selectable, value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Hides the base property, which stays false; this flag only steers the lines drawn in
+        /// OnDrawNode. Setting it, LineStyle or SelectionDashStyle does not repaint, so the change
+        /// shows on the next paint.
+        /// </summary>
+        public bool ShowLines
+        {
+            get
+            {
+                return this.__showLines;
+            }
+            set
+            {
+                this.__showLines = value;
+            }
+        }
+
+        public DashStyle SelectionDashStyle
+        {
+            get
+            {
+                return this.__selectionDashStyle;
+            }
+            set
+            {
+                this.__selectionDashStyle = value;
+            }
+        }
+
+        public DashStyle LineStyle
+        {
+            get
+            {
+                return this.__lineStyle;
+            }
+            set
+            {
+                this.__lineStyle = value;
+            }
+        }
+
+        protected override bool ShowFocusCues
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                var e = base.CreateParams;
+
+                // WS_EX_COMPOSITED paints the window and its children bottom-to-top into one
+                // buffer. This keeps the owner-drawn rows from flickering.
+                e.ExStyle |= 0x02000000;
+
+                return e;
+            }
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            switch (m.Msg)
+            {
+                // WM_ERASEBKGND is dropped because OnDrawNode fills each row with BackColor
+                // itself; erasing first would flash the background.
+                case 0x0014:
+                    m.Result = IntPtr.Zero;
+                    return;
+                // WM_LBUTTONDOWN. With Selectable off, the press never reaches the base, so it
+                // neither focuses nor selects.
+                case 0x0201:
+                    if (!this.Selectable)
+                    {
+                        m.Result = IntPtr.Zero;
+                        return;
+                    }
+                    if (!this.Focused)
+                    {
+                        this.Focus();
+                    }
+                    if (!this.FullRowSelect)
+                    {
+                        // The low 16 bits of the value give x and the bits above give y. The node
+                        // under the press is kept until release.
+                        this.__pressedNode = this.GetNodeAt(MessageHelper.adc(m.LParam) & 0xFFFF, MessageHelper.adc(m.LParam) >> 16);
+                    }
+                    break;
+                // WM_LBUTTONUP. Selection is set here only when the release lands on the node that
+                // was pressed, so dragging off it drops the pick.
+                case 0x0202:
+                    if (!this.FullRowSelect && this.__pressedNode != null)
+                    {
+                        if (this.__pressedNode == this.GetNodeAt(MessageHelper.adc(m.LParam) & 0xFFFF, MessageHelper.adc(m.LParam) >> 16))
+                            this.SelectedNode = this.__pressedNode;
+                        this.__pressedNode = NodeHolder.acf;
+                    }
+                    break;
+                // WM_LBUTTONDBLCLK is dropped, so a double-click never reaches the base tree.
+                case 0x0203:
+                    m.Result = IntPtr.Zero;
+                    return;
+            }
+
+            base.WndProc(ref m);
+        }
+
+        protected override void OnBeforeSelect(TreeViewCancelEventArgs e)
+        {
+            // Cancels any selection change the base reports while Selectable is false.
+            e.Cancel = !this.Selectable;
+            base.OnBeforeSelect(e);
+        }
+
+        protected override void OnDrawNode(DrawTreeNodeEventArgs e)
+        {
+            var g = e.Graphics;
+            // Plain TreeNode instances use Bounds and system highlight colours. FlatTreeNode
+            // instances use their own colours and the wider ExtendedBounds.
+            var nd = e.Node as FlatTreeNode;
+            var ir = nd == null ? e.Node.Bounds : nd.ExtendedBounds;
+            // A node with Focusable false is painted as unselected even when it is the selected
+            // node.
+            var sl = nd == null || nd.Focusable ? e.Node.IsSelected : false;
+            var bg = nd == null ? SystemColors.Highlight : sl ? nd.HighlightColor : nd.BackgroundColor;
+            var fg = nd == null ? SystemColors.HighlightText : sl ? nd.HighlightTextColor : nd.TextColor;
+            // While selected, the tag caption takes the text colour so it stays readable on the
+            // highlight.
+            var tc = nd == null ? SystemColors.GrayText : sl ? fg : nd.TagColor;
+
+            int idx = -1;
+
+            // Icon choice on a selected node tries SelectedIconKey, then SelectedIconIndex if it
+            // lies within the list. If that yields -1, IconKey and then IconIndex are tried. A key
+            // that is set but missing from the list gives -1, and the index behind it is not
+            // tried. A whitespace key counts as unset.
+            if (nd != null && nd.IconList != null)
+            {
+                if (sl)
+                {
+                    if (!String.IsNullOrWhiteSpace(nd.SelectedIconKey))
+                    {
+                        idx = nd.IconList.Images.IndexOfKey(nd.SelectedIconKey);
+                    }
+                    else if (nd.SelectedIconIndex >= 0 && nd.SelectedIconIndex < nd.IconList.Images.Count)
+                    {
+                        idx = nd.SelectedIconIndex;
+                    }
+                }
+
+                if (idx == -1)
+                {
+                    if (!String.IsNullOrWhiteSpace(nd.IconKey))
+                    {
+                        idx = nd.IconList.Images.IndexOfKey(nd.IconKey);
+                    }
+                    else if (nd.IconIndex >= 0 && nd.IconIndex < nd.IconList.Images.Count)
+                    {
+                        idx = nd.IconIndex;
+                    }
+                }
+            }
+
+            if (!ir.IsEmpty)
+            {
+                // The whole row from x 0 is cleared with BackColor, since WndProc suppresses the
+                // background erase.
+                using (Brush br = new SolidBrush(this.BackColor))
+                {
+                    g.FillRectangle(br, new Rectangle(0, ir.Y, ir.Width - 1, ir.Height - 1));
+                }
+    
+                var imgwidth = nd == null || nd.IconList == null ? 0 : nd.IconList.ImageSize.Width;
+                // Left edge of the node's icon. With Indent 19 and Margin 3 on each side, a
+                // level-2 node starts at 2 * 19 + 6 = 44.
+                var x = e.Node.Level * this.Indent + this.Margin.Size.Width;
+                var rc = new Rectangle(0, ir.Y, 0, ir.Height - 1);
+
+                if (this.FullRowSelect)
+                {
+                    rc.Width = this.ClientSize.Width;
+                }
+                else
+                {
+                    rc.X = idx == -1 ? x : x + imgwidth;
+                    rc.Width = ir.Width - imgwidth;
+                }
+
+                // No highlight is painted under a node being edited.
+                if (!e.Node.IsEditing)
+                {
+                    if (ColorHelper.acz(bg, Color.Transparent))
+                    {
+                        using (Brush br = new SolidBrush(bg))
+                        {
+                            g.FillRectangle(br, rc);
+                        }
+                    }
+                }
+
+                if (sl)
+                {
+                    if (this.ShowFocusCues)
+                    {
+                        using (Pen pen = new Pen(Color.Black))
+                        {
+                            pen.DashStyle = this.SelectionDashStyle;
+
+                            rc.Width -= 1;
+                            rc.Height -= 1;
+
+                            g.DrawRectangle(pen, rc);
+                        }
+                    }
+                }
+
+                if (this.ShowLines || this.ShowRootLines)
+                {
+                    using (var p = new Pen(Color.Black))
+                    {
+                        // cx is the vertical middle of the row, where each connector's elbow sits.
+                        int sx, cx = (e.Bounds.Top + e.Bounds.Bottom) / 2;
+
+                        p.DashStyle = this.LineStyle;
+
+                        var b1 = (e.Node.Level == 0 && this.ShowRootLines) || (e.Node.Level > 0 && this.ShowLines);
+
+                        if (b1 && e.Node.IsExpanded)
+                        {
+                            // The stem below an expanded node starts under its icon centre. At
+                            // level 1 with Indent 19 and 16-pixel icons it sits at 5 + 19 + 8 =
+                            // 32.
+                            sx = 5 + e.Node.Level * this.Indent + imgwidth / 2;
+                            g.DrawLine(p, sx, cx + 1, sx, e.Bounds.Bottom);
+                        }
+
+                        if (e.Node.Level > 0)
+                        {
+                            var imgwidth1 = 0;
+                            var node1 = e.Node.Parent as FlatTreeNode;
+                            if (node1 != null)
+                            {
+                                if (node1.IconList != null)
+                                {
+                                    imgwidth1 = node1.IconList.ImageSize.Width / 2;
+                                }
+                            }
+    
+                            var b2 = (e.Node.Level == 1 && this.ShowRootLines) || (e.Node.Level > 1 && this.ShowLines);
+    
+                            // For each ancestor column, a full-height line passes through this row
+                            // when that ancestor's child on the path here has later siblings.
+                            // Without root lines the first column is skipped; without ShowLines
+                            // only column 0 is drawn.
+                            for (int i = !this.ShowRootLines ? 1 : 0; i < (this.ShowLines ? e.Node.Level : 1); ++i)
+                            {
+                                var node2 = e.Node;
+                                var node3 = e.Node;
+                                for (; node2.Level != i; node2 = node2.Parent)
+                                {
+                                    node3 = node2;
+                                }
+                                if (node3 != node2.LastNode)
+                                {
+                                    if (node2 == e.Node)
+                                    {
+                                        sx = 5 + i * this.Indent + imgwidth1;
+                                    }
+                                    else
+                                    {
+                                        var imgwidth2 = 0;
+                                        var node4 = node2 as FlatTreeNode;
+                                        if (node4 != null)
+                                        {
+                                            if (node4.IconList != null)
+                                            {
+                                                imgwidth2 = node4.IconList.ImageSize.Width / 2;
+                                            }
+                                        }
+                                        sx = 5 + i * this.Indent + imgwidth2;
+                                    }
+                                    g.DrawLine(p, sx, e.Bounds.Top, sx, e.Bounds.Top + e.Bounds.Height);
+                                }
+                            }
+                            // Connector from the parent's column. A last child gets only the upper
+                            // half of the vertical, so the line ends at its elbow; other children
+                            // get the full vertical from the loop above. The horizontal part runs
+                            // to this node's icon centre.
+                            sx = 5 + (e.Node.Level - 1) * this.Indent + imgwidth1;
+                            if (b2)
+                            {
+                                if (e.Node.Parent.LastNode == e.Node)
+                                {
+                                    g.DrawLine(p, sx, e.Bounds.Top, sx, cx);
+                                }
+                                g.DrawLine(p, sx + 1, cx, x + imgwidth / 2, cx);
+                            }
+                        }
+                    }
+                }
+
+                if (idx >= 0)
+                {
+                    var img = nd.IconList.Images[idx];
+                    // The icon is centred vertically in the row, and x moves past it so the text
+                    // follows.
+                    g.DrawImage(img, new Rectangle(x, e.Bounds.Y + e.Bounds.Height / 2 - img.Height / 2, img.Width, img.Height), new Rectangle(0, 0, img.Width, img.Height), GraphicsUnit.Pixel);
+                    x += img.Width;
+                }
+
+                if (!ir.IsEmpty)
+                {
+                    if (!e.Node.IsEditing)
+                    {
+                        var fn = e.Node.NodeFont ?? this.Font;
+
+                        // Text starts 1 pixel after the icon, in the node font or else the tree
+                        // font.
+                        ir.X = x + 1;
+                        ir.Width = TextRenderer.MeasureText(e.Node.Text, fn).Width;
+
+                        TextRenderer.DrawText(g, e.Node.Text, fn, ir, fg);
+
+                        // A null result means the node has no tag caption.
+                        var gh = TagHelper.aeq(e.Node.Tag);
+                        if (gh != null)
+                        {
+                            // The caption uses a font one point smaller and starts 2 pixels before
+                            // the measured end of the text.
+                            fn = new Font(fn.FontFamily, fn.Size - 1);
+                            ir.X = ir.X + (ir.Width - 2);
+                            ir.Width = TextRenderer.MeasureText(gh, fn).Width;
+                            TextRenderer.DrawText(g, gh, fn, ir, tc);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Node carrying its own colours, icons and a caption taken from Tag. Data is a free slot
+        /// that drawing never reads.
+        /// </summary>
+        public sealed class FlatTreeNode : TreeNode
+        {
+            private bool __focusable = true;
+
+            private Color __backgroundColor = SystemColors.Window, __textColor = SystemColors.WindowText, __highlightColor = SystemColors.Highlight, __highlightTextColor = SystemColors.HighlightText, __tagColor = SystemColors.GrayText;
+
+            private object __data;
+
+            private ImageList __iconList;
+
+            private int __iconIndex = -1, __selectedIconIndex = -1;
+
+            private string __iconKey, __selectedIconKey;
+
+            public FlatTreeNode(string text) : base(text)
+            {
+            }
+
+            public object Data
+            {
+                get
+                {
+                    return this.__data;
+                }
+                set
+                {
+                    this.__data = value;
+                }
+            }
+
+            /// <summary>
+            /// Bounds widened to cover the icon and the tag caption: 3 pixels, plus icon width + 1,
+            /// plus caption width - 1. Width 60 with 16-pixel icons and a 30-pixel caption gives 60
+            /// + 3 + 17 + 29 = 109.
+            /// </summary>
+            public Rectangle ExtendedBounds
+            {
+                get
+                {
+                    var rc = base.Bounds;
+
+                    rc.Width += 3;
+
+                    if (this.__iconList != null)
+                    {
+                        rc.Width += this.__iconList.ImageSize.Width + 1;
+                    }
+
+                    var s = TagHelper.aeq(this.Tag);
+                    if (s != null)
+                    {
+                        var f = this.NodeFont;
+
+                        // Falls back to the tree font, and to FontHolder.aea while the node is not
+                        // in a tree.
+                        if (f == null)
+                        {
+                            var tv = this.TreeView;
+
+                            f = tv == null ? FontHolder.aea : tv.Font;
+                        }
+
+                        if(f != null)
+                        { 
+                            f = new Font(f.FontFamily, f.Size - 1);
+                            rc.Width += TextRenderer.MeasureText(s, f).Width - 1;
+                        }
+                    }
+
+                    return rc;
+                }
+            }
+
+            /// <summary>
+            /// Only affects painting: a node with this false can still be selected but is drawn
+            /// with its normal colours.
+            /// </summary>
+            public bool Focusable
+            {
+                get
+                {
+                    return this.__focusable;
+                }
+                set
+                {
+                    this.__focusable = value;
+                }
+            }
+
+            public Color BackgroundColor
+            {
+                get
+                {
+                    return this.__backgroundColor;
+                }
+                set
+                {
+                    // Repaints the whole tree when the node is attached. HighlightColor,
+                    // HighlightTextColor and TagColor do not repaint, so changes to those show on
+                    // the next paint.
+                    this.__backgroundColor = value;
+
+                    var tv = this.TreeView;
+                    if (tv != null)
+                    {
+                        tv.Invalidate();
+                    }
+                }
+            }
+
+            public Color TextColor
+            {
+                get
+                {
+                    return this.__textColor;
+                }
+                set
+                {
+                    this.__textColor = value;
+
+                    var tv = this.TreeView;
+                    if (tv != null)
+                    {
+                        tv.Invalidate();
+                    }
+                }
+            }
+
+            public Color HighlightColor
+            {
+                get
+                {
+                    return this.__highlightColor;
+                }
+                set
+                {
+                    this.__highlightColor = value;
+                }
+            }
+
+            public Color HighlightTextColor
+            {
+                get
+                {
+                    return this.__highlightTextColor;
+                }
+                set
+                {
+                    this.__highlightTextColor = value;
+                }
+            }
+
+            public Color TagColor
+            {
+                get
+                {
+                    return this.__tagColor;
+                }
+                set
+                {
+                    this.__tagColor = value;
+                }
+            }
+
+            public ImageList IconList
+            {
+                get
+                {
+                    return this.__iconList;
+                }
+                set
+                {
+                    this.__iconList = value;
+
+                    var tv = this.TreeView;
+                    if (tv != null)
+                    {
+                        tv.Invalidate();
+                    }
+                }
+            }
+
+            public int IconIndex
+            {
+                get
+                {
+                    return this.__iconIndex;
+                }
+                set
+                {
+                    // -1, the default, means no icon; IconKey takes precedence whenever it is not
+                    // blank.
+                    this.__iconIndex = value;
+
+                    var tv = this.TreeView;
+                    if (tv != null)
+                    {
+                        tv.Invalidate();
+                    }
+                }
+            }
+
+            public int SelectedIconIndex
+            {
+                get
+                {
+                    return this.__selectedIconIndex;
+                }
+                set
+                {
+                    this.__selectedIconIndex = value;
+
+                    var tv = this.TreeView;
+                    if (tv != null)
+                    {
+                        tv.Invalidate();
+                    }
+                }
+            }
+
+            public string IconKey
+            {
+                get
+                {
+                    return this.__iconKey;
+                }
+                set
+                {
+                    this.__iconKey = value;
+
+                    var tv = this.TreeView;
+                    if (tv != null)
+                    {
+                        tv.Invalidate();
+                    }
+                }
+            }
+
+            public string SelectedIconKey
+            {
+                get
+                {
+                    return this.__selectedIconKey;
+                }
+                set
+                {
+                    this.__selectedIconKey = value;
+
+                    var tv = this.TreeView;
+                    if (tv != null)
+                    {
+                        tv.Invalidate();
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using com.branenia.cs.ma3.common.data.serviceclient;
+
+
+namespace com.branenia.cs.ma3.common.data.serviceclient
+{
+
+	/// <summary>
+	/// Configuration attribute carrying a bool, found in DataServiceComposition.aAttributes.
+	/// </summary>
+	[System.Serializable]
+	public class DataBooleanAttribute : DataConfigurationAttribute
+	{
+
+		public bool aAttributeValue;
+	}
+}

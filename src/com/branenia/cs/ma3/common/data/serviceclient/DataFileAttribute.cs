@@ -1,0 +1,16 @@
+using com.branenia.cs.ma3.common.data.serviceclient;
+
+
+namespace com.branenia.cs.ma3.common.data.serviceclient
+{
+
+	/// <summary>
+	/// Configuration attribute whose value is a file synchronization record.
+	/// </summary>
+	[System.Serializable]
+	public class DataFileAttribute : DataConfigurationAttribute
+	{
+
+		public DataFileSynch aAttributeValue;
+	}
+}

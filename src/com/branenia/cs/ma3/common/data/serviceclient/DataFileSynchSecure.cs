@@ -1,0 +1,16 @@
+using com.branenia.cs.ma3.common.data.serviceclient;
+
+
+namespace com.branenia.cs.ma3.common.data.serviceclient
+{
+
+	/// <summary>
+	/// File sync record with an added security pass value.
+	/// </summary>
+	[System.Serializable]
+	public class DataFileSynchSecure : DataFileSynch
+	{
+
+		public long aSecurePass;
+	}
+}

@@ -1,0 +1,1191 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.IO.Compression;
+using System.Media;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using ns1;
+
+namespace ns0
+{
+	public sealed class GForm0 : Form
+	{
+		public GForm0(GClass1 device, GClass9 firmware)
+		{
+			this.device = device;
+			this.firmware = firmware;
+			fileCount = firmware.gclass11_0.Length;
+			foreach (GClass11 file in firmware.gclass11_0)
+			{
+				totalSize += (long)file.ulong_1;
+			}
+			requestState = new GClass21();
+			speedStopwatch = new Stopwatch();
+			remainingTime = default(TimeSpan);
+			fileStreams = new FileStream[fileCount];
+			doneSound = new SoundPlayer(Class9.done);
+			unpackWorker = new GClass18(null);
+			unpackWorker.Event_2 += OnUnpackCompleted;
+			InitializeComponent();
+			infoTextBox.Text = string.Concat(new string[]
+			{
+				"设备: ",
+				device.ToString(),
+				Environment.NewLine,
+				"CDA: ",
+				device.string_0,
+				Environment.NewLine,
+				"国家: ",
+				device.string_1,
+				Environment.NewLine,
+				"运营商: ",
+				device.string_2,
+				Environment.NewLine,
+				"网络: ",
+				firmware.string_4,
+				Environment.NewLine,
+				"发布: ",
+				firmware.string_2,
+				" / ",
+				firmware.string_3,
+				Environment.NewLine,
+				"大小: ",
+				GForm0.FormatSize(totalSize)
+			});
+		}
+
+		private void GForm0_FormClosing(object sender, FormClosingEventArgs e)
+		{
+			if (unpackWorker.Boolean_0)
+			{
+				e.Cancel = true;
+				return;
+			}
+			requestState.method_0();
+			CloseFileStreams();
+		}
+
+		private void CloseFileStreams()
+		{
+			int count = fileStreams.Length;
+			for (int i = 0; i < count; i++)
+			{
+				FileStream stream = fileStreams[i];
+				if (stream != null)
+				{
+					stream.Close();
+					fileStreams[i] = null;
+				}
+			}
+		}
+
+		private void StartDownload(string folder)
+		{
+			manualButton.Enabled = false;
+			downloadButton.Enabled = false;
+			closeButton.Text = "取消";
+			statusLabel.Text = "正在准备下载...";
+			int suffix = 0;
+			targetFolder = folder;
+			while (Directory.Exists(targetFolder))
+			{
+				suffix++;
+				targetFolder = folder + "(" + suffix.ToString() + ")";
+			}
+			try
+			{
+				Directory.CreateDirectory(targetFolder);
+			}
+			catch (UnauthorizedAccessException)
+			{
+				MessageBox.Show("你需要管理员权限来下载文件到该目录.", "警告!");
+				FinishDownload(false);
+				return;
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, "attention!");
+				FinishDownload(false);
+				return;
+			}
+			RequestNextPart();
+		}
+
+		private void FinishDownload(bool success)
+		{
+			speedStopwatch.Reset();
+			bytesSinceMeasure = 0L;
+			bytesPerSecond = 0L;
+			downloadedBytes = 0L;
+			fileIndex = 0;
+			partNumber = 1;
+			percent = 0;
+			requestState.method_1();
+			progressBar.Value = 0;
+			statusLabel.Text = success ? "已成功下载!" : "已取消下载!";
+			if (success)
+			{
+				bool unpack = autoUnpackCheckBox.Checked;
+				if (!unpack)
+				{
+					WindowState = FormWindowState.Normal;
+					Activate();
+					doneSound.Play();
+					string message = "固件已经下载成功鸟!" + Environment.NewLine + "现在你可以进行解包固件了，或者稍后使用 \"手动\" 按钮来执行，但仅当这个固件是正在下载的!" + Environment.NewLine + Environment.NewLine + "你想现在解包固件吗?";
+					unpack = MessageBox.Show(message, "已成功下载!", MessageBoxButtons.YesNo) == DialogResult.Yes;
+				}
+				if (unpack)
+				{
+					autoUnpackCheckBox.Enabled = false;
+					closeButton.Enabled = false;
+					unpackWorker.GDelegate6_0 = new GDelegate6(UnpackDownloaded);
+					unpackWorker.method_0();
+					return;
+				}
+			}
+			ResetButtons();
+		}
+
+		private void ResetButtons()
+		{
+			CloseFileStreams();
+			manualButton.Enabled = true;
+			downloadButton.Enabled = true;
+			closeButton.Enabled = true;
+			closeButton.Text = "关闭";
+			closeButton.Focus();
+		}
+
+		private void RequestNextPart()
+		{
+			UpdateProgress();
+			GClass11 file = firmware.gclass11_0[fileIndex];
+			string id = file.ulong_0.ToString();
+			string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.ulong_0;
+			if (file.gclass14_0.Length == 1)
+			{
+				path = "http://software.sonymobile.com/ns/" + path + "_" + GClass16.smethod_0(path) + ".bin";
+			}
+			else
+			{
+				path = path + "_" + file.ulong_2 + "_" + partNumber.ToString();
+				path = "http://software.sonymobile.com/ns/" + path + "_" + GClass16.smethod_0(path) + ".bin";
+			}
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(path));
+			request.ContentType = "application/octet-stream";
+			request.KeepAlive = false;
+			request.Proxy = null;
+			request.Timeout = 5000;
+			requestState.HttpWebRequest_0 = request;
+			request.BeginGetResponse(new AsyncCallback(OnResponse), requestState);
+		}
+
+		private void OnResponse(IAsyncResult result)
+		{
+			GClass21 state = (GClass21)result.AsyncState;
+			try
+			{
+				HttpWebResponse response = (HttpWebResponse)state.HttpWebRequest_0.EndGetResponse(result);
+				state.HttpWebResponse_0 = response;
+				if (downloadStream == null)
+				{
+					string fileName = string_0 + firmware.gclass11_0[fileIndex].ulong_0 + "." + string_1;
+					downloadStream = new FileStream(Path.Combine(targetFolder, fileName), FileMode.Append, FileAccess.Write);
+				}
+				response.GetResponseStream().BeginRead(state.Byte_0, 0, 1024, new AsyncCallback(OnRead), state);
+			}
+			catch (WebException ex)
+			{
+				HandleWebError(ex);
+			}
+			catch (IOException ex)
+			{
+				HandleIoError(ex);
+			}
+		}
+
+		private void OnRead(IAsyncResult result)
+		{
+			GClass21 state = (GClass21)result.AsyncState;
+			try
+			{
+				bool refresh = false;
+				if (!speedStopwatch.IsRunning)
+				{
+					speedStopwatch.Start();
+				}
+				Stream stream = state.HttpWebResponse_0.GetResponseStream();
+				int read = stream.EndRead(result);
+				if (read > 0)
+				{
+					downloadStream.Write(state.Byte_0, 0, read);
+					bytesSinceMeasure += read;
+					if (speedStopwatch.ElapsedMilliseconds >= 1000L)
+					{
+						speedStopwatch.Stop();
+						bytesPerSecond = (long)(bytesSinceMeasure * 1000.0 / speedStopwatch.ElapsedMilliseconds);
+						remainingTime = TimeSpan.FromMilliseconds((double)((totalSize - downloadedBytes) / bytesPerSecond * 1000L));
+						speedStopwatch.Reset();
+						bytesSinceMeasure = 0L;
+						refresh = true;
+					}
+					downloadedBytes += read;
+					int previousPercent = percent;
+					percent = (int)((double)downloadedBytes / (double)totalSize * 100.0);
+					if (previousPercent != percent)
+					{
+						refresh = true;
+					}
+					if (refresh)
+					{
+						UpdateProgress();
+					}
+					stream.BeginRead(state.Byte_0, 0, 1024, new AsyncCallback(OnRead), state);
+				}
+				else
+				{
+					speedStopwatch.Stop();
+					state.HttpWebResponse_0.Close();
+					if (partNumber == firmware.gclass11_0[fileIndex].gclass14_0.Length)
+					{
+						if (downloadStream != null)
+						{
+							string partialPath = downloadStream.Name;
+							string finalPath = partialPath.Substring(0, partialPath.Length - string_1.Length - 1);
+							downloadStream.Close();
+							downloadStream = null;
+							File.Move(partialPath, finalPath);
+							fileStreams[fileIndex] = new FileStream(finalPath, FileMode.Open, FileAccess.Read, FileShare.None);
+						}
+						if (fileIndex == fileCount - 1)
+						{
+							ContinueDownload(true);
+							return;
+						}
+						fileIndex++;
+						partNumber = 1;
+					}
+					else
+					{
+						partNumber++;
+					}
+					ContinueDownload(false);
+				}
+			}
+			catch (WebException ex)
+			{
+				HandleWebError(ex);
+			}
+			catch (IOException ex)
+			{
+				HandleIoError(ex);
+			}
+		}
+
+		private void HandleWebError(WebException exception)
+		{
+			speedStopwatch.Stop();
+			if (downloadStream != null)
+			{
+				downloadStream.Close();
+				downloadStream = null;
+			}
+			if (exception.Status != WebExceptionStatus.ProtocolError)
+			{
+				CloseFileStreams();
+				Directory.Delete(targetFolder, true);
+			}
+			switch (exception.Status)
+			{
+			case WebExceptionStatus.ProtocolError:
+			{
+				GClass11 file = firmware.gclass11_0[fileIndex];
+				int parts = file.gclass14_0.Length;
+				string message = string.Concat(new object[]
+				{
+					"WARNING: The file '",
+					string_0,
+					file.ulong_0,
+					"' (",
+					file.string_0,
+					") is missing from Sony Mobile's server and will be skipped.",
+					Environment.NewLine,
+					"Proceed with caution!"
+				});
+				method_15(message, "Missing File!", MessageBoxButtons.OK);
+				bytesPerSecond = 0L;
+				downloadedBytes += (long)(parts > 1 ? (partNumber == parts ? file.ulong_1 - file.ulong_2 * (ulong)(parts - 1) : file.ulong_2) : file.ulong_1);
+				percent = (int)((double)downloadedBytes / (double)totalSize * 100.0);
+				UpdateProgress();
+				if (fileIndex == fileCount - 1)
+				{
+					ContinueDownload(true);
+					return;
+				}
+				fileIndex++;
+				partNumber = 1;
+				ContinueDownload(false);
+				return;
+			}
+			case WebExceptionStatus.Timeout:
+				method_15("错误: 请求超时!", null, MessageBoxButtons.OK);
+				AbortDownload();
+				return;
+			case WebExceptionStatus.RequestCanceled:
+				AbortDownload();
+				return;
+			default:
+				method_15("错误: 网络连接错误!", null, MessageBoxButtons.OK);
+				AbortDownload();
+				return;
+			}
+		}
+
+		private void HandleIoError(IOException exception)
+		{
+			speedStopwatch.Stop();
+			if (downloadStream != null)
+			{
+				downloadStream.Close();
+				downloadStream = null;
+			}
+			CloseFileStreams();
+			Directory.Delete(targetFolder, true);
+			method_15("错误: 网络连接错误!", null, MessageBoxButtons.OK);
+			AbortDownload();
+		}
+
+		private void OnUnpackCompleted(object sender, GEventArgs2 e)
+		{
+			unpackWorker.GDelegate6_0 = null;
+			fileIndex = 0;
+			progressBar.Value = 0;
+			autoUnpackCheckBox.Enabled = true;
+			ResetButtons();
+			if (Form.ActiveForm != this)
+			{
+				WindowState = FormWindowState.Normal;
+				Activate();
+			}
+			if (e.Canceled)
+			{
+				statusLabel.Text = "解包中止!";
+				return;
+			}
+			doneSound.Play();
+			statusLabel.Text = "已解包成功!";
+			MessageBox.Show("固件已下载并解包成功!", "已解包成功!");
+		}
+
+		private string DecompressGzip(string gzipPath)
+		{
+			string outputPath = gzipPath.Substring(0, gzipPath.Length - 3) + ".tmp";
+			using (FileStream input = new FileStream(gzipPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
+				using (GZipStream gzipStream = new GZipStream(input, CompressionMode.Decompress))
+				{
+					using (FileStream output = new FileStream(outputPath, FileMode.Create, FileAccess.Write, FileShare.None))
+					{
+						byte[] buffer = new byte[4096];
+						int read;
+						while ((read = gzipStream.Read(buffer, 0, 4096)) > 0)
+						{
+							output.Write(buffer, 0, read);
+						}
+						output.Flush();
+					}
+				}
+			}
+			return outputPath;
+		}
+
+		private void ExtractZip(string zipPath, string destination)
+		{
+			using (ZipArchive zipArchive = ZipArchive.OpenOnFile(zipPath, FileMode.Open, FileAccess.Read, FileShare.Read, false))
+			{
+				byte[] buffer = new byte[4096];
+				string root = Path.GetFullPath(destination);
+				if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+				{
+					root += Path.DirectorySeparatorChar;
+				}
+				foreach (ZipArchive.ZipFileInfo zipFileInfo in zipArchive.Files)
+				{
+					string outputPath = Path.GetFullPath(Path.Combine(destination, zipFileInfo.Name));
+					if (!outputPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+					{
+						throw new IOException("Zip entry '" + zipFileInfo.Name + "' lies outside the destination folder.");
+					}
+					if (File.Exists(outputPath))
+					{
+						File.Delete(outputPath);
+					}
+					Directory.CreateDirectory(Path.GetDirectoryName(outputPath));
+					using (Stream stream = zipFileInfo.GetStream(FileMode.Open, FileAccess.Read))
+					{
+						using (FileStream output = new FileStream(outputPath, FileMode.Create, FileAccess.Write, FileShare.None))
+						{
+							int read;
+							while ((read = stream.Read(buffer, 0, 4096)) > 0)
+							{
+								output.Write(buffer, 0, read);
+							}
+							output.Flush();
+						}
+					}
+				}
+			}
+		}
+
+		public DialogResult method_15(string text, string caption = null, MessageBoxButtons buttons = MessageBoxButtons.OK)
+		{
+			if (base.InvokeRequired)
+			{
+				object result = base.Invoke(new GForm0.ShowMessageCallback(method_15), new object[]
+				{
+					text,
+					caption,
+					buttons
+				});
+				return (DialogResult)result;
+			}
+			return MessageBox.Show(text, caption, buttons);
+		}
+
+		public void method_16(string text)
+		{
+			if (base.InvokeRequired)
+			{
+				base.BeginInvoke(new GForm0.SetStatusCallback(method_16), new object[]
+				{
+					text
+				});
+				return;
+			}
+			statusLabel.Text = text;
+		}
+
+		private void ContinueDownload(bool allDone)
+		{
+			if (base.InvokeRequired)
+			{
+				base.BeginInvoke(new GForm0.GDelegate0(ContinueDownload), new object[]
+				{
+					allDone
+				});
+				return;
+			}
+			if (allDone)
+			{
+				FinishDownload(true);
+				return;
+			}
+			RequestNextPart();
+		}
+
+		private void AbortDownload()
+		{
+			if (base.InvokeRequired)
+			{
+				base.BeginInvoke(new GForm0.GDelegate1(AbortDownload));
+				return;
+			}
+			if (!unpackWorker.Boolean_0)
+			{
+				FinishDownload(false);
+			}
+		}
+
+		private void UpdateProgress()
+		{
+			if (base.InvokeRequired)
+			{
+				base.BeginInvoke(new GForm0.GDelegate2(UpdateProgress));
+				return;
+			}
+			if (unpackWorker.Boolean_0)
+			{
+				statusLabel.Text = "正在解包文件 " + (fileIndex + 1) + " / " + fileCount + "...";
+				int value = (int)((float)fileIndex / (float)fileCount * 100f);
+				if (value != progressBar.Value)
+				{
+					if (value < progressBar.Maximum)
+					{
+						progressBar.Value = value;
+					}
+					progressBar.Value = value;
+					return;
+				}
+			}
+			else
+			{
+				statusLabel.Text = string.Concat(new string[]
+				{
+					"正在下载文件 ",
+					(fileIndex + 1).ToString(),
+					" / ",
+					fileCount.ToString(),
+					"...   ",
+					percent.ToString(),
+					"%   (",
+					GForm0.FormatSize(bytesPerSecond),
+					"/秒 - ",
+					string.Format("{0:D2}:{1:D2}:{2:D2}", this.remainingTime.Hours, this.remainingTime.Minutes, this.remainingTime.Seconds),
+					" 剩余)"
+				});
+				if (percent != progressBar.Value)
+				{
+					if (percent < progressBar.Maximum)
+					{
+						progressBar.Value = percent;
+					}
+					progressBar.Value = percent;
+				}
+			}
+		}
+
+		private void manualButton_Click(object sender, EventArgs e)
+		{
+			string[][] urls = new string[fileCount][];
+			for (int i = 0; i < fileCount; i++)
+			{
+				GClass11 file = firmware.gclass11_0[i];
+				string id = file.ulong_0.ToString();
+				string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.ulong_0;
+				int parts = file.gclass14_0.Length;
+				string[] fileUrls = new string[parts];
+				if (parts == 1)
+				{
+					fileUrls[0] = "http://software.sonymobile.com/ns/" + path + "_" + GClass16.smethod_0(path) + ".bin";
+				}
+				else
+				{
+					string prefix = path + "_" + file.ulong_2 + "_";
+					for (int j = 0; j < parts; j++)
+					{
+						string partPath = prefix + (j + 1);
+						fileUrls[j] = "http://software.sonymobile.com/ns/" + partPath + "_" + GClass16.smethod_0(partPath) + ".bin";
+					}
+				}
+				urls[i] = fileUrls;
+			}
+			if (MessageBox.Show("你想要复制加密固件的文件网址到剪切板中吗?", "复制网址?", MessageBoxButtons.YesNo) == DialogResult.Yes)
+			{
+				StringBuilder stringBuilder = new StringBuilder();
+				for (int i = 0; i < fileCount; i++)
+				{
+					string[] fileUrls = urls[i];
+					int parts = fileUrls.Length;
+					for (int j = 0; j < parts; j++)
+					{
+						stringBuilder.AppendLine(fileUrls[j]);
+					}
+				}
+				Clipboard.SetText(stringBuilder.ToString(), TextDataFormat.Text);
+				string message = "固件地址已经复制到你的剪切板中." + Environment.NewLine + "使用任何下载工具将这些文件下载到相同目录." + Environment.NewLine + Environment.NewLine + "下载完成后，点击 \"OK\" 继续.";
+				MessageBox.Show(message, "网址已复制!");
+			}
+			string question = "你想要现在解包这些加密文件吗?";
+			if (MessageBox.Show(question, "解包?", MessageBoxButtons.YesNo) == DialogResult.Yes && manualFolderDialog.ShowDialog() == DialogResult.OK)
+			{
+				string selectedPath = manualFolderDialog.SelectedPath;
+				if (!Directory.Exists(selectedPath))
+				{
+					MessageBoxButtons buttons = MessageBoxButtons.OK;
+					MessageBox.Show("所选文件夹不存在!", "输入错误", buttons);
+					return;
+				}
+				for (int i = 0; i < fileCount; i++)
+				{
+					string[] fileUrls = urls[i];
+					int parts = fileUrls.Length;
+					for (int j = 0; j < parts; j++)
+					{
+						fileUrls[j] = Path.GetFileName(fileUrls[j]);
+					}
+				}
+				targetFolder = selectedPath;
+				StartManualUnpack(urls);
+			}
+		}
+
+		private void StartManualUnpack(string[][] partNames)
+		{
+			autoUnpackCheckBox.Enabled = false;
+			manualButton.Enabled = false;
+			downloadButton.Enabled = false;
+			closeButton.Enabled = false;
+			closeButton.Text = "取消";
+			unpackWorker.GDelegate6_0 = delegate(GClass18 worker)
+			{
+				PrepareManualUnpack(worker, partNames);
+			};
+			unpackWorker.method_0();
+		}
+
+		private void PrepareManualUnpack(GClass18 worker, string[][] partNames)
+		{
+			try
+			{
+				string[] joinedFiles = new string[fileCount];
+				string[][] localParts = new string[fileCount][];
+				method_16("正在初始化...");
+				List<string> problems = new List<string>();
+				for (int i = 0; i < fileCount; i++)
+				{
+					string[] names = partNames[i];
+					int parts = names.Length;
+					string baseName = string_0 + firmware.gclass11_0[i].ulong_0;
+					string joinedPath = Path.Combine(targetFolder, baseName);
+					if (File.Exists(joinedPath))
+					{
+						joinedFiles[i] = joinedPath;
+						partNames[i] = null;
+					}
+					else
+					{
+						string[] targets = new string[parts];
+						if (parts > 1)
+						{
+							for (int j = 0; j < parts; j++)
+							{
+								targets[j] = baseName + "." + (j + 1).ToString("D3");
+							}
+						}
+						else
+						{
+							targets[0] = baseName;
+						}
+						localParts[i] = targets;
+						for (int j = 0; j < parts; j++)
+						{
+							string sourcePath = Path.Combine(targetFolder, names[j]);
+							string targetPath = Path.Combine(targetFolder, targets[j]);
+							if (File.Exists(targetPath))
+							{
+								names[j] = null;
+								targets[j] = targetPath;
+							}
+							else if (File.Exists(sourcePath))
+							{
+								names[j] = sourcePath;
+								targets[j] = targetPath;
+							}
+							else
+							{
+								problems.Add(targets[j] + " (" + names[j] + ")");
+							}
+						}
+					}
+				}
+				if (problems.Count > 0)
+				{
+					worker.method_1(false);
+					StringBuilder stringBuilder = new StringBuilder();
+					stringBuilder.AppendLine("如下文件丢失:");
+					stringBuilder.AppendLine();
+					int count = problems.Count;
+					for (int i = 0; i < count; i++)
+					{
+						stringBuilder.AppendLine(problems[i]);
+					}
+					MessageBoxButtons buttons = MessageBoxButtons.OK;
+					method_15(stringBuilder.ToString(), "准备解包错误", buttons);
+				}
+				else
+				{
+					method_16("正在验证校验...");
+					GClass2 checksum = new GClass2();
+					for (int i = 0; i < fileCount; i++)
+					{
+						if (joinedFiles[i] == null)
+						{
+							string[] names = partNames[i];
+							string[] targets = localParts[i];
+							int parts = names.Length;
+							for (int j = 0; j < parts; j++)
+							{
+								string path = names[j] ?? targets[j];
+								using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+								{
+									GClass11.GClass14 part = firmware.gclass11_0[i].gclass14_0[j];
+									if ((long)part.ulong_0 != stream.Length || part.uint_0 != checksum.method_0(stream))
+									{
+										problems.Add(Path.GetFileName(path));
+									}
+								}
+							}
+						}
+						else
+						{
+							string path = joinedFiles[i];
+							using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+							{
+								GClass11 file = firmware.gclass11_0[i];
+								if ((long)file.ulong_1 != stream.Length || file.uint_0 != checksum.method_0(stream))
+								{
+									problems.Add(Path.GetFileName(path));
+								}
+							}
+						}
+					}
+					if (problems.Count > 0)
+					{
+						worker.method_1(false);
+						StringBuilder stringBuilder = new StringBuilder();
+						stringBuilder.AppendLine("如下文件无效或者已损坏:");
+						stringBuilder.AppendLine();
+						int count = problems.Count;
+						for (int i = 0; i < count; i++)
+						{
+							stringBuilder.AppendLine(problems[i]);
+						}
+						MessageBoxButtons buttons = MessageBoxButtons.OK;
+						method_15(stringBuilder.ToString(), "Preparing to Unpack Error", buttons);
+					}
+					else
+					{
+						method_16("正在准备解包文件...");
+						for (int i = 0; i < fileCount; i++)
+						{
+							if (joinedFiles[i] == null)
+							{
+								string[] names = partNames[i];
+								string[] targets = localParts[i];
+								int parts = names.Length;
+								if (parts > 1)
+								{
+									for (int j = 0; j < parts; j++)
+									{
+										string sourcePath = names[j];
+										string targetPath = targets[j];
+										if (sourcePath != null)
+										{
+											File.Move(sourcePath, targetPath);
+										}
+									}
+								}
+								else
+								{
+									string sourcePath = names[0];
+									string targetPath = targets[0];
+									if (sourcePath != null)
+									{
+										File.Move(sourcePath, targetPath);
+									}
+									fileStreams[i] = new FileStream(targetPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+								}
+							}
+							else
+							{
+								fileStreams[i] = new FileStream(joinedFiles[i], FileMode.Open, FileAccess.Read, FileShare.None);
+							}
+						}
+						byte[] buffer = new byte[4096];
+						int read = 0;
+						for (int i = 0; i < fileCount; i++)
+						{
+							if (joinedFiles[i] == null)
+							{
+								string[] targets = localParts[i];
+								int parts = targets.Length;
+								if (parts > 1)
+								{
+									string joinedPath = targets[0].Substring(0, targets[0].Length - 4);
+									File.Move(targets[0], joinedPath);
+									using (FileStream output = new FileStream(joinedPath, FileMode.Append, FileAccess.Write, FileShare.None))
+									{
+										output.Position = output.Length;
+										for (int j = 1; j < parts; j++)
+										{
+											using (FileStream input = new FileStream(targets[j], FileMode.Open, FileAccess.Read, FileShare.None, 4096, FileOptions.DeleteOnClose))
+											{
+												while ((read = input.Read(buffer, 0, 4096)) > 0)
+												{
+													output.Write(buffer, 0, read);
+												}
+												output.Flush();
+											}
+										}
+									}
+									fileStreams[i] = new FileStream(joinedPath, FileMode.Open, FileAccess.Read, FileShare.None);
+								}
+							}
+						}
+						this.UnpackFiles(worker);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				worker.method_1(false);
+				method_15("解包发生未知错误!" + Environment.NewLine + (ex.InnerException ?? ex).Message, "准备解包错误", MessageBoxButtons.OK);
+			}
+		}
+
+		private void UnpackFiles(GClass18 worker)
+		{
+			try
+			{
+				for (int i = 0; i < fileCount; i++)
+				{
+					fileIndex = i;
+					this.UpdateProgress();
+					FileStream encrypted = fileStreams[i];
+					encrypted.Position = 0L;
+					string encryptedPath = encrypted.Name;
+					string directory = Path.GetDirectoryName(encryptedPath);
+					string tempPath = encryptedPath + ".tmp";
+					using (GStream0 decryptor = new GStream0(encrypted))
+					{
+						using (FileStream output = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
+						{
+							byte[] buffer = new byte[4096];
+							int read;
+							while ((read = decryptor.Read(buffer, 0, 4096)) > 0)
+							{
+								output.Write(buffer, 0, read);
+							}
+							output.Flush();
+						}
+					}
+					File.Delete(encryptedPath);
+					string gzipPath = encryptedPath + ".gz";
+					File.Move(tempPath, gzipPath);
+					tempPath = DecompressGzip(gzipPath);
+					File.Delete(gzipPath);
+					string outputPath = Path.Combine(directory, firmware.gclass11_0[fileIndex].string_0);
+					if (outputPath.EndsWith(".zip"))
+					{
+						if (File.Exists(outputPath))
+						{
+							File.Delete(outputPath);
+						}
+						File.Move(tempPath, outputPath);
+						string updateXmlPath = null;
+						XDocument previousUpdateXml = null;
+						bool mergeUpdateXml = false;
+						string bootZipPath = null;
+						bool extractBoot = false;
+						using (ZipArchive zipArchive = ZipArchive.OpenOnFile(outputPath, FileMode.Open, FileAccess.Read, FileShare.Read, false))
+						{
+							foreach (ZipArchive.ZipFileInfo zipFileInfo in zipArchive.Files)
+							{
+								string name;
+								if ((name = zipFileInfo.Name) != null)
+								{
+									if (!(name == "update.xml"))
+									{
+										if (name == "boot.zip")
+										{
+											bootZipPath = Path.Combine(directory, zipFileInfo.Name);
+											extractBoot = true;
+										}
+									}
+									else
+									{
+										updateXmlPath = Path.Combine(directory, zipFileInfo.Name);
+										if (File.Exists(updateXmlPath))
+										{
+											previousUpdateXml = XDocument.Load(updateXmlPath);
+											File.Delete(updateXmlPath);
+											mergeUpdateXml = true;
+										}
+									}
+								}
+							}
+						}
+						ExtractZip(outputPath, directory);
+						File.Delete(outputPath);
+						if (mergeUpdateXml)
+						{
+							XDocument updateXml = XDocument.Load(updateXmlPath);
+							updateXml.Root.Add(previousUpdateXml.Root.Elements());
+							updateXml.Save(updateXmlPath);
+						}
+						if (extractBoot)
+						{
+							ExtractZip(bootZipPath, Path.Combine(directory, "boot"));
+							File.Delete(bootZipPath);
+						}
+						continue;
+					}
+					if (File.Exists(outputPath))
+					{
+						File.Delete(tempPath);
+						continue;
+					}
+					File.Move(tempPath, outputPath);
+				}
+			}
+			catch (Exception)
+			{
+				worker.method_1(false);
+				method_15("解包发生未知错误!", "解包错误", MessageBoxButtons.OK);
+			}
+		}
+
+		private void downloadButton_Click(object sender, EventArgs e)
+		{
+			if (downloadFolderDialog.ShowDialog() == DialogResult.OK)
+			{
+				string selectedPath = downloadFolderDialog.SelectedPath;
+				if (!Directory.Exists(selectedPath))
+				{
+					MessageBoxButtons buttons = MessageBoxButtons.OK;
+					MessageBox.Show("所选文件夹不存在!", "输入错误", buttons);
+					return;
+				}
+				Regex regex = new Regex(string.Format("[{0}]", Regex.Escape(new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars()))));
+				string path = selectedPath;
+				string folderName = string.Concat(new string[]
+				{
+					device.method_1(),
+					"_",
+					regex.Replace(device.string_2, "-"),
+					"_",
+					device.string_0,
+					"_",
+					firmware.string_2,
+					"_",
+					firmware.string_3
+				});
+				StartDownload(Path.Combine(path, folderName));
+			}
+		}
+
+		private void closeButton_Click(object sender, EventArgs e)
+		{
+			if (!unpackWorker.Boolean_0 && !requestState.method_0())
+			{
+				base.Close();
+			}
+		}
+
+		private void button_KeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Escape)
+			{
+				base.Close();
+			}
+		}
+
+		private static string FormatSize(long size)
+		{
+			string[] units = new string[]
+			{
+				"GB",
+				"MB",
+				"KB",
+				"bytes"
+			};
+			int count = units.Length;
+			long divisor = (long)Math.Pow(1024.0, (double)(units.Length - 1));
+			int index = 0;
+			while (index < count)
+			{
+				if (size <= divisor)
+				{
+					divisor /= 1024L;
+					index++;
+				}
+				else
+				{
+					return string.Format("{0:##.##} {1}", decimal.Divide(size, divisor), units[index]);
+				}
+			}
+			return "0 bytes";
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && this.components != null)
+			{
+				this.components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			this.infoGroupBox = new System.Windows.Forms.GroupBox();
+			this.infoTextBox = new System.Windows.Forms.TextBox();
+			this.progressBar = new System.Windows.Forms.ProgressBar();
+			this.statusLabel = new System.Windows.Forms.Label();
+			this.autoUnpackCheckBox = new System.Windows.Forms.CheckBox();
+			this.downloadButton = new System.Windows.Forms.Button();
+			this.closeButton = new System.Windows.Forms.Button();
+			this.manualButton = new System.Windows.Forms.Button();
+			this.downloadFolderDialog = new System.Windows.Forms.FolderBrowserDialog();
+			this.manualFolderDialog = new System.Windows.Forms.FolderBrowserDialog();
+			this.infoGroupBox.SuspendLayout();
+			base.SuspendLayout();
+			this.infoGroupBox.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+			this.infoGroupBox.Controls.Add(this.infoTextBox);
+			this.infoGroupBox.Location = new System.Drawing.Point(12, 7);
+			this.infoGroupBox.Size = new System.Drawing.Size(510, 137);
+			this.infoGroupBox.TabIndex = 0;
+			this.infoGroupBox.TabStop = false;
+			this.infoTextBox.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+			this.infoTextBox.BackColor = System.Drawing.Color.White;
+			this.infoTextBox.BorderStyle = System.Windows.Forms.BorderStyle.None;
+			this.infoTextBox.Font = new System.Drawing.Font("Courier New", 9.75f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 177);
+			this.infoTextBox.Location = new System.Drawing.Point(7, 14);
+			this.infoTextBox.Multiline = true;
+			this.infoTextBox.ReadOnly = true;
+			this.infoTextBox.Size = new System.Drawing.Size(496, 114);
+			this.infoTextBox.TabIndex = 0;
+			this.infoTextBox.TabStop = false;
+			this.infoTextBox.WordWrap = false;
+			this.progressBar.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+			this.progressBar.Location = new System.Drawing.Point(12, 173);
+			this.progressBar.Size = new System.Drawing.Size(510, 23);
+			this.progressBar.TabIndex = 0;
+			this.statusLabel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
+			this.statusLabel.AutoSize = true;
+			this.statusLabel.Location = new System.Drawing.Point(10, 154);
+			this.statusLabel.Size = new System.Drawing.Size(195, 13);
+			this.statusLabel.TabIndex = 0;
+			this.statusLabel.Text = "你想要下载这个固件吗?";
+			this.autoUnpackCheckBox.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
+			this.autoUnpackCheckBox.AutoSize = true;
+			this.autoUnpackCheckBox.Checked = true;
+			this.autoUnpackCheckBox.Location = new System.Drawing.Point(12, 205);
+			this.autoUnpackCheckBox.Size = new System.Drawing.Size(75, 23);
+			this.autoUnpackCheckBox.TabIndex = 3;
+			this.autoUnpackCheckBox.Text = "自动解包";
+			this.downloadButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
+			this.downloadButton.Location = new System.Drawing.Point(184, 207);
+			this.downloadButton.Size = new System.Drawing.Size(75, 23);
+			this.downloadButton.TabIndex = 0;
+			this.downloadButton.Text = "下载";
+			this.downloadButton.UseVisualStyleBackColor = true;
+			this.downloadButton.Click += this.downloadButton_Click;
+			this.downloadButton.KeyDown += this.button_KeyDown;
+			this.closeButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+			this.closeButton.Location = new System.Drawing.Point(275, 207);
+			this.closeButton.Size = new System.Drawing.Size(75, 23);
+			this.closeButton.TabIndex = 1;
+			this.closeButton.Text = "关闭";
+			this.closeButton.UseVisualStyleBackColor = true;
+			this.closeButton.Click += this.closeButton_Click;
+			this.closeButton.KeyDown += this.button_KeyDown;
+			this.manualButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
+			this.manualButton.Location = new System.Drawing.Point(447, 207);
+			this.manualButton.Size = new System.Drawing.Size(75, 23);
+			this.manualButton.TabIndex = 2;
+			this.manualButton.Text = "手动";
+			this.manualButton.UseVisualStyleBackColor = true;
+			this.manualButton.Click += this.manualButton_Click;
+			this.manualButton.KeyDown += this.button_KeyDown;
+			this.manualFolderDialog.ShowNewFolderButton = false;
+			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.BackColor = System.Drawing.Color.White;
+			base.ClientSize = new System.Drawing.Size(534, 240);
+			base.Controls.Add(this.manualButton);
+			base.Controls.Add(this.closeButton);
+			base.Controls.Add(this.downloadButton);
+			base.Controls.Add(this.autoUnpackCheckBox);
+			base.Controls.Add(this.statusLabel);
+			base.Controls.Add(this.progressBar);
+			base.Controls.Add(this.infoGroupBox);
+			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+			base.Icon = Class9.icon;
+			base.MaximizeBox = false;
+			base.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "XperiFirm下载器";
+			base.FormClosing += this.GForm0_FormClosing;
+			this.infoGroupBox.ResumeLayout(false);
+			base.ResumeLayout(false);
+			base.PerformLayout();
+		}
+
+		private void UnpackDownloaded(GClass18 worker)
+		{
+			this.UnpackFiles(worker);
+		}
+
+		public const string string_0 = "FILE_";
+
+		public const string string_1 = "xfdownload";
+
+		public const int int_0 = 4096;
+
+		private GClass1 device;
+
+		private GClass9 firmware;
+
+		private int fileCount;
+
+		private long totalSize;
+
+		private GClass21 requestState;
+
+		private Stopwatch speedStopwatch;
+
+		private TimeSpan remainingTime;
+
+		private FileStream downloadStream;
+
+		private int fileIndex;
+
+		private long bytesSinceMeasure;
+
+		private long bytesPerSecond;
+
+		private long downloadedBytes;
+
+		private int percent;
+
+		private string targetFolder = string.Empty;
+
+		private int partNumber = 1;
+
+		private FileStream[] fileStreams;
+
+		private SoundPlayer doneSound;
+
+		private GClass18 unpackWorker;
+
+		private IContainer components;
+
+		private GroupBox infoGroupBox;
+
+		private TextBox infoTextBox;
+
+		private ProgressBar progressBar;
+
+		private Label statusLabel;
+
+		private CheckBox autoUnpackCheckBox;
+
+		private Button downloadButton;
+
+		private Button closeButton;
+
+		private Button manualButton;
+
+		private FolderBrowserDialog downloadFolderDialog;
+
+		private FolderBrowserDialog manualFolderDialog;
+
+		private delegate DialogResult ShowMessageCallback(string text, string caption, MessageBoxButtons buttons);
+
+		private delegate void SetStatusCallback(string text);
+
+		public delegate void GDelegate0(bool allDone);
+
+		public delegate void GDelegate1();
+
+		public delegate void GDelegate2();
+	}
+}
