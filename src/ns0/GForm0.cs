@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -172,12 +173,12 @@ namespace ns0
 			string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.ulong_0;
 			if (file.gclass14_0.Length == 1)
 			{
-				path = "http://software.sonymobile.com/ns/" + path + "_" + GClass16.smethod_0(path) + ".bin";
+				path = serviceUrl + path + "_" + GClass16.smethod_0(path) + ".bin";
 			}
 			else
 			{
 				path = path + "_" + file.ulong_2 + "_" + partNumber.ToString();
-				path = "http://software.sonymobile.com/ns/" + path + "_" + GClass16.smethod_0(path) + ".bin";
+				path = serviceUrl + path + "_" + GClass16.smethod_0(path) + ".bin";
 			}
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(path));
 			request.ContentType = "application/octet-stream";
@@ -564,7 +565,7 @@ namespace ns0
 				string[] fileUrls = new string[parts];
 				if (parts == 1)
 				{
-					fileUrls[0] = "http://software.sonymobile.com/ns/" + path + "_" + GClass16.smethod_0(path) + ".bin";
+					fileUrls[0] = serviceUrl + path + "_" + GClass16.smethod_0(path) + ".bin";
 				}
 				else
 				{
@@ -572,7 +573,7 @@ namespace ns0
 					for (int j = 0; j < parts; j++)
 					{
 						string partPath = prefix + (j + 1);
-						fileUrls[j] = "http://software.sonymobile.com/ns/" + partPath + "_" + GClass16.smethod_0(partPath) + ".bin";
+						fileUrls[j] = serviceUrl + partPath + "_" + GClass16.smethod_0(partPath) + ".bin";
 					}
 				}
 				urls[i] = fileUrls;
@@ -1119,6 +1120,8 @@ namespace ns0
 		public const string string_1 = "xfdownload";
 
 		public const int int_0 = 4096;
+
+		private static readonly string serviceUrl = ConfigurationManager.AppSettings["ServiceUrl"];
 
 		private GClass1 device;
 

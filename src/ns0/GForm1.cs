@@ -7,6 +7,7 @@ namespace ns0 {
 	using System.Drawing;
 	using System.Windows.Forms;
 	using System.Xml;
+	using App.Controls;
 	public sealed class GForm1: Form {
 		sealed class ReleaseListSorter: IComparer {
 			const string InternalMarket = "Internal";
@@ -134,7 +135,7 @@ namespace ns0 {
 		ToolStrip toolStrip;
 		ToolStripLabel statusLabel;
 		StatusStrip statusStrip;
-		GClass3 deviceTree;
+		FlatTreeView deviceTree;
 		GClass17 cdaList;
 		ColumnHeader cdaColumn;
 		ColumnHeader marketColumn;
@@ -409,7 +410,7 @@ namespace ns0 {
 					string current;
 					// The label text carries a leading space for padding, so it is stripped before
 					// comparing with the new text.
-					if (this.statusLabel.Text.Length==0) {
+					if (String.IsNullOrEmpty(this.statusLabel.Text)) {
 						current = String.Empty;
 					}
 					else {
@@ -463,35 +464,35 @@ namespace ns0 {
 				// A missing name attribute throws.
 				foreach (XmlNode categoryXml in root.ChildNodes) {
 					if (categoryXml.Name.Equals(CategoryNode)) {
-						GClass8 categoryNode = new GClass8(categoryXml.Attributes["name"].Value);
+						FlatTreeView.FlatTreeNode categoryNode = new FlatTreeView.FlatTreeNode(categoryXml.Attributes["name"].Value);
 						categoryNode.Name = categoryXml.Name;
-						categoryNode.Boolean_0 = false;
-						categoryNode.ImageList_0 = this.categoryImages;
-						categoryNode.String_1 = (categoryNode.String_0=categoryXml.Attributes["name"].Value.ToLowerInvariant());
+						categoryNode.Focusable = false;
+						categoryNode.IconList = this.categoryImages;
+						categoryNode.SelectedIconKey = (categoryNode.IconKey=categoryXml.Attributes["name"].Value.ToLowerInvariant());
 						foreach (XmlNode deviceXml in categoryXml.ChildNodes) {
 							if (deviceXml.Name.Equals(DeviceNode)) {
-								GClass8 deviceNode = new GClass8(deviceXml.Attributes["name"].Value);
+								FlatTreeView.FlatTreeNode deviceNode = new FlatTreeView.FlatTreeNode(deviceXml.Attributes["name"].Value);
 								deviceNode.Name = deviceXml.Name;
-								deviceNode.Boolean_0 = false;
-								deviceNode.ImageList_0 = this.deviceImages;
+								deviceNode.Focusable = false;
+								deviceNode.IconList = this.deviceImages;
 								deviceNode.Tag = ((deviceXml.Attributes["code"] != null) ? deviceXml.Attributes["code"].Value : null);
 								// A device shows the "new" icon only when its new attribute parses
 								// as true; a value other than true or false throws.
 								string deviceImage = (deviceXml.Attributes["new"] != null && bool.Parse(deviceXml.Attributes["new"].Value)) ? "new" : "dot";
-								deviceNode.String_1 = (deviceNode.String_0 = deviceImage);
+								deviceNode.SelectedIconKey = (deviceNode.IconKey = deviceImage);
 								foreach (XmlNode modelXml in deviceXml.ChildNodes) {
 									if (modelXml.Name.Equals(ModelNode)) {
-										GClass8 modelNode = new GClass8(modelXml.Attributes["name"].Value);
+										FlatTreeView.FlatTreeNode modelNode = new FlatTreeView.FlatTreeNode(modelXml.Attributes["name"].Value);
 										modelNode.Name = modelXml.Name;
-										modelNode.Color_0 = Color.LightGray;
-										modelNode.Color_1 = Color.Black;
-										modelNode.Color_2 = Color.Blue;
-										modelNode.ImageList_0 = this.regionImages;
+										modelNode.HighlightColor = Color.LightGray;
+										modelNode.HighlightTextColor = Color.Black;
+										modelNode.TagColor = Color.Blue;
+										modelNode.IconList = this.regionImages;
 										modelNode.Tag = ((modelXml.Attributes["tag"] != null) ? modelXml.Attributes["tag"].Value : null);
 										// A missing or empty reg attribute falls back to the
 										// "global" image.
 										string region = (modelXml.Attributes["reg"] != null && !String.IsNullOrEmpty(modelXml.Attributes["reg"].Value)) ? modelXml.Attributes["reg"].Value : "global";
-										modelNode.String_1 = (modelNode.String_0 = region);
+										modelNode.SelectedIconKey = (modelNode.IconKey = region);
 										deviceNode.Nodes.Add(modelNode);
 									}
 								}
@@ -592,7 +593,7 @@ namespace ns0 {
 			this.toolStrip = new ToolStrip();
 			this.statusLabel = new ToolStripLabel();
 			this.statusStrip = new StatusStrip();
-			this.deviceTree = new GClass3();
+			this.deviceTree = new FlatTreeView();
 			this.cdaList = new GClass17();
 			this.cdaColumn = new ColumnHeader();
 			this.marketColumn = new ColumnHeader();
@@ -624,7 +625,7 @@ namespace ns0 {
 			this.deviceTree.HideSelection = false;
 			this.deviceTree.ItemHeight = 24;
 			this.deviceTree.Location = new Point(2,28);
-			this.deviceTree.Boolean_0 = false;
+			this.deviceTree.ShowLines = false;
 			this.deviceTree.ShowRootLines = true;
 			this.deviceTree.Size = new Size(242,468);
 			this.deviceTree.TabIndex = 0;

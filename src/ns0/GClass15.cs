@@ -1,0 +1,24 @@
+namespace ns0
+{
+	/// <summary>
+	/// A model of the device tree.
+	/// </summary>
+	public sealed class GClass15
+	{
+		public GClass15(string model, string device)
+		{
+			string_0 = model;
+			string_1 = device;
+		}
+
+		/// <summary>
+		/// The model's name, as the lists and the firmware service know it.
+		/// </summary>
+		public string string_0;
+
+		/// <summary>
+		/// The name of the device the model belongs to.
+		/// </summary>
+		public string string_1;
+	}
+}

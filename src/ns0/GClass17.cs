@@ -1,0 +1,30 @@
+using System.Windows.Forms;
+
+namespace ns0
+{
+	/// <summary>
+	/// The CDA list: a list shown as details, one full row selected at a time.
+	/// </summary>
+	public sealed class GClass17 : ListView
+	{
+		public GClass17()
+		{
+			this.View = View.Details;
+			this.FullRowSelect = true;
+			this.MultiSelect = false;
+			this.HideSelection = false;
+		}
+
+		/// <summary>
+		/// Marks the sorted column and its direction with an arrow after its header text.
+		/// </summary>
+		public void method_0(int column, SortOrder order)
+		{
+			foreach (ColumnHeader header in this.Columns)
+			{
+				string text = header.Text.TrimEnd(' ', '▲', '▼');
+				header.Text = header.Index != column ? text : text + (order == SortOrder.Ascending ? " ▲" : " ▼");
+			}
+		}
+	}
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using com.branenia.cs.ma3.common.data.ng;
+using com.branenia.cs.ma3.common.data.ng.us;
+using com.branenia.cs.ma3.common.data.serviceclient;
+
+namespace ns0
+{
+	/// <summary>
+	/// A release of a CDA, made from one script of the service's search result.
+	/// </summary>
+	public sealed class GClass9
+	{
+		/// <summary>
+		/// Takes release, revision and network from the script's revision identifiers, and each
+		/// file from the content's distributed file info of the same content id.
+		/// </summary>
+		public GClass9(ScriptSearchInfo script, ServiceCompositionInfo content)
+		{
+			foreach (DataIdentifier identifier in script.aRevisionIdentifiers)
+			{
+				switch (identifier.aIdentifierCategory)
+				{
+				case "Release":
+					string_2 = identifier.aIdentifierValue;
+					break;
+				case "Revision":
+					string_3 = identifier.aIdentifierValue;
+					break;
+				case "Network":
+					string_4 = identifier.aIdentifierValue;
+					break;
+				}
+			}
+			List<GClass11> files = new List<GClass11>();
+			foreach (DataFile file in script.aDataFiles)
+			{
+				foreach (DistributedFileInfo info in content.aDistributedFileInfos)
+				{
+					if (info.aFileContentInfoId == file.aFileContentInfoId)
+					{
+						files.Add(new GClass11(file, info));
+					}
+				}
+			}
+			gclass11_0 = files.ToArray();
+		}
+
+		public override string ToString()
+		{
+			return string_2;
+		}
+
+		public string string_2;
+
+		public string string_3;
+
+		public string string_4;
+
+		public GClass11[] gclass11_0;
+
+		public static class GClass10
+		{
+			/// <summary>
+			/// Orders release strings part by part ('.' between parts): numeric parts as numbers,
+			/// others as text, so an empty string comes first.
+			/// </summary>
+			public static int smethod_0(string x, string y)
+			{
+				string[] left = x.Split('.');
+				string[] right = y.Split('.');
+				for (int i = 0; i < left.Length && i < right.Length; i++)
+				{
+					long leftNumber;
+					long rightNumber;
+					int result = long.TryParse(left[i], out leftNumber) && long.TryParse(right[i], out rightNumber) ? leftNumber.CompareTo(rightNumber) : string.CompareOrdinal(left[i], right[i]);
+					if (result != 0)
+					{
+						return result;
+					}
+				}
+				return left.Length.CompareTo(right.Length);
+			}
+		}
+	}
+}

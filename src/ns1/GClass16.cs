@@ -1,0 +1,23 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace ns1
+{
+	/// <summary>
+	/// Makes the token the firmware service expects after a file's path.
+	/// </summary>
+	public static class GClass16
+	{
+		/// <summary>
+		/// The lower-case hex MD5 of the path's UTF-8 bytes.
+		/// </summary>
+		public static string smethod_0(string path)
+		{
+			using (MD5 md5 = MD5.Create())
+			{
+				return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(path))).Replace("-", string.Empty).ToLowerInvariant();
+			}
+		}
+	}
+}

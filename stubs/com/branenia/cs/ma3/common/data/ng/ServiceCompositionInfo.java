@@ -1,0 +1,12 @@
+// Stand-in (stubs/): a Java class of the firmware service, same package, name and fields as the
+// program's src/com class, so that the stand-in's answers are real Java serialization.
+package com.branenia.cs.ma3.common.data.ng;
+
+import com.branenia.cs.ma3.common.data.serviceclient.*;
+import java.util.Set;
+
+public class ServiceCompositionInfo extends ServiceContent {
+	public DataServiceComposition aServiceComposition;
+	public Set<DataFile> aFiles;
+	public Set<DistributedFileInfo> aDistributedFileInfos;
+}

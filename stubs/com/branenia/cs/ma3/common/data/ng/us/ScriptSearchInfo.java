@@ -1,0 +1,13 @@
+// Stand-in (stubs/): a Java class of the firmware service, same package, name and fields as the
+// program's src/com class, so that the stand-in's answers are real Java serialization.
+package com.branenia.cs.ma3.common.data.ng.us;
+
+import com.branenia.cs.ma3.common.data.serviceclient.*;
+import java.util.Set;
+
+public class ScriptSearchInfo implements java.io.Serializable {
+	public Set<DataIdentifier> aRequiredIdentifiers;
+	public Set<DataIdentifier> aRevisionIdentifiers;
+	public DataScriptListInfo aDataScriptListInfo;
+	public Set<DataFile> aDataFiles;
+}
