@@ -7,7 +7,8 @@
 //                             GStream0) and split into parts of the release's chunk size; 403 for a
 //                             token other than GClass16's, 404 for a file the release lists as missing
 // Usage: java -cp OUT FirmwareStandIn CATALOGUE PORT [KB_PER_SECOND]
-// The optional rate slows the file downloads, so that their progress can be watched.
+// The optional rate slows the service's answers, so that a download's progress can be watched and
+// a download or a check can be stopped while it runs.
 
 import com.branenia.cs.ma3.common.data.ng.*;
 import com.branenia.cs.ma3.common.data.ng.us.*;
@@ -169,7 +170,7 @@ public class FirmwareStandIn {
 			try (OutputStream out = exchange.getResponseBody()) {
 				for (int from = 0; from < body.length; from += 1024) {
 					out.write(body, from, Math.min(1024, body.length - from));
-					if (rate > 0 && path.endsWith(".bin")) {
+					if (rate > 0 && path.startsWith("/ns/")) {
 						out.flush();
 						sleep(1000 / rate);
 					}

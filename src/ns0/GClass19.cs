@@ -125,7 +125,7 @@ namespace ns0
 				}
 				catch (Exception ex)
 				{
-					gform1_0.method_0("错误: " + ex.Message, "错误");
+					gform1_0.method_0(ex.Message, "错误");
 				}
 				gform1_0.method_1(false);
 			};

@@ -841,6 +841,10 @@ namespace ns0
 					fileIndex = i;
 					this.UpdateProgress();
 					FileStream encrypted = fileStreams[i];
+					if (encrypted == null)
+					{
+						continue;
+					}
 					encrypted.Position = 0L;
 					string encryptedPath = encrypted.Name;
 					string directory = Path.GetDirectoryName(encryptedPath);
