@@ -32,7 +32,10 @@ namespace ns0
 			{
 				foreach (ZipArchiveEntry entry in archive.Entries)
 				{
-					yield return new ZipFileInfo(entry);
+					if (entry.Name.Length > 0)
+					{
+						yield return new ZipFileInfo(entry);
+					}
 				}
 			}
 		}

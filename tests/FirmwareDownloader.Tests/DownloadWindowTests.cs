@@ -178,7 +178,7 @@ namespace FirmwareDownloader.Tests
 		{
 			Assert.Equal(new[] { "boot", "modem.sin", "system.sin", "update.xml", "userdata.sin" }, Directory.GetFileSystemEntries(folder).Select(Path.GetFileName).OrderBy(name => name));
 			Assert.Equal(File.ReadAllBytes(Path.Combine(Release, "modem.sin")), File.ReadAllBytes(Path.Combine(folder, "modem.sin")));
-			Assert.Equal(new[] { "boot.cfg", "boot.img" }, Directory.GetFiles(Path.Combine(folder, "boot")).Select(Path.GetFileName).OrderBy(name => name));
+			Assert.Equal(new[] { "boot.cfg", "boot.img" }, Directory.GetFiles(Path.Combine(folder, "boot", "img")).Select(Path.GetFileName).OrderBy(name => name));
 			Assert.Equal(new[] { "boot.zip", "system.sin", "userdata.sin" }, XDocument.Load(Path.Combine(folder, "update.xml")).Root.Elements("file").Select(file => (string)file.Attribute("name")).OrderBy(name => name));
 		}
 	}
