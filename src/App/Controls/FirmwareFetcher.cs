@@ -85,9 +85,10 @@ namespace App.Controls
 					// is requested.
 					string metaDataUrl = WebUtility.HtmlDecode(node.SelectSingleNode(Strings.mf(5440)).Attributes[Strings.mf(5449)].Value);
 
-					data.LoadXml(m_client.DownloadString(metaDataUrl));
+					XmlDocument metaDocument = new XmlDocument();
+					metaDocument.LoadXml(m_client.DownloadString(metaDataUrl));
 
-					XmlNode metaData = data.SelectSingleNode(Strings.mf(5458));
+					XmlNode metaData = metaDocument.SelectSingleNode(Strings.mf(5458));
 					// The file length is the sum of all chunk lengths. Chunks of 100 and 50 give
 					// 150.
 					long metaLength = 0;

@@ -435,6 +435,7 @@ namespace App.Controls
                     // follows.
                     g.DrawImage(img, new Rectangle(x, e.Bounds.Y + e.Bounds.Height / 2 - img.Height / 2, img.Width, img.Height), new Rectangle(0, 0, img.Width, img.Height), GraphicsUnit.Pixel);
                     x += img.Width;
+                    img.Dispose();
                 }
 
                 if (!ir.IsEmpty)
@@ -460,6 +461,7 @@ namespace App.Controls
                             ir.X = ir.X + (ir.Width - 2);
                             ir.Width = TextRenderer.MeasureText(gh, fn).Width;
                             TextRenderer.DrawText(g, gh, fn, ir, tc);
+                            fn.Dispose();
                         }
                     }
                 }
@@ -536,6 +538,7 @@ namespace App.Controls
                         { 
                             f = new Font(f.FontFamily, f.Size - 1);
                             rc.Width += TextRenderer.MeasureText(s, f).Width - 1;
+                            f.Dispose();
                         }
                     }
 

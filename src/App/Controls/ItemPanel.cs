@@ -113,12 +113,10 @@ namespace App.Controls
                 return;
             }
 
-            // A release off the left or right side cancels the click; x equal to Width still
-            // counts.
-            if (e.X >= 0 && e.X <= this.Width)
+            // A release off the left or right side, or above the top, cancels the click; x equal
+            // to Width still counts.
+            if (e.X >= 0 && e.X <= this.Width && e.Y >= 0)
             {
-                // Integer division truncates toward zero, so a release up to RowHeight - 1 pixels
-                // above the top still maps to row 0.
                 var p = e.Y / this.__rowHeight;
 
                 if (p == this.__pressedIndex)
@@ -155,7 +153,7 @@ namespace App.Controls
 
                 // The height is not reduced by 1, so each row's bottom edge overlaps the next
                 // row's top edge.
-                g.DrawRectangle(new Pen(Color.Gray), rc.X, rc.Y, rc.Width - 1, rc.Height);
+                g.DrawRectangle(Pens.Gray, rc.X, rc.Y, rc.Width - 1, rc.Height);
 
                 // Null entries and blank text leave an empty bordered row.
                 var txt = this.Items[i]?.agk ?? string.Empty;

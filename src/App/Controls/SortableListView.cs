@@ -130,7 +130,10 @@ namespace App.Controls
                 // A 3-pixel bar along the bottom marks the column the sorter is set to.
                 if (e.ColumnIndex == cmp.Column)
                 {
-                    g.DrawLine(new Pen(Color.FromArgb(0xCD, 0xCD, 0xCD), 3), new Point(e.Bounds.X - 1, e.Bounds.Y + e.Bounds.Height - 3), new Point(e.Bounds.X + e.Bounds.Width, e.Bounds.Y + e.Bounds.Height - 3));
+                    using (Pen pen = new Pen(Color.FromArgb(0xCD, 0xCD, 0xCD), 3))
+                    {
+                        g.DrawLine(pen, new Point(e.Bounds.X - 1, e.Bounds.Y + e.Bounds.Height - 3), new Point(e.Bounds.X + e.Bounds.Width, e.Bounds.Y + e.Bounds.Height - 3));
+                    }
                 }
             }
 
