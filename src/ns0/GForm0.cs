@@ -233,7 +233,10 @@ namespace ns0
 					{
 						speedStopwatch.Stop();
 						bytesPerSecond = (long)(bytesSinceMeasure * 1000.0 / speedStopwatch.ElapsedMilliseconds);
-						remainingTime = TimeSpan.FromMilliseconds((double)((totalSize - downloadedBytes) / bytesPerSecond * 1000L));
+						if (bytesPerSecond > 0L)
+						{
+							remainingTime = TimeSpan.FromMilliseconds((double)((totalSize - downloadedBytes) / bytesPerSecond * 1000L));
+						}
 						speedStopwatch.Reset();
 						bytesSinceMeasure = 0L;
 						refresh = true;
@@ -294,9 +297,15 @@ namespace ns0
 		private void HandleWebError(WebException exception)
 		{
 			speedStopwatch.Stop();
+			exception.Response?.Close();
+			requestState.HttpWebResponse_0?.Close();
 			if (downloadStream != null)
 			{
 				downloadStream.Close();
+				if (exception.Status == WebExceptionStatus.ProtocolError)
+				{
+					File.Delete(downloadStream.Name);
+				}
 				downloadStream = null;
 			}
 			if (exception.Status != WebExceptionStatus.ProtocolError)
@@ -309,7 +318,6 @@ namespace ns0
 			case WebExceptionStatus.ProtocolError:
 			{
 				GClass11 file = firmware.gclass11_0[fileIndex];
-				int parts = file.gclass14_0.Length;
 				string message = string.Concat(new object[]
 				{
 					"WARNING: The file '",
@@ -323,7 +331,7 @@ namespace ns0
 				});
 				method_15(message, "Missing File!", MessageBoxButtons.OK);
 				bytesPerSecond = 0L;
-				downloadedBytes += (long)(parts > 1 ? (partNumber == parts ? file.ulong_1 - file.ulong_2 * (ulong)(parts - 1) : file.ulong_2) : file.ulong_1);
+				downloadedBytes += (long)(file.ulong_1 - file.ulong_2 * (ulong)(partNumber - 1));
 				percent = (int)((double)downloadedBytes / (double)totalSize * 100.0);
 				UpdateProgress();
 				if (fileIndex == fileCount - 1)
@@ -353,6 +361,7 @@ namespace ns0
 		private void HandleIoError(IOException exception)
 		{
 			speedStopwatch.Stop();
+			requestState.HttpWebResponse_0?.Close();
 			if (downloadStream != null)
 			{
 				downloadStream.Close();
