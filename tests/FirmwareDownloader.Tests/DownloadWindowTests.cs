@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using ns0;
 using Xunit;
 
 namespace FirmwareDownloader.Tests

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
 using App.Controls;
-using ns0;
 using Xunit;
 
 namespace FirmwareDownloader.Tests

@@ -5,7 +5,6 @@ using System.Net;
 using com.branenia.cs.ma3.common.data.ng;
 using com.branenia.cs.ma3.common.data.ng.us;
 using com.branenia.cs.ma3.common.data.serviceclient;
-using ns0;
 using Xunit;
 
 namespace FirmwareDownloader.Tests

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using ns0;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

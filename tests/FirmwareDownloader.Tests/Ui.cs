@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using App.Controls;
-using ns0;
 
 namespace FirmwareDownloader.Tests
 {

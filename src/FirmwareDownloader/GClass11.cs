@@ -1,7 +1,7 @@
 using com.branenia.cs.ma3.common.data.ng;
 using com.branenia.cs.ma3.common.data.serviceclient;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// A file of a release. Lengths and CRC-32s are those of the encrypted bytes.

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	public delegate void GDelegate5(object sender, GEventArgs2 e);
 

@@ -2,7 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace ns1
+namespace FirmwareDownloader.Download
 {
 	/// <summary>
 	/// Makes the token the firmware service expects after a file's path.

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Text;
 using java.io;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// Reads a Java Object Serialization Stream, as java.io.ObjectOutputStream writes it, into the

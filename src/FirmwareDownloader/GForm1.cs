@@ -1,4 +1,4 @@
-namespace ns0 {
+namespace FirmwareDownloader {
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;

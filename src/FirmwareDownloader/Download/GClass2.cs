@@ -1,7 +1,7 @@
 using System.IO;
 using System.IO.Hashing;
 
-namespace ns1
+namespace FirmwareDownloader.Download
 {
 	/// <summary>
 	/// Computes the CRC-32 that the firmware service states for a file and each of its parts.

@@ -7,7 +7,7 @@ using App.Controls;
 using com.branenia.cs.ma3.common.data.ng;
 using com.branenia.cs.ma3.common.data.ng.us;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// The main window's engine: fetches the device tree and the CDA lists from the lists host and

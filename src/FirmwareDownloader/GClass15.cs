@@ -1,4 +1,4 @@
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// A model of the device tree.

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Security.Cryptography;
 
-namespace ns1
+namespace FirmwareDownloader.Download
 {
 	/// <summary>
 	/// Reads a downloaded firmware file as the gzip bytes it encrypts (AES-128 in CBC mode with

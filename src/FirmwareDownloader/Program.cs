@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	internal static class Program
 	{

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// The CDA list: a list shown as details, one full row selected at a time.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// Reads a zip file's entries, over System.IO.Compression.

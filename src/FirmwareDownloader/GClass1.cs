@@ -1,4 +1,4 @@
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// A CDA of a model: one variant of its firmware, for a market and an operator.

@@ -13,9 +13,9 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using ns1;
+using FirmwareDownloader.Download;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	public sealed class GForm0 : Form
 	{

@@ -4,7 +4,7 @@ using com.branenia.cs.ma3.common.data.ng;
 using com.branenia.cs.ma3.common.data.ng.us;
 using com.branenia.cs.ma3.common.data.serviceclient;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// A release of a CDA, made from one script of the service's search result.

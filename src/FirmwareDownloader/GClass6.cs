@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// The release list.

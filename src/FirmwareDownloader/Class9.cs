@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.IO;
 
-namespace ns0
+namespace FirmwareDownloader
 {
 	/// <summary>
 	/// The images, icon and sound of the windows. The art is not in the project: each is a blank

@@ -1,6 +1,6 @@
 using System.Net;
 
-namespace ns1
+namespace FirmwareDownloader.Download
 {
 	/// <summary>
 	/// The state of one download request: the request, its response and the read buffer.
