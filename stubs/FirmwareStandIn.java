@@ -4,8 +4,8 @@
 //   /lists/MODEL.xml          a model's CDA list: MODEL/cdas.xml
 //   /ns/search?model=M&cda=C  the CDA's releases, as a serialized ServiceSearchResult
 //   /ns/common/1/file/...     the firmware files: each gzipped, encrypted (the cipher of the program's
-//                             GStream0) and split into parts of the release's chunk size; 403 for a
-//                             token other than GClass16's, 404 for a file the release lists as missing
+//                             DecryptStream) and split into parts of the release's chunk size; 403 for a
+//                             token other than ServiceToken's, 404 for a file the release lists as missing
 // Usage: java -cp OUT FirmwareStandIn CATALOGUE PORT [KB_PER_SECOND]
 // The optional rate slows the service's answers, so that a download's progress can be watched and
 // a download or a check can be stopped while it runs.

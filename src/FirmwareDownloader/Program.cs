@@ -8,7 +8,7 @@ namespace FirmwareDownloader
 		[STAThread]
 		private static void Main()
 		{
-			Application.Run(new GForm1());
+			Application.Run(new MainWindow());
 		}
 	}
 }

@@ -58,7 +58,7 @@ namespace FirmwareDownloader.Tests
 				Ui.Run(delegate
 				{
 					string folder = Ui.NewFolder();
-					GForm0 window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
+					DownloadWindow window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
 					Label status = Ui.Get<Label>(window, "statusLabel");
 					Ui.Get<FolderBrowserDialog>(window, "downloadFolderDialog").SelectedPath = folder;
 					using (new Dialogs())
@@ -83,7 +83,7 @@ namespace FirmwareDownloader.Tests
 		{
 			Ui.Run(delegate
 			{
-				GForm0 window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
+				DownloadWindow window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
 				string folder = Ui.NewFolder();
 				foreach (string url in CopyUrls(window))
 				{
@@ -99,7 +99,7 @@ namespace FirmwareDownloader.Tests
 		{
 			Ui.Run(delegate
 			{
-				GForm0 window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
+				DownloadWindow window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
 				string folder = Ui.NewFolder();
 				string[] urls = CopyUrls(window);
 				foreach (string url in urls.Skip(1))
@@ -124,7 +124,7 @@ namespace FirmwareDownloader.Tests
 		{
 			Ui.Run(delegate
 			{
-				GForm0 window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
+				DownloadWindow window = Ui.OpenRelease(Ui.OpenMainWindow(), "A5101", "1300-1001", "34.2.A.0.33");
 				string folder = Ui.NewFolder();
 				string zip = Path.Combine(folder, "evil.zip");
 				using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.Open(zip, ZipArchiveMode.Create))
@@ -136,7 +136,7 @@ namespace FirmwareDownloader.Tests
 			});
 		}
 
-		private static Dialogs Download(GForm0 window, string folder, string last)
+		private static Dialogs Download(DownloadWindow window, string folder, string last)
 		{
 			Ui.Get<FolderBrowserDialog>(window, "downloadFolderDialog").SelectedPath = folder;
 			using (Dialogs dialogs = new Dialogs())
@@ -150,7 +150,7 @@ namespace FirmwareDownloader.Tests
 		/// <summary>
 		/// Manual, copying the URLs and not unpacking yet; returns the URLs from the clipboard.
 		/// </summary>
-		private static string[] CopyUrls(GForm0 window)
+		private static string[] CopyUrls(DownloadWindow window)
 		{
 			using (new Dialogs(text => text.StartsWith("你想要现在解包") ? "No" : "Yes"))
 			{
@@ -162,7 +162,7 @@ namespace FirmwareDownloader.Tests
 		/// <summary>
 		/// Manual, not copying the URLs, unpacking the files of the folder; waits until it ends.
 		/// </summary>
-		private static Dialogs UnpackByHand(GForm0 window, string folder)
+		private static Dialogs UnpackByHand(DownloadWindow window, string folder)
 		{
 			Ui.Get<FolderBrowserDialog>(window, "manualFolderDialog").SelectedPath = folder;
 			using (Dialogs dialogs = new Dialogs(text => text.StartsWith("你想要复制") ? "No" : "Yes"))

@@ -53,11 +53,11 @@ namespace FirmwareDownloader.Tests
 		{
 			Ui.Run(delegate
 			{
-				GForm1 form = Ui.OpenMainWindow();
+				MainWindow form = Ui.OpenMainWindow();
 				FlatTreeView tree = Ui.Get<FlatTreeView>(form, "deviceTree");
 				tree.SelectedNode = Ui.Node(tree, "Aster 3");
 				Assert.Same(Ui.Node(tree, "A3101"), tree.SelectedNode);
-				GClass17 cdas = Ui.Get<GClass17>(form, "cdaList");
+				CdaListView cdas = Ui.Get<CdaListView>(form, "cdaList");
 				Ui.Until(() => cdas.Items.Count == 2 && cdas.Enabled);
 				Assert.Equal(new[] { "Canada", "United States" }, cdas.Items.Cast<ListViewItem>().Select(item => item.SubItems[1].Text));
 			});
@@ -68,7 +68,7 @@ namespace FirmwareDownloader.Tests
 		{
 			Ui.Run(delegate
 			{
-				GClass17 cdas = Ui.SelectModel(Ui.OpenMainWindow(), "A5101");
+				CdaListView cdas = Ui.SelectModel(Ui.OpenMainWindow(), "A5101");
 				Assert.Equal(new[] { "1300-1004", "1300-1001", "1300-1003", "1300-1002" }, Ids(cdas));
 				Ui.Call(cdas, "OnColumnClick", new ColumnClickEventArgs(2));
 				Assert.Equal(new[] { "1300-1001", "1300-1004", "1300-1003", "1300-1002" }, Ids(cdas));
@@ -84,13 +84,13 @@ namespace FirmwareDownloader.Tests
 		{
 			Ui.Run(delegate
 			{
-				GForm1 form = Ui.OpenMainWindow();
-				GClass17 cdas = Ui.SelectModel(form, "A5101");
-				GClass9[] releases = Ui.SelectCda(form, "1300-1001").Items.Cast<GClass9>().ToArray();
+				MainWindow form = Ui.OpenMainWindow();
+				CdaListView cdas = Ui.SelectModel(form, "A5101");
+				Release[] releases = Ui.SelectCda(form, "1300-1001").Items.Cast<Release>().ToArray();
 				Assert.Equal(new[] { "34.2.A.0.33", "34.1.A.2.10" }, releases.Select(release => release.ToString()));
 				Assert.Equal("34.2.A.0.33", Ui.Row(cdas, "1300-1001").SubItems[3].Text);
 				Assert.Equal("R5B GSM/UMTS/LTE", releases[0].string_3 + " " + releases[0].string_4);
-				GClass11 modem = releases[0].gclass11_0.Single(file => file.string_0 == "modem.sin");
+				FirmwareFile modem = releases[0].gclass11_0.Single(file => file.string_0 == "modem.sin");
 				Assert.Equal(2, modem.gclass14_0.Length);
 				Assert.Equal(modem.ulong_1, modem.gclass14_0.Aggregate(0UL, (sum, part) => sum + part.ulong_0));
 			});
@@ -101,10 +101,10 @@ namespace FirmwareDownloader.Tests
 		{
 			Ui.Run(delegate
 			{
-				GForm1 form = Ui.OpenMainWindow();
-				GClass17 cdas = Ui.SelectModel(form, "A5101");
+				MainWindow form = Ui.OpenMainWindow();
+				CdaListView cdas = Ui.SelectModel(form, "A5101");
 				Ui.Get<Button>(form, "checkAllButton").PerformClick();
-				Ui.Until(() => !Ui.Get<GClass19>(form, "engine").Boolean_0);
+				Ui.Until(() => !Ui.Get<MainWindowEngine>(form, "engine").Boolean_0);
 				Assert.Equal(new[] { "1300-1001 34.2.A.0.33", "1300-1002 34.2.A.0.40", "1300-1003 34.1.A.2.10", "1300-1004 " }, cdas.Items.Cast<ListViewItem>().Select(item => item.Text + " " + item.SubItems[3].Text).OrderBy(text => text));
 			});
 		}
@@ -117,14 +117,14 @@ namespace FirmwareDownloader.Tests
 			{
 				Ui.Run(delegate
 				{
-					GForm1 form = Ui.OpenMainWindow();
-					GClass17 cdas = Ui.SelectModel(form, "A5101");
+					MainWindow form = Ui.OpenMainWindow();
+					CdaListView cdas = Ui.SelectModel(form, "A5101");
 					Button button = Ui.Get<Button>(form, "checkAllButton");
 					button.PerformClick();
 					Assert.Equal("停止", button.Text);
 					Ui.Until(() => cdas.Items.Cast<ListViewItem>().Any(item => item.SubItems[3].Text.Length > 0));
 					button.PerformClick();
-					Ui.Until(() => !Ui.Get<GClass19>(form, "engine").Boolean_0);
+					Ui.Until(() => !Ui.Get<MainWindowEngine>(form, "engine").Boolean_0);
 					Assert.Equal(string.Empty, Ui.Row(cdas, "1300-1002").SubItems[3].Text);
 					Assert.Equal("全部检查", button.Text);
 				});
@@ -145,7 +145,7 @@ namespace FirmwareDownloader.Tests
 				{
 					using (Dialogs dialogs = new Dialogs())
 					{
-						GForm1 form = Ui.OpenMainWindow();
+						MainWindow form = Ui.OpenMainWindow();
 						Assert.Contains("ConnectFailure", dialogs.Texts.Single());
 						Assert.Empty(Ui.Get<FlatTreeView>(form, "deviceTree").Nodes);
 					}

@@ -10,7 +10,7 @@ using Xunit;
 namespace FirmwareDownloader.Tests
 {
 	/// <summary>
-	/// GClass22 on streams that Java wrote.
+	/// JavaObjectInputStream on streams that Java wrote.
 	/// </summary>
 	[Collection("stand-in")]
 	public sealed class ReaderTests
@@ -19,7 +19,7 @@ namespace FirmwareDownloader.Tests
 		public void ReadsTheServiceAnswerFieldForField()
 		{
 			byte[] answer = new WebClient().DownloadData(ConfigurationManager.AppSettings["ServiceUrl"] + "search?model=A5101&cda=1300-1001");
-			ServiceSearchResult result = (ServiceSearchResult)new GClass22(new MemoryStream(answer)).ReadObject();
+			ServiceSearchResult result = (ServiceSearchResult)new JavaObjectInputStream(new MemoryStream(answer)).ReadObject();
 			ServiceSearchResultEntry entry = result.aServiceSearchResultEntryList.Single();
 			Assert.Equal(new[] { "34.1.A.2.10", "34.2.A.0.33" }, entry.aScriptSearchInfoList.aScripts.Select(item => item.aDataScriptListInfo.aScriptName));
 			ScriptSearchInfo script = entry.aScriptSearchInfoList.aScripts[1];
@@ -41,7 +41,7 @@ namespace FirmwareDownloader.Tests
 		public void ReadsLongAndModifiedUtf8StringsAndCollectionsInsideCollections()
 		{
 			string folder = StandIn.WriteJavaStreams();
-			java.util.ArrayList list = (java.util.ArrayList)new GClass22(File.OpenRead(Path.Combine(folder, "nested.ser"))).ReadObject();
+			java.util.ArrayList list = (java.util.ArrayList)new JavaObjectInputStream(File.OpenRead(Path.Combine(folder, "nested.ser"))).ReadObject();
 			DataIdentifier identifier = (DataIdentifier)list[0];
 			Assert.Equal(new string('a', 70000), identifier.aIdentifierCategory);
 			Assert.Equal("中文\0\uD83D\uDE00", identifier.aIdentifierValue);
@@ -54,8 +54,8 @@ namespace FirmwareDownloader.Tests
 		[Fact]
 		public void RejectsWhatIsNoJavaStreamAndClassesItDoesNotKnow()
 		{
-			Assert.Throws<InvalidDataException>(() => new GClass22(new MemoryStream(new byte[] { 0x3C, 0x3F, 0x78, 0x6D })));
-			GClass22 date = new GClass22(File.OpenRead(Path.Combine(StandIn.WriteJavaStreams(), "date.ser")));
+			Assert.Throws<InvalidDataException>(() => new JavaObjectInputStream(new MemoryStream(new byte[] { 0x3C, 0x3F, 0x78, 0x6D })));
+			JavaObjectInputStream date = new JavaObjectInputStream(File.OpenRead(Path.Combine(StandIn.WriteJavaStreams(), "date.ser")));
 			Assert.Contains("java.util.Date", Assert.Throws<InvalidDataException>(() => date.ReadObject()).Message);
 		}
 
@@ -67,7 +67,7 @@ namespace FirmwareDownloader.Tests
 		[InlineData("34.2.A.0.33", "34.2.A.0.33", 0)]
 		public void OrdersReleasesPartByPart(string left, string right, int sign)
 		{
-			Assert.Equal(sign, System.Math.Sign(GClass9.GClass10.smethod_0(left, right)));
+			Assert.Equal(sign, System.Math.Sign(Release.VersionOrder.smethod_0(left, right)));
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace FirmwareDownloader.Tests
 
 		public StandIn()
 		{
-			GClass22.smethod_0();
+			JavaObjectInputStream.smethod_0();
 			Start(0);
 		}
 

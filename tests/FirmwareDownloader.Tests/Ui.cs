@@ -29,11 +29,11 @@ namespace FirmwareDownloader.Tests
 			}
 			finally
 			{
-				foreach (GForm1 form in Application.OpenForms.OfType<GForm1>().ToArray())
+				foreach (MainWindow form in Application.OpenForms.OfType<MainWindow>().ToArray())
 				{
-					Until(() => !Get<GClass19>(form, "engine").Boolean_0);
+					Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
 				}
-				foreach (Form form in Application.OpenForms.Cast<Form>().OrderBy(form => form is GForm1).ToArray())
+				foreach (Form form in Application.OpenForms.Cast<Form>().OrderBy(form => form is MainWindow).ToArray())
 				{
 					form.Dispose();
 				}
@@ -61,11 +61,11 @@ namespace FirmwareDownloader.Tests
 		/// <summary>
 		/// Opens the main window and waits until it has loaded the device tree.
 		/// </summary>
-		public static GForm1 OpenMainWindow()
+		public static MainWindow OpenMainWindow()
 		{
-			GForm1 form = new GForm1();
+			MainWindow form = new MainWindow();
 			form.Show();
-			Until(() => !Get<GClass19>(form, "engine").Boolean_0);
+			Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
 			return form;
 		}
 
@@ -73,34 +73,34 @@ namespace FirmwareDownloader.Tests
 		/// Selects a model in the tree, as a click on its device and then on it does, and waits
 		/// for its CDAs.
 		/// </summary>
-		public static GClass17 SelectModel(GForm1 form, string model)
+		public static CdaListView SelectModel(MainWindow form, string model)
 		{
 			FlatTreeView tree = Get<FlatTreeView>(form, "deviceTree");
 			tree.SelectedNode = Node(tree, model).Parent;
 			tree.SelectedNode = Node(tree, model);
-			Until(() => !Get<GClass19>(form, "engine").Boolean_0);
-			return Get<GClass17>(form, "cdaList");
+			Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
+			return Get<CdaListView>(form, "cdaList");
 		}
 
 		/// <summary>
 		/// Selects a CDA's row and waits for its releases.
 		/// </summary>
-		public static GClass6 SelectCda(GForm1 form, string cda)
+		public static ReleaseListBox SelectCda(MainWindow form, string cda)
 		{
-			Row(Get<GClass17>(form, "cdaList"), cda).Selected = true;
-			Until(() => !Get<GClass19>(form, "engine").Boolean_0);
-			return Get<GClass6>(form, "releaseList");
+			Row(Get<CdaListView>(form, "cdaList"), cda).Selected = true;
+			Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
+			return Get<ReleaseListBox>(form, "releaseList");
 		}
 
 		/// <summary>
 		/// Picks a release of a model's CDA in the main window, which opens its download window.
 		/// </summary>
-		public static GForm0 OpenRelease(GForm1 form, string model, string cda, string release)
+		public static DownloadWindow OpenRelease(MainWindow form, string model, string cda, string release)
 		{
 			SelectModel(form, model);
-			GClass6 releases = SelectCda(form, cda);
-			releases.SelectedItem = releases.Items.Cast<GClass9>().Single(item => item.string_2 == release);
-			return Application.OpenForms.OfType<GForm0>().Single();
+			ReleaseListBox releases = SelectCda(form, cda);
+			releases.SelectedItem = releases.Items.Cast<Release>().Single(item => item.string_2 == release);
+			return Application.OpenForms.OfType<DownloadWindow>().Single();
 		}
 
 		public static TreeNode Node(FlatTreeView tree, string text)
@@ -156,7 +156,7 @@ namespace FirmwareDownloader.Tests
 			timer.Interval = 50;
 			timer.Tick += delegate
 			{
-				foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(form => !(form is GForm0 || form is GForm1) && !answered.Contains(form)).ToArray())
+				foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(form => !(form is DownloadWindow || form is MainWindow) && !answered.Contains(form)).ToArray())
 				{
 					FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 					string button = "OK";

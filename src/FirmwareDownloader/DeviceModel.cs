@@ -3,9 +3,9 @@ namespace FirmwareDownloader
 	/// <summary>
 	/// A model of the device tree.
 	/// </summary>
-	public sealed class GClass15
+	public sealed class DeviceModel
 	{
-		public GClass15(string model, string device)
+		public DeviceModel(string model, string device)
 		{
 			string_0 = model;
 			string_1 = device;

@@ -13,7 +13,7 @@ namespace FirmwareDownloader
 	/// class written with its own writeObject has its ReadObject hook called, whose primitives come
 	/// big-endian from block data.
 	/// </summary>
-	public sealed class GClass22 : ObjectInputStream
+	public sealed class JavaObjectInputStream : ObjectInputStream
 	{
 		private const byte TC_NULL = 0x70;
 
@@ -51,7 +51,7 @@ namespace FirmwareDownloader
 
 		private ClassDesc currentDesc;
 
-		public GClass22(Stream stream) : base(stream)
+		public JavaObjectInputStream(Stream stream) : base(stream)
 		{
 			if (ReadRaw(2) != 0xACED || ReadRaw(2) != 5)
 			{
@@ -67,7 +67,7 @@ namespace FirmwareDownloader
 		{
 			Dictionary<string, Type> types = new Dictionary<string, Type>();
 			types["java.lang.String"] = typeof(string);
-			foreach (Type type in typeof(GClass22).Assembly.GetTypes())
+			foreach (Type type in typeof(JavaObjectInputStream).Assembly.GetTypes())
 			{
 				if (type.Namespace != null && (type.Namespace.StartsWith("java.") || type.Namespace.StartsWith("com.")) && !type.IsGenericTypeDefinition)
 				{

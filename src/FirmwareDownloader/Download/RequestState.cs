@@ -5,9 +5,9 @@ namespace FirmwareDownloader.Download
 	/// <summary>
 	/// The state of one download request: the request, its response and the read buffer.
 	/// </summary>
-	public sealed class GClass21
+	public sealed class RequestState
 	{
-		public GClass21()
+		public RequestState()
 		{
 			Byte_0 = new byte[1024];
 		}

@@ -5,7 +5,7 @@ namespace FirmwareDownloader
 	/// <summary>
 	/// The release list.
 	/// </summary>
-	public sealed class GClass6 : ListBox
+	public sealed class ReleaseListBox : ListBox
 	{
 	}
 }

@@ -8,17 +8,17 @@ namespace FirmwareDownloader {
 	using System.Windows.Forms;
 	using System.Xml;
 	using App.Controls;
-	public sealed class GForm1: Form {
-		sealed class ReleaseListSorter: IComparer {
+	public sealed class MainWindow: Form {
+		sealed class CdaListSorter: IComparer {
 			const string InternalMarket = "Internal";
 			const string CustomizedPrefix = "Customized";
 			public int Column;
 			public SortOrder Order;
-			public ReleaseListSorter() {
+			public CdaListSorter() {
 				this.Column = 0;
 				this.Order = SortOrder.Ascending;
 			}
-			public ReleaseListSorter(int column, SortOrder order) {
+			public CdaListSorter(int column, SortOrder order) {
 				this.Column = column;
 				this.Order = order;
 			}
@@ -37,8 +37,8 @@ namespace FirmwareDownloader {
 					{
 						// Columns 1 and 2 share one ordering: "Internal" market rows always sort
 						// after every other row, and among themselves only by operator text.
-						bool leftInternal = left.SubItems[1].Text.Equals(ReleaseListSorter.InternalMarket);
-						bool rightInternal = right.SubItems[1].Text.Equals(ReleaseListSorter.InternalMarket);
+						bool leftInternal = left.SubItems[1].Text.Equals(CdaListSorter.InternalMarket);
+						bool rightInternal = right.SubItems[1].Text.Equals(CdaListSorter.InternalMarket);
 						if (leftInternal && rightInternal) {
 							result = String.Compare(left.SubItems[2].Text,right.SubItems[2].Text);
 						}
@@ -54,8 +54,8 @@ namespace FirmwareDownloader {
 									// A variant whose operator starts with "Customized" sorts
 									// ahead of the plain ones once the market is tied (column 1)
 									// or always (column 2).
-									bool leftCustomized = left.SubItems[2].Text.IndexOf(ReleaseListSorter.CustomizedPrefix) == 0;
-									bool rightCustomized = right.SubItems[2].Text.IndexOf(ReleaseListSorter.CustomizedPrefix) == 0;
+									bool leftCustomized = left.SubItems[2].Text.IndexOf(CdaListSorter.CustomizedPrefix) == 0;
+									bool rightCustomized = right.SubItems[2].Text.IndexOf(CdaListSorter.CustomizedPrefix) == 0;
 									// Only column 1 compares the market first; column 2 goes
 									// straight to the Customized rule and the operator text.
 									if (this.Column == 1) {
@@ -86,9 +86,9 @@ namespace FirmwareDownloader {
 					}
 				case 3:
 					{
-						// Release strings are compared by GClass9.GClass10.smethod_0 rather than
+						// Release strings are compared by Release.VersionOrder.smethod_0 rather than
 						// as plain text.
-						result = GClass9.GClass10.smethod_0(left.SubItems[3].Text,right.SubItems[3].Text);
+						result = Release.VersionOrder.smethod_0(left.SubItems[3].Text,right.SubItems[3].Text);
 						if (result == 0) {
 							result = String.Compare(left.Text,right.Text);
 						}
@@ -124,7 +124,7 @@ namespace FirmwareDownloader {
 			ImageSize = new Size(24,24), 
 			TransparentColor = Color.Transparent
 		};
-		GClass19 engine;
+		MainWindowEngine engine;
 		Control lastActiveControl;
 		ToolStripStatusLabel versionLabel;
 		ToolStripStatusLabel updatedLabel;
@@ -136,34 +136,34 @@ namespace FirmwareDownloader {
 		ToolStripLabel statusLabel;
 		StatusStrip statusStrip;
 		FlatTreeView deviceTree;
-		GClass17 cdaList;
+		CdaListView cdaList;
 		ColumnHeader cdaColumn;
 		ColumnHeader marketColumn;
 		ColumnHeader operatorColumn;
 		ColumnHeader releaseColumn;
-		GClass6 releaseList;
+		ReleaseListBox releaseList;
 		PictureBox donatePicture;
 		Button checkAllButton;
-		public GForm1() {
-			this.categoryImages.Images.Add("smartphone",Class9.ic_smartphone);
-			this.categoryImages.Images.Add("tablet",Class9.ic_tablet);
-			this.deviceImages.Images.Add("dot",Class9.ic_dot);
-			this.deviceImages.Images.Add("new",Class9.ic_new);
-			this.regionImages.Images.Add("global",Class9.ic_global);
-			this.regionImages.Images.Add("america",Class9.ic_america);
-			this.regionImages.Images.Add("au",Class9.ic_au);
-			this.regionImages.Images.Add("br",Class9.ic_br);
-			this.regionImages.Images.Add("ca",Class9.ic_ca);
-			this.regionImages.Images.Add("cn",Class9.ic_cn);
-			this.regionImages.Images.Add("cn_tw",Class9.ic_cn_tw);
-			this.regionImages.Images.Add("jp",Class9.ic_jp);
-			this.regionImages.Images.Add("tw",Class9.ic_tw);
-			this.regionImages.Images.Add("us",Class9.ic_us);
-			this.engine = new GClass19(this);
-			this.engine.Event_2+=new GDelegate5(this.OnCheckCompleted);
+		public MainWindow() {
+			this.categoryImages.Images.Add("smartphone",Resources.ic_smartphone);
+			this.categoryImages.Images.Add("tablet",Resources.ic_tablet);
+			this.deviceImages.Images.Add("dot",Resources.ic_dot);
+			this.deviceImages.Images.Add("new",Resources.ic_new);
+			this.regionImages.Images.Add("global",Resources.ic_global);
+			this.regionImages.Images.Add("america",Resources.ic_america);
+			this.regionImages.Images.Add("au",Resources.ic_au);
+			this.regionImages.Images.Add("br",Resources.ic_br);
+			this.regionImages.Images.Add("ca",Resources.ic_ca);
+			this.regionImages.Images.Add("cn",Resources.ic_cn);
+			this.regionImages.Images.Add("cn_tw",Resources.ic_cn_tw);
+			this.regionImages.Images.Add("jp",Resources.ic_jp);
+			this.regionImages.Images.Add("tw",Resources.ic_tw);
+			this.regionImages.Images.Add("us",Resources.ic_us);
+			this.engine = new MainWindowEngine(this);
+			this.engine.Event_2+=new WorkCompletedEventHandler(this.OnCheckCompleted);
 			this.InitializeComponent();
 			// Default sort is by market ascending; method_0 shows the matching header state.
-			this.cdaList.ListViewItemSorter = new GForm1.ReleaseListSorter(1,SortOrder.Ascending);
+			this.cdaList.ListViewItemSorter = new MainWindow.CdaListSorter(1,SortOrder.Ascending);
 			this.cdaList.method_0(1,SortOrder.Ascending);
 			this.method_1(false,IdleText);
 			this.ActiveControl = this.deviceTree;
@@ -177,15 +177,15 @@ namespace FirmwareDownloader {
 			authorLabel.TextAlign = ContentAlignment.MiddleRight;
 			this.statusStrip.Items.Add(authorLabel);
 		}
-		void GForm1_Load(object sender,EventArgs e) {
+		void MainWindow_Load(object sender,EventArgs e) {
 			// SetControlsEnabled is called first so the UI stays locked until the engine has
 			// loaded the data.
 			this.OnResize(e);
 			this.SetControlsEnabled(false,false);
 			try {
-				// GClass22.smethod_0 failing is reported as a Java error and closes the form
+				// JavaObjectInputStream.smethod_0 failing is reported as a Java error and closes the form
 				// before the engine starts.
-				GClass22.smethod_0();
+				JavaObjectInputStream.smethod_0();
 			}
 			catch (Exception ex) {
 				MessageBox.Show(ex.Message,"Java Error");
@@ -194,7 +194,7 @@ namespace FirmwareDownloader {
 			}
 			this.engine.method_10();
 		}
-		void GForm1_FormClosing(object sender,FormClosingEventArgs e) {
+		void MainWindow_FormClosing(object sender,FormClosingEventArgs e) {
 			// Closing is blocked while any download window is open. Otherwise, a running check is
 			// stopped after this form unsubscribes from completion.
 			if (Application.OpenForms.Count > 1) {
@@ -202,7 +202,7 @@ namespace FirmwareDownloader {
 				MessageBox.Show("你必须先关闭所有的XperiaFirm下载任务!");
 			}
 			else {
-				this.engine.Event_2 -= new GDelegate5(this.OnCheckCompleted);
+				this.engine.Event_2 -= new WorkCompletedEventHandler(this.OnCheckCompleted);
 				if (this.engine.Boolean_0) {
 					this.engine.method_1(false);
 				}
@@ -277,7 +277,7 @@ namespace FirmwareDownloader {
 				if (e.Node!=this.selectedModel) {
 					this.selectedModel = e.Node;
 					// The tree node text is the key into Dictionary_0.
-					GClass15 model = this.engine.Dictionary_0[e.Node.Text];
+					DeviceModel model = this.engine.Dictionary_0[e.Node.Text];
 					if (model != null) {
 						this.SetControlsEnabled(false,false);
 						this.engine.method_15(model.string_0);
@@ -290,7 +290,7 @@ namespace FirmwareDownloader {
             }
 		}
 		void cdaList_ColumnClick(object sender,ColumnClickEventArgs e) {
-			ReleaseListSorter sorter = this.cdaList.ListViewItemSorter as GForm1.ReleaseListSorter;
+			CdaListSorter sorter = this.cdaList.ListViewItemSorter as MainWindow.CdaListSorter;
 			// Clicking a new column sorts it ascending; clicking the same column toggles the
 			// direction. method_0 is called with the same state so the header matches the sorter.
 			if (e.Column != sorter.Column) {
@@ -316,7 +316,7 @@ namespace FirmwareDownloader {
 				// A release lookup is started only for a single selected variant; the list index
 				// is passed so the result can be written back to that row.
 				if (this.cdaList.SelectedItems.Count == 1) {
-					GClass15 model = this.engine.Dictionary_0[this.selectedModel.Text];
+					DeviceModel model = this.engine.Dictionary_0[this.selectedModel.Text];
 					if (model != null) {
 						this.SetControlsEnabled(false,false);
 						this.engine.method_17(model.string_0,this.cdaList.SelectedItems[0].Text,this.cdaList.SelectedIndices[0]);
@@ -333,18 +333,18 @@ namespace FirmwareDownloader {
 		void releaseList_SelectedIndexChanged(object sender,EventArgs e) {
 			if (this.releaseList.SelectedIndex!=-1) {
 				if (this.selectedModel != null) {
-					GClass15 model = this.engine.Dictionary_0[this.selectedModel.Text];
+					DeviceModel model = this.engine.Dictionary_0[this.selectedModel.Text];
 					if (model != null) {
 						if (this.cdaList.SelectedItems.Count > 0) {
-							GClass1 cda = this.engine.Dictionary_1[this.cdaList.SelectedItems[0].Text];
+							Cda cda = this.engine.Dictionary_1[this.cdaList.SelectedItems[0].Text];
 							if (cda != null) {
-								GClass9 release = this.releaseList.SelectedItem as GClass9;
+								Release release = this.releaseList.SelectedItem as Release;
 								if (release != null) {
 									// The selection is cleared before opening the download window
 									// so picking the same release again raises the event again.
 									this.releaseList.SelectedIndex = -1;
 									this.cdaList.Focus();
-									new GForm0(cda,release).Show();
+									new DownloadWindow(cda,release).Show();
 								}
 							}
 						}
@@ -361,7 +361,7 @@ namespace FirmwareDownloader {
 			}
 			else {
 				if (this.selectedModel != null) {
-					GClass15 model = this.engine.Dictionary_0[this.selectedModel.Text];
+					DeviceModel model = this.engine.Dictionary_0[this.selectedModel.Text];
 					int count = this.cdaList.Items.Count;
 					if (model != null && count > 0) {
 						if (this.cdaList.SelectedItems.Count == 1) {
@@ -393,7 +393,7 @@ namespace FirmwareDownloader {
 		/// </summary>
 		public DialogResult method_0(string text,string caption = null,MessageBoxButtons buttons = MessageBoxButtons.OK) {
 			if (this.InvokeRequired) {
-			    object result = this.Invoke(new GForm1.ShowMessageCallback(this.method_0),new object[] { text,caption,buttons});
+			    object result = this.Invoke(new MainWindow.ShowMessageCallback(this.method_0),new object[] { text,caption,buttons});
 				return (DialogResult)result;
 			}
 			return MessageBox.Show(text,caption,buttons);
@@ -403,7 +403,7 @@ namespace FirmwareDownloader {
 		/// </summary>
 		public void method_1(bool busy,string text = IdleText) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new GForm1.SetStatusCallback(this.method_1),new object[] { busy,text});
+			    this.BeginInvoke(new MainWindow.SetStatusCallback(this.method_1),new object[] { busy,text});
 			}
 			else {
 				if (this.statusLabel != null) {
@@ -423,14 +423,14 @@ namespace FirmwareDownloader {
 					// changes.
 					if (this.statusLabel.Tag == null || (bool)this.statusLabel.Tag != busy) {
 						this.statusLabel.Tag = busy;
-						this.statusLabel.Image = (busy ? Class9.busy : Class9.idle);
+						this.statusLabel.Image = (busy ? Resources.busy : Resources.idle);
 					}
 				}
 			}
 		}
 		public void method_2(string updated) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new GForm1.SetUpdatedCallback(this.method_2),new object[] { updated});
+			    this.BeginInvoke(new MainWindow.SetUpdatedCallback(this.method_2),new object[] { updated});
 			    return;
 			}
 			// The updated label and its separator are created on first use and inserted at
@@ -454,7 +454,7 @@ namespace FirmwareDownloader {
 		}
 		public void method_3(XmlNode root) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new GForm1.LoadTreeCallback(this.method_3),new object[] { root});
+			    this.BeginInvoke(new MainWindow.LoadTreeCallback(this.method_3),new object[] { root});
 			    return;
 			}
 			if (this.deviceTree != null) {
@@ -508,7 +508,7 @@ namespace FirmwareDownloader {
 		}
 		public void method_4(XmlNode root) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new GForm1.LoadCdaListCallback(this.method_4),new object[] { root});
+			    this.BeginInvoke(new MainWindow.LoadCdaListCallback(this.method_4),new object[] { root});
 			    return;
 			}
 			if (this.cdaList != null) {
@@ -528,9 +528,9 @@ namespace FirmwareDownloader {
 				this.cdaList.EndUpdate();
 			}
 		}
-		public void method_5(List<GClass9> releases) {
+		public void method_5(List<Release> releases) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new GForm1.LoadReleasesCallback(this.method_5),new object[] { releases});
+			    this.BeginInvoke(new MainWindow.LoadReleasesCallback(this.method_5),new object[] { releases});
 			    return;
 			}
 			if (this.releaseList != null) {
@@ -542,7 +542,7 @@ namespace FirmwareDownloader {
 		}
 		public void method_6(int index,string release) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new GForm1.SetReleaseCallback(this.method_6),new object[] { index,release});
+			    this.BeginInvoke(new MainWindow.SetReleaseCallback(this.method_6),new object[] { index,release});
 			    return;
 			}
 			// The index comes from an earlier request; if the list has been reloaded in the
@@ -551,11 +551,11 @@ namespace FirmwareDownloader {
 				this.cdaList.Items[index].SubItems[3].Text = release;
 			}
 		}
-		void OnCheckCompleted(object sender,GEventArgs2 e) {
+		void OnCheckCompleted(object sender,WorkCompletedEventArgs e) {
 			this.SetControlsEnabled(true,false);
 			// Results arrive per row, so the list is re-sorted only once at the end, and only when
 			// sorting by release.
-			if (((GForm1.ReleaseListSorter)this.cdaList.ListViewItemSorter).Column == 3) {
+			if (((MainWindow.CdaListSorter)this.cdaList.ListViewItemSorter).Column == 3) {
 				this.cdaList.Sort();
 			}
 		}
@@ -594,12 +594,12 @@ namespace FirmwareDownloader {
 			this.statusLabel = new ToolStripLabel();
 			this.statusStrip = new StatusStrip();
 			this.deviceTree = new FlatTreeView();
-			this.cdaList = new GClass17();
+			this.cdaList = new CdaListView();
 			this.cdaColumn = new ColumnHeader();
 			this.marketColumn = new ColumnHeader();
 			this.operatorColumn = new ColumnHeader();
 			this.releaseColumn = new ColumnHeader();
-			this.releaseList = new GClass6();
+			this.releaseList = new ReleaseListBox();
 			this.donatePicture = new PictureBox();
 			this.checkAllButton = new Button();
 			this.toolStrip.SuspendLayout();
@@ -615,7 +615,7 @@ namespace FirmwareDownloader {
 			this.toolStrip.TabIndex = 3;
 			this.toolStrip.TabStop = true;
 			this.statusLabel.BackColor = Color.White;
-			this.statusLabel.Image = Class9.idle;
+			this.statusLabel.Image = Resources.idle;
 			this.statusLabel.Margin = new Padding(5,6,0,5);
 			this.statusLabel.Size = new Size(42,22);
 			this.statusStrip.Location = new Point(0,424);
@@ -664,7 +664,7 @@ namespace FirmwareDownloader {
 			this.releaseList.MouseDown += new MouseEventHandler(this.releaseList_MouseDown);
 			this.donatePicture.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
 			this.donatePicture.Cursor = Cursors.Hand;
-			this.donatePicture.Image = Class9.donate;
+			this.donatePicture.Image = Resources.donate;
 			this.donatePicture.Location = new Point(782,0);
 			this.donatePicture.Size = new Size(119,50);
 			this.donatePicture.TabIndex = 4;
@@ -692,11 +692,11 @@ namespace FirmwareDownloader {
 			this.Controls.Add(this.deviceTree);
 			this.Controls.Add(this.statusStrip);
 			this.Controls.Add(this.toolStrip);
-			this.Icon = Class9.icon;
+			this.Icon = Resources.icon;
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Text = "XperiFirm  小明汉化 translator.example";
-			this.FormClosing += new FormClosingEventHandler(this.GForm1_FormClosing);
-			this.Load += new EventHandler(this.GForm1_Load);
+			this.FormClosing += new FormClosingEventHandler(this.MainWindow_FormClosing);
+			this.Load += new EventHandler(this.MainWindow_Load);
 			this.toolStrip.ResumeLayout(false);
 			this.toolStrip.PerformLayout();
 			this.ResumeLayout(false);
@@ -707,7 +707,7 @@ namespace FirmwareDownloader {
 		delegate void SetUpdatedCallback(string text);
 		delegate void LoadTreeCallback(XmlNode root);
 		delegate void LoadCdaListCallback(XmlNode root);
-		delegate void LoadReleasesCallback(List<GClass9> releases);
+		delegate void LoadReleasesCallback(List<Release> releases);
 		delegate void SetReleaseCallback(int index,string release);
 	}
 }

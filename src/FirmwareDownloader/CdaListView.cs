@@ -5,9 +5,9 @@ namespace FirmwareDownloader
 	/// <summary>
 	/// The CDA list: a list shown as details, one full row selected at a time.
 	/// </summary>
-	public sealed class GClass17 : ListView
+	public sealed class CdaListView : ListView
 	{
-		public GClass17()
+		public CdaListView()
 		{
 			this.View = View.Details;
 			this.FullRowSelect = true;

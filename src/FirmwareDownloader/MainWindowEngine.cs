@@ -14,38 +14,38 @@ namespace FirmwareDownloader
 	/// the releases from the firmware service, one piece of work at a time, and hands them to the
 	/// window. Event_2 is raised when each piece of work ends.
 	/// </summary>
-	public sealed class GClass19 : GClass18
+	public sealed class MainWindowEngine : Worker
 	{
-		public GClass19(GForm1 form) : base(null)
+		public MainWindowEngine(MainWindow form) : base(null)
 		{
 			gform1_0 = form;
-			Dictionary_0 = new Dictionary<string, GClass15>();
-			Dictionary_1 = new Dictionary<string, GClass1>();
+			Dictionary_0 = new Dictionary<string, DeviceModel>();
+			Dictionary_1 = new Dictionary<string, Cda>();
 		}
 
 		/// <summary>
 		/// The models of the device tree, by name.
 		/// </summary>
-		public Dictionary<string, GClass15> Dictionary_0 { get; private set; }
+		public Dictionary<string, DeviceModel> Dictionary_0 { get; private set; }
 
 		/// <summary>
 		/// The CDAs of the model loaded last, by id.
 		/// </summary>
-		public Dictionary<string, GClass1> Dictionary_1 { get; private set; }
+		public Dictionary<string, Cda> Dictionary_1 { get; private set; }
 
 		/// <summary>
 		/// Loads the device tree.
 		/// </summary>
 		public void method_10()
 		{
-			Run("正在加载设备列表...", delegate(GClass18 worker)
+			Run("正在加载设备列表...", delegate(Worker worker)
 			{
 				XmlElement root = LoadXml(ListsUrl + "devices.xml");
 				Dictionary_0.Clear();
 				foreach (XmlNode model in root.SelectNodes("category/device/model"))
 				{
 					string name = model.Attributes["name"].Value;
-					Dictionary_0[name] = new GClass15(name, model.ParentNode.Attributes["name"].Value);
+					Dictionary_0[name] = new DeviceModel(name, model.ParentNode.Attributes["name"].Value);
 				}
 				gform1_0.method_3(root);
 				gform1_0.method_2(root.GetAttribute("updated"));
@@ -57,14 +57,14 @@ namespace FirmwareDownloader
 		/// </summary>
 		public void method_15(string model)
 		{
-			Run("正在加载CDA列表...", delegate(GClass18 worker)
+			Run("正在加载CDA列表...", delegate(Worker worker)
 			{
 				XmlElement root = LoadXml(ListsUrl + Uri.EscapeDataString(model) + ".xml");
 				Dictionary_1.Clear();
 				foreach (XmlNode cda in root.SelectNodes("cdf"))
 				{
 					string id = cda.Attributes["id"].Value;
-					Dictionary_1[id] = new GClass1(Dictionary_0[model], id, cda.Attributes["market"].Value, cda.Attributes["operator"].Value);
+					Dictionary_1[id] = new Cda(Dictionary_0[model], id, cda.Attributes["market"].Value, cda.Attributes["operator"].Value);
 				}
 				gform1_0.method_4(root);
 			});
@@ -75,9 +75,9 @@ namespace FirmwareDownloader
 		/// </summary>
 		public void method_17(string model, string cda, int index)
 		{
-			Run("正在检查固件...", delegate(GClass18 worker)
+			Run("正在检查固件...", delegate(Worker worker)
 			{
-				List<GClass9> releases = FindReleases(model, cda);
+				List<Release> releases = FindReleases(model, cda);
 				gform1_0.method_5(releases);
 				if (releases.Count > 0)
 				{
@@ -92,7 +92,7 @@ namespace FirmwareDownloader
 		/// </summary>
 		public void method_19(string model, Dictionary<int, string> rows)
 		{
-			Run("正在检查固件...", delegate(GClass18 worker)
+			Run("正在检查固件...", delegate(Worker worker)
 			{
 				int done = 0;
 				foreach (KeyValuePair<int, string> row in rows)
@@ -102,7 +102,7 @@ namespace FirmwareDownloader
 						break;
 					}
 					gform1_0.method_1(true, "正在检查固件 " + ++done + " / " + rows.Count + "...");
-					List<GClass9> releases = FindReleases(model, row.Value);
+					List<Release> releases = FindReleases(model, row.Value);
 					if (releases.Count > 0)
 					{
 						gform1_0.method_6(row.Key, releases[0].string_2);
@@ -114,9 +114,9 @@ namespace FirmwareDownloader
 		/// <summary>
 		/// Runs the work with the window showing it busy, and reports its failure.
 		/// </summary>
-		private void Run(string status, GDelegate6 work)
+		private void Run(string status, WorkMethod work)
 		{
-			GDelegate6_0 = delegate(GClass18 worker)
+			GDelegate6_0 = delegate(Worker worker)
 			{
 				gform1_0.method_1(true, status);
 				try
@@ -143,11 +143,11 @@ namespace FirmwareDownloader
 		/// Asks the firmware service for the releases of a CDA, newest first. Each script of the
 		/// answer is a release, whose files are in the content held under the script's id.
 		/// </summary>
-		private List<GClass9> FindReleases(string model, string cda)
+		private List<Release> FindReleases(string model, string cda)
 		{
 			byte[] answer = client.DownloadData(ServiceUrl + "search?model=" + Uri.EscapeDataString(model) + "&cda=" + Uri.EscapeDataString(cda));
-			ServiceSearchResult result = (ServiceSearchResult)new GClass22(new MemoryStream(answer)).ReadObject();
-			List<GClass9> releases = new List<GClass9>();
+			ServiceSearchResult result = (ServiceSearchResult)new JavaObjectInputStream(new MemoryStream(answer)).ReadObject();
+			List<Release> releases = new List<Release>();
 			foreach (ServiceSearchResultEntry entry in result.aServiceSearchResultEntryList)
 			{
 				foreach (ScriptSearchInfo script in entry.aScriptSearchInfoList.aScripts)
@@ -156,14 +156,14 @@ namespace FirmwareDownloader
 					{
 						if (content.Key.Equals(script.aDataScriptListInfo.aScriptId))
 						{
-							releases.Add(new GClass9(script, (ServiceCompositionInfo)content.Value));
+							releases.Add(new Release(script, (ServiceCompositionInfo)content.Value));
 						}
 					}
 				}
 			}
-			releases.Sort(delegate(GClass9 x, GClass9 y)
+			releases.Sort(delegate(Release x, Release y)
 			{
-				return GClass9.GClass10.smethod_0(y.string_2, x.string_2);
+				return Release.VersionOrder.smethod_0(y.string_2, x.string_2);
 			});
 			return releases;
 		}
@@ -172,7 +172,7 @@ namespace FirmwareDownloader
 
 		private static readonly string ServiceUrl = ConfigurationManager.AppSettings["ServiceUrl"];
 
-		private readonly GForm1 gform1_0;
+		private readonly MainWindow gform1_0;
 
 		private readonly FirmwareWebClient client = new FirmwareWebClient();
 	}

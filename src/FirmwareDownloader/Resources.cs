@@ -7,7 +7,7 @@ namespace FirmwareDownloader
 	/// The images, icon and sound of the windows. The art is not in the project: each is a blank
 	/// placeholder of the size its image list or control takes, and the sound is a short silence.
 	/// </summary>
-	internal static class Class9
+	internal static class Resources
 	{
 		internal static Bitmap ic_smartphone { get { return new Bitmap(24, 24); } }
 		internal static Bitmap ic_tablet { get { return new Bitmap(24, 24); } }

@@ -17,23 +17,23 @@ using FirmwareDownloader.Download;
 
 namespace FirmwareDownloader
 {
-	public sealed class GForm0 : Form
+	public sealed class DownloadWindow : Form
 	{
-		public GForm0(GClass1 device, GClass9 firmware)
+		public DownloadWindow(Cda device, Release firmware)
 		{
 			this.device = device;
 			this.firmware = firmware;
 			fileCount = firmware.gclass11_0.Length;
-			foreach (GClass11 file in firmware.gclass11_0)
+			foreach (FirmwareFile file in firmware.gclass11_0)
 			{
 				totalSize += (long)file.ulong_1;
 			}
-			requestState = new GClass21();
+			requestState = new RequestState();
 			speedStopwatch = new Stopwatch();
 			remainingTime = default(TimeSpan);
 			fileStreams = new FileStream[fileCount];
-			doneSound = new SoundPlayer(Class9.done);
-			unpackWorker = new GClass18(null);
+			doneSound = new SoundPlayer(Resources.done);
+			unpackWorker = new Worker(null);
 			unpackWorker.Event_2 += OnUnpackCompleted;
 			InitializeComponent();
 			infoTextBox.Text = string.Concat(new string[]
@@ -59,11 +59,11 @@ namespace FirmwareDownloader
 				firmware.string_3,
 				Environment.NewLine,
 				"大小: ",
-				GForm0.FormatSize(totalSize)
+				DownloadWindow.FormatSize(totalSize)
 			});
 		}
 
-		private void GForm0_FormClosing(object sender, FormClosingEventArgs e)
+		private void DownloadWindow_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			if (unpackWorker.Boolean_0)
 			{
@@ -147,7 +147,7 @@ namespace FirmwareDownloader
 				{
 					autoUnpackCheckBox.Enabled = false;
 					closeButton.Enabled = false;
-					unpackWorker.GDelegate6_0 = new GDelegate6(UnpackDownloaded);
+					unpackWorker.GDelegate6_0 = new WorkMethod(UnpackDownloaded);
 					unpackWorker.method_0();
 					return;
 				}
@@ -168,17 +168,17 @@ namespace FirmwareDownloader
 		private void RequestNextPart()
 		{
 			UpdateProgress();
-			GClass11 file = firmware.gclass11_0[fileIndex];
+			FirmwareFile file = firmware.gclass11_0[fileIndex];
 			string id = file.ulong_0.ToString();
 			string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.ulong_0;
 			if (file.gclass14_0.Length == 1)
 			{
-				path = serviceUrl + path + "_" + GClass16.smethod_0(path) + ".bin";
+				path = serviceUrl + path + "_" + ServiceToken.smethod_0(path) + ".bin";
 			}
 			else
 			{
 				path = path + "_" + file.ulong_2 + "_" + partNumber.ToString();
-				path = serviceUrl + path + "_" + GClass16.smethod_0(path) + ".bin";
+				path = serviceUrl + path + "_" + ServiceToken.smethod_0(path) + ".bin";
 			}
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(path));
 			request.ContentType = "application/octet-stream";
@@ -191,7 +191,7 @@ namespace FirmwareDownloader
 
 		private void OnResponse(IAsyncResult result)
 		{
-			GClass21 state = (GClass21)result.AsyncState;
+			RequestState state = (RequestState)result.AsyncState;
 			try
 			{
 				HttpWebResponse response = (HttpWebResponse)state.HttpWebRequest_0.EndGetResponse(result);
@@ -215,7 +215,7 @@ namespace FirmwareDownloader
 
 		private void OnRead(IAsyncResult result)
 		{
-			GClass21 state = (GClass21)result.AsyncState;
+			RequestState state = (RequestState)result.AsyncState;
 			try
 			{
 				bool refresh = false;
@@ -317,7 +317,7 @@ namespace FirmwareDownloader
 			{
 			case WebExceptionStatus.ProtocolError:
 			{
-				GClass11 file = firmware.gclass11_0[fileIndex];
+				FirmwareFile file = firmware.gclass11_0[fileIndex];
 				string message = string.Concat(new object[]
 				{
 					"WARNING: The file '",
@@ -373,7 +373,7 @@ namespace FirmwareDownloader
 			AbortDownload();
 		}
 
-		private void OnUnpackCompleted(object sender, GEventArgs2 e)
+		private void OnUnpackCompleted(object sender, WorkCompletedEventArgs e)
 		{
 			unpackWorker.GDelegate6_0 = null;
 			fileIndex = 0;
@@ -459,7 +459,7 @@ namespace FirmwareDownloader
 		{
 			if (base.InvokeRequired)
 			{
-				object result = base.Invoke(new GForm0.ShowMessageCallback(method_15), new object[]
+				object result = base.Invoke(new DownloadWindow.ShowMessageCallback(method_15), new object[]
 				{
 					text,
 					caption,
@@ -474,7 +474,7 @@ namespace FirmwareDownloader
 		{
 			if (base.InvokeRequired)
 			{
-				base.BeginInvoke(new GForm0.SetStatusCallback(method_16), new object[]
+				base.BeginInvoke(new DownloadWindow.SetStatusCallback(method_16), new object[]
 				{
 					text
 				});
@@ -487,7 +487,7 @@ namespace FirmwareDownloader
 		{
 			if (base.InvokeRequired)
 			{
-				base.BeginInvoke(new GForm0.GDelegate0(ContinueDownload), new object[]
+				base.BeginInvoke(new DownloadWindow.ContinueDownloadCallback(ContinueDownload), new object[]
 				{
 					allDone
 				});
@@ -505,7 +505,7 @@ namespace FirmwareDownloader
 		{
 			if (base.InvokeRequired)
 			{
-				base.BeginInvoke(new GForm0.GDelegate1(AbortDownload));
+				base.BeginInvoke(new DownloadWindow.AbortDownloadCallback(AbortDownload));
 				return;
 			}
 			if (!unpackWorker.Boolean_0)
@@ -518,7 +518,7 @@ namespace FirmwareDownloader
 		{
 			if (base.InvokeRequired)
 			{
-				base.BeginInvoke(new GForm0.GDelegate2(UpdateProgress));
+				base.BeginInvoke(new DownloadWindow.UpdateProgressCallback(UpdateProgress));
 				return;
 			}
 			if (unpackWorker.Boolean_0)
@@ -546,7 +546,7 @@ namespace FirmwareDownloader
 					"...   ",
 					percent.ToString(),
 					"%   (",
-					GForm0.FormatSize(bytesPerSecond),
+					DownloadWindow.FormatSize(bytesPerSecond),
 					"/秒 - ",
 					string.Format("{0:D2}:{1:D2}:{2:D2}", this.remainingTime.Hours, this.remainingTime.Minutes, this.remainingTime.Seconds),
 					" 剩余)"
@@ -567,14 +567,14 @@ namespace FirmwareDownloader
 			string[][] urls = new string[fileCount][];
 			for (int i = 0; i < fileCount; i++)
 			{
-				GClass11 file = firmware.gclass11_0[i];
+				FirmwareFile file = firmware.gclass11_0[i];
 				string id = file.ulong_0.ToString();
 				string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.ulong_0;
 				int parts = file.gclass14_0.Length;
 				string[] fileUrls = new string[parts];
 				if (parts == 1)
 				{
-					fileUrls[0] = serviceUrl + path + "_" + GClass16.smethod_0(path) + ".bin";
+					fileUrls[0] = serviceUrl + path + "_" + ServiceToken.smethod_0(path) + ".bin";
 				}
 				else
 				{
@@ -582,7 +582,7 @@ namespace FirmwareDownloader
 					for (int j = 0; j < parts; j++)
 					{
 						string partPath = prefix + (j + 1);
-						fileUrls[j] = serviceUrl + partPath + "_" + GClass16.smethod_0(partPath) + ".bin";
+						fileUrls[j] = serviceUrl + partPath + "_" + ServiceToken.smethod_0(partPath) + ".bin";
 					}
 				}
 				urls[i] = fileUrls;
@@ -634,14 +634,14 @@ namespace FirmwareDownloader
 			downloadButton.Enabled = false;
 			closeButton.Enabled = false;
 			closeButton.Text = "取消";
-			unpackWorker.GDelegate6_0 = delegate(GClass18 worker)
+			unpackWorker.GDelegate6_0 = delegate(Worker worker)
 			{
 				PrepareManualUnpack(worker, partNames);
 			};
 			unpackWorker.method_0();
 		}
 
-		private void PrepareManualUnpack(GClass18 worker, string[][] partNames)
+		private void PrepareManualUnpack(Worker worker, string[][] partNames)
 		{
 			try
 			{
@@ -713,7 +713,7 @@ namespace FirmwareDownloader
 				else
 				{
 					method_16("正在验证校验...");
-					GClass2 checksum = new GClass2();
+					FileChecksum checksum = new FileChecksum();
 					for (int i = 0; i < fileCount; i++)
 					{
 						if (joinedFiles[i] == null)
@@ -726,7 +726,7 @@ namespace FirmwareDownloader
 								string path = names[j] ?? targets[j];
 								using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 								{
-									GClass11.GClass14 part = firmware.gclass11_0[i].gclass14_0[j];
+									FirmwareFile.Part part = firmware.gclass11_0[i].gclass14_0[j];
 									if ((long)part.ulong_0 != stream.Length || part.uint_0 != checksum.method_0(stream))
 									{
 										problems.Add(Path.GetFileName(path));
@@ -739,7 +739,7 @@ namespace FirmwareDownloader
 							string path = joinedFiles[i];
 							using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 							{
-								GClass11 file = firmware.gclass11_0[i];
+								FirmwareFile file = firmware.gclass11_0[i];
 								if ((long)file.ulong_1 != stream.Length || file.uint_0 != checksum.method_0(stream))
 								{
 									problems.Add(Path.GetFileName(path));
@@ -841,7 +841,7 @@ namespace FirmwareDownloader
 			}
 		}
 
-		private void UnpackFiles(GClass18 worker)
+		private void UnpackFiles(Worker worker)
 		{
 			try
 			{
@@ -858,7 +858,7 @@ namespace FirmwareDownloader
 					string encryptedPath = encrypted.Name;
 					string directory = Path.GetDirectoryName(encryptedPath);
 					string tempPath = encryptedPath + ".tmp";
-					using (GStream0 decryptor = new GStream0(encrypted))
+					using (DecryptStream decryptor = new DecryptStream(encrypted))
 					{
 						using (FileStream output = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
 						{
@@ -1113,17 +1113,17 @@ namespace FirmwareDownloader
 			base.Controls.Add(this.progressBar);
 			base.Controls.Add(this.infoGroupBox);
 			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
-			base.Icon = Class9.icon;
+			base.Icon = Resources.icon;
 			base.MaximizeBox = false;
 			base.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "XperiFirm下载器";
-			base.FormClosing += this.GForm0_FormClosing;
+			base.FormClosing += this.DownloadWindow_FormClosing;
 			this.infoGroupBox.ResumeLayout(false);
 			base.ResumeLayout(false);
 			base.PerformLayout();
 		}
 
-		private void UnpackDownloaded(GClass18 worker)
+		private void UnpackDownloaded(Worker worker)
 		{
 			this.UnpackFiles(worker);
 		}
@@ -1136,15 +1136,15 @@ namespace FirmwareDownloader
 
 		private static readonly string serviceUrl = ConfigurationManager.AppSettings["ServiceUrl"];
 
-		private GClass1 device;
+		private Cda device;
 
-		private GClass9 firmware;
+		private Release firmware;
 
 		private int fileCount;
 
 		private long totalSize;
 
-		private GClass21 requestState;
+		private RequestState requestState;
 
 		private Stopwatch speedStopwatch;
 
@@ -1170,7 +1170,7 @@ namespace FirmwareDownloader
 
 		private SoundPlayer doneSound;
 
-		private GClass18 unpackWorker;
+		private Worker unpackWorker;
 
 		private IContainer components;
 
@@ -1198,10 +1198,10 @@ namespace FirmwareDownloader
 
 		private delegate void SetStatusCallback(string text);
 
-		public delegate void GDelegate0(bool allDone);
+		public delegate void ContinueDownloadCallback(bool allDone);
 
-		public delegate void GDelegate1();
+		public delegate void AbortDownloadCallback();
 
-		public delegate void GDelegate2();
+		public delegate void UpdateProgressCallback();
 	}
 }

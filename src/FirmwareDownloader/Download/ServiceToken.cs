@@ -7,7 +7,7 @@ namespace FirmwareDownloader.Download
 	/// <summary>
 	/// Makes the token the firmware service expects after a file's path.
 	/// </summary>
-	public static class GClass16
+	public static class ServiceToken
 	{
 		/// <summary>
 		/// The lower-case hex MD5 of the path's UTF-8 bytes.

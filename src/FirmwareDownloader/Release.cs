@@ -9,13 +9,13 @@ namespace FirmwareDownloader
 	/// <summary>
 	/// A release of a CDA, made from one script of the service's search result.
 	/// </summary>
-	public sealed class GClass9
+	public sealed class Release
 	{
 		/// <summary>
 		/// Takes release, revision and network from the script's revision identifiers, and each
 		/// file from the content's distributed file info of the same content id.
 		/// </summary>
-		public GClass9(ScriptSearchInfo script, ServiceCompositionInfo content)
+		public Release(ScriptSearchInfo script, ServiceCompositionInfo content)
 		{
 			foreach (DataIdentifier identifier in script.aRevisionIdentifiers)
 			{
@@ -32,14 +32,14 @@ namespace FirmwareDownloader
 					break;
 				}
 			}
-			List<GClass11> files = new List<GClass11>();
+			List<FirmwareFile> files = new List<FirmwareFile>();
 			foreach (DataFile file in script.aDataFiles)
 			{
 				foreach (DistributedFileInfo info in content.aDistributedFileInfos)
 				{
 					if (info.aFileContentInfoId == file.aFileContentInfoId)
 					{
-						files.Add(new GClass11(file, info));
+						files.Add(new FirmwareFile(file, info));
 					}
 				}
 			}
@@ -57,9 +57,9 @@ namespace FirmwareDownloader
 
 		public string string_4;
 
-		public GClass11[] gclass11_0;
+		public FirmwareFile[] gclass11_0;
 
-		public static class GClass10
+		public static class VersionOrder
 		{
 			/// <summary>
 			/// Orders release strings part by part ('.' between parts): numeric parts as numbers,

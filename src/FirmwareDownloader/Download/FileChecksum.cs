@@ -6,7 +6,7 @@ namespace FirmwareDownloader.Download
 	/// <summary>
 	/// Computes the CRC-32 that the firmware service states for a file and each of its parts.
 	/// </summary>
-	public sealed class GClass2
+	public sealed class FileChecksum
 	{
 		/// <summary>
 		/// The CRC-32 of the stream's bytes from its position to its end.

@@ -3,9 +3,9 @@ namespace FirmwareDownloader
 	/// <summary>
 	/// A CDA of a model: one variant of its firmware, for a market and an operator.
 	/// </summary>
-	public sealed class GClass1
+	public sealed class Cda
 	{
-		public GClass1(GClass15 model, string id, string market, string operatorName)
+		public Cda(DeviceModel model, string id, string market, string operatorName)
 		{
 			gclass15_0 = model;
 			string_0 = id;
@@ -29,7 +29,7 @@ namespace FirmwareDownloader
 			return gclass15_0.string_1 + " (" + gclass15_0.string_0 + ")";
 		}
 
-		public GClass15 gclass15_0;
+		public DeviceModel gclass15_0;
 
 		public string string_0;
 

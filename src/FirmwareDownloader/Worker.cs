@@ -4,16 +4,16 @@ using System.Threading;
 
 namespace FirmwareDownloader
 {
-	public delegate void GDelegate5(object sender, GEventArgs2 e);
+	public delegate void WorkCompletedEventHandler(object sender, WorkCompletedEventArgs e);
 
-	public delegate void GDelegate6(GClass18 worker);
+	public delegate void WorkMethod(Worker worker);
 
 	/// <summary>
-	/// Says how a piece of work of a GClass18 ended.
+	/// Says how a piece of work of a Worker ended.
 	/// </summary>
-	public sealed class GEventArgs2 : EventArgs
+	public sealed class WorkCompletedEventArgs : EventArgs
 	{
-		public GEventArgs2(bool canceled)
+		public WorkCompletedEventArgs(bool canceled)
 		{
 			Canceled = canceled;
 		}
@@ -25,16 +25,16 @@ namespace FirmwareDownloader
 	/// Runs GDelegate6_0 on a background thread and raises Event_2 when it ends, on the thread
 	/// that started it (the UI thread), as BackgroundWorker does.
 	/// </summary>
-	public class GClass18
+	public class Worker
 	{
-		public GClass18(GDelegate6 work)
+		public Worker(WorkMethod work)
 		{
 			GDelegate6_0 = work;
 		}
 
-		public event GDelegate5 Event_2;
+		public event WorkCompletedEventHandler Event_2;
 
-		public GDelegate6 GDelegate6_0 { get; set; }
+		public WorkMethod GDelegate6_0 { get; set; }
 
 		public bool Boolean_0
 		{
@@ -68,7 +68,7 @@ namespace FirmwareDownloader
 					running = false;
 					if (Event_2 != null)
 					{
-						Event_2(this, new GEventArgs2(canceled));
+						Event_2(this, new WorkCompletedEventArgs(canceled));
 					}
 				}, null);
 			});

@@ -6,19 +6,19 @@ namespace FirmwareDownloader
 	/// <summary>
 	/// A file of a release. Lengths and CRC-32s are those of the encrypted bytes.
 	/// </summary>
-	public sealed class GClass11
+	public sealed class FirmwareFile
 	{
-		public GClass11(DataFile file, DistributedFileInfo info)
+		public FirmwareFile(DataFile file, DistributedFileInfo info)
 		{
 			ulong_0 = (ulong)info.aFileContentInfoId;
 			ulong_1 = (ulong)info.aLength;
 			ulong_2 = (ulong)info.aChunkSize;
 			uint_0 = (uint)info.aChecksum;
 			string_0 = file.aFileName;
-			gclass14_0 = new GClass14[info.aFileParts.Count];
+			gclass14_0 = new Part[info.aFileParts.Count];
 			for (int i = 0; i < gclass14_0.Length; i++)
 			{
-				gclass14_0[i] = new GClass14(info.aFileParts[i]);
+				gclass14_0[i] = new Part(info.aFileParts[i]);
 			}
 		}
 
@@ -38,14 +38,14 @@ namespace FirmwareDownloader
 
 		public string string_0;
 
-		public GClass14[] gclass14_0;
+		public Part[] gclass14_0;
 
 		/// <summary>
 		/// A part of a file, downloaded on its own.
 		/// </summary>
-		public sealed class GClass14
+		public sealed class Part
 		{
-			public GClass14(DistributedFilePartInfo part)
+			public Part(DistributedFilePartInfo part)
 			{
 				ulong_0 = (ulong)part.aLength;
 				uint_0 = (uint)part.aChecksum;
