@@ -7,18 +7,18 @@ namespace FirmwareDownloader
 	{
 		public Cda(DeviceModel model, string id, string market, string operatorName)
 		{
-			gclass15_0 = model;
-			string_0 = id;
-			string_1 = market;
-			string_2 = operatorName;
+			Model = model;
+			Id = id;
+			Market = market;
+			Operator = operatorName;
 		}
 
 		/// <summary>
 		/// The model name that starts the name of the download folder.
 		/// </summary>
-		public string method_1()
+		public string GetModelName()
 		{
-			return gclass15_0.string_0;
+			return Model.Name;
 		}
 
 		/// <summary>
@@ -26,15 +26,15 @@ namespace FirmwareDownloader
 		/// </summary>
 		public override string ToString()
 		{
-			return gclass15_0.string_1 + " (" + gclass15_0.string_0 + ")";
+			return Model.Device + " (" + Model.Name + ")";
 		}
 
-		public DeviceModel gclass15_0;
+		public DeviceModel Model;
 
-		public string string_0;
+		public string Id;
 
-		public string string_1;
+		public string Market;
 
-		public string string_2;
+		public string Operator;
 	}
 }

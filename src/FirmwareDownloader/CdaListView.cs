@@ -18,7 +18,7 @@ namespace FirmwareDownloader
 		/// <summary>
 		/// Marks the sorted column and its direction with an arrow after its header text.
 		/// </summary>
-		public void method_0(int column, SortOrder order)
+		public void ShowSortOrder(int column, SortOrder order)
 		{
 			foreach (ColumnHeader header in this.Columns)
 			{

@@ -7,18 +7,18 @@ namespace FirmwareDownloader
 	{
 		public DeviceModel(string model, string device)
 		{
-			string_0 = model;
-			string_1 = device;
+			Name = model;
+			Device = device;
 		}
 
 		/// <summary>
 		/// The model's name, as the lists and the firmware service know it.
 		/// </summary>
-		public string string_0;
+		public string Name;
 
 		/// <summary>
 		/// The name of the device the model belongs to.
 		/// </summary>
-		public string string_1;
+		public string Device;
 	}
 }

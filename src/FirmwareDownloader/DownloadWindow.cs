@@ -23,10 +23,10 @@ namespace FirmwareDownloader
 		{
 			this.device = device;
 			this.firmware = firmware;
-			fileCount = firmware.gclass11_0.Length;
-			foreach (FirmwareFile file in firmware.gclass11_0)
+			fileCount = firmware.Files.Length;
+			foreach (FirmwareFile file in firmware.Files)
 			{
-				totalSize += (long)file.ulong_1;
+				totalSize += (long)file.Length;
 			}
 			requestState = new RequestState();
 			speedStopwatch = new Stopwatch();
@@ -34,7 +34,7 @@ namespace FirmwareDownloader
 			fileStreams = new FileStream[fileCount];
 			doneSound = new SoundPlayer(Resources.done);
 			unpackWorker = new Worker(null);
-			unpackWorker.Event_2 += OnUnpackCompleted;
+			unpackWorker.Completed += OnUnpackCompleted;
 			InitializeComponent();
 			infoTextBox.Text = string.Concat(new string[]
 			{
@@ -42,21 +42,21 @@ namespace FirmwareDownloader
 				device.ToString(),
 				Environment.NewLine,
 				"CDA: ",
-				device.string_0,
+				device.Id,
 				Environment.NewLine,
 				"国家: ",
-				device.string_1,
+				device.Market,
 				Environment.NewLine,
 				"运营商: ",
-				device.string_2,
+				device.Operator,
 				Environment.NewLine,
 				"网络: ",
-				firmware.string_4,
+				firmware.Network,
 				Environment.NewLine,
 				"发布: ",
-				firmware.string_2,
+				firmware.Version,
 				" / ",
-				firmware.string_3,
+				firmware.Revision,
 				Environment.NewLine,
 				"大小: ",
 				DownloadWindow.FormatSize(totalSize)
@@ -65,12 +65,12 @@ namespace FirmwareDownloader
 
 		private void DownloadWindow_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			if (unpackWorker.Boolean_0)
+			if (unpackWorker.IsBusy)
 			{
 				e.Cancel = true;
 				return;
 			}
-			requestState.method_0();
+			requestState.Abort();
 			CloseFileStreams();
 		}
 
@@ -129,7 +129,7 @@ namespace FirmwareDownloader
 			fileIndex = 0;
 			partNumber = 1;
 			percent = 0;
-			requestState.method_1();
+			requestState.Clear();
 			progressBar.Value = 0;
 			statusLabel.Text = success ? "已成功下载!" : "已取消下载!";
 			if (success)
@@ -147,8 +147,8 @@ namespace FirmwareDownloader
 				{
 					autoUnpackCheckBox.Enabled = false;
 					closeButton.Enabled = false;
-					unpackWorker.GDelegate6_0 = new WorkMethod(UnpackDownloaded);
-					unpackWorker.method_0();
+					unpackWorker.Work = new WorkMethod(UnpackDownloaded);
+					unpackWorker.Start();
 					return;
 				}
 			}
@@ -168,24 +168,24 @@ namespace FirmwareDownloader
 		private void RequestNextPart()
 		{
 			UpdateProgress();
-			FirmwareFile file = firmware.gclass11_0[fileIndex];
-			string id = file.ulong_0.ToString();
-			string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.ulong_0;
-			if (file.gclass14_0.Length == 1)
+			FirmwareFile file = firmware.Files[fileIndex];
+			string id = file.Id.ToString();
+			string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.Id;
+			if (file.Parts.Length == 1)
 			{
-				path = serviceUrl + path + "_" + ServiceToken.smethod_0(path) + ".bin";
+				path = serviceUrl + path + "_" + ServiceToken.Compute(path) + ".bin";
 			}
 			else
 			{
-				path = path + "_" + file.ulong_2 + "_" + partNumber.ToString();
-				path = serviceUrl + path + "_" + ServiceToken.smethod_0(path) + ".bin";
+				path = path + "_" + file.ChunkSize + "_" + partNumber.ToString();
+				path = serviceUrl + path + "_" + ServiceToken.Compute(path) + ".bin";
 			}
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(path));
 			request.ContentType = "application/octet-stream";
 			request.KeepAlive = false;
 			request.Proxy = null;
 			request.Timeout = 5000;
-			requestState.HttpWebRequest_0 = request;
+			requestState.Request = request;
 			request.BeginGetResponse(new AsyncCallback(OnResponse), requestState);
 		}
 
@@ -194,14 +194,14 @@ namespace FirmwareDownloader
 			RequestState state = (RequestState)result.AsyncState;
 			try
 			{
-				HttpWebResponse response = (HttpWebResponse)state.HttpWebRequest_0.EndGetResponse(result);
-				state.HttpWebResponse_0 = response;
+				HttpWebResponse response = (HttpWebResponse)state.Request.EndGetResponse(result);
+				state.Response = response;
 				if (downloadStream == null)
 				{
-					string fileName = string_0 + firmware.gclass11_0[fileIndex].ulong_0 + "." + string_1;
+					string fileName = FilePrefix + firmware.Files[fileIndex].Id + "." + PartialExtension;
 					downloadStream = new FileStream(Path.Combine(targetFolder, fileName), FileMode.Append, FileAccess.Write);
 				}
-				response.GetResponseStream().BeginRead(state.Byte_0, 0, 1024, new AsyncCallback(OnRead), state);
+				response.GetResponseStream().BeginRead(state.Buffer, 0, 1024, new AsyncCallback(OnRead), state);
 			}
 			catch (WebException ex)
 			{
@@ -223,11 +223,11 @@ namespace FirmwareDownloader
 				{
 					speedStopwatch.Start();
 				}
-				Stream stream = state.HttpWebResponse_0.GetResponseStream();
+				Stream stream = state.Response.GetResponseStream();
 				int read = stream.EndRead(result);
 				if (read > 0)
 				{
-					downloadStream.Write(state.Byte_0, 0, read);
+					downloadStream.Write(state.Buffer, 0, read);
 					bytesSinceMeasure += read;
 					if (speedStopwatch.ElapsedMilliseconds >= 1000L)
 					{
@@ -252,18 +252,18 @@ namespace FirmwareDownloader
 					{
 						UpdateProgress();
 					}
-					stream.BeginRead(state.Byte_0, 0, 1024, new AsyncCallback(OnRead), state);
+					stream.BeginRead(state.Buffer, 0, 1024, new AsyncCallback(OnRead), state);
 				}
 				else
 				{
 					speedStopwatch.Stop();
-					state.HttpWebResponse_0.Close();
-					if (partNumber == firmware.gclass11_0[fileIndex].gclass14_0.Length)
+					state.Response.Close();
+					if (partNumber == firmware.Files[fileIndex].Parts.Length)
 					{
 						if (downloadStream != null)
 						{
 							string partialPath = downloadStream.Name;
-							string finalPath = partialPath.Substring(0, partialPath.Length - string_1.Length - 1);
+							string finalPath = partialPath.Substring(0, partialPath.Length - PartialExtension.Length - 1);
 							downloadStream.Close();
 							downloadStream = null;
 							File.Move(partialPath, finalPath);
@@ -298,7 +298,7 @@ namespace FirmwareDownloader
 		{
 			speedStopwatch.Stop();
 			exception.Response?.Close();
-			requestState.HttpWebResponse_0?.Close();
+			requestState.Response?.Close();
 			if (downloadStream != null)
 			{
 				downloadStream.Close();
@@ -317,21 +317,21 @@ namespace FirmwareDownloader
 			{
 			case WebExceptionStatus.ProtocolError:
 			{
-				FirmwareFile file = firmware.gclass11_0[fileIndex];
+				FirmwareFile file = firmware.Files[fileIndex];
 				string message = string.Concat(new object[]
 				{
 					"WARNING: The file '",
-					string_0,
-					file.ulong_0,
+					FilePrefix,
+					file.Id,
 					"' (",
-					file.string_0,
+					file.Name,
 					") is missing from Sony Mobile's server and will be skipped.",
 					Environment.NewLine,
 					"Proceed with caution!"
 				});
-				method_15(message, "Missing File!", MessageBoxButtons.OK);
+				ShowMessage(message, "Missing File!", MessageBoxButtons.OK);
 				bytesPerSecond = 0L;
-				downloadedBytes += (long)(file.ulong_1 - file.ulong_2 * (ulong)(partNumber - 1));
+				downloadedBytes += (long)(file.Length - file.ChunkSize * (ulong)(partNumber - 1));
 				percent = (int)((double)downloadedBytes / (double)totalSize * 100.0);
 				UpdateProgress();
 				if (fileIndex == fileCount - 1)
@@ -345,14 +345,14 @@ namespace FirmwareDownloader
 				return;
 			}
 			case WebExceptionStatus.Timeout:
-				method_15("错误: 请求超时!", null, MessageBoxButtons.OK);
+				ShowMessage("错误: 请求超时!", null, MessageBoxButtons.OK);
 				AbortDownload();
 				return;
 			case WebExceptionStatus.RequestCanceled:
 				AbortDownload();
 				return;
 			default:
-				method_15("错误: 网络连接错误!", null, MessageBoxButtons.OK);
+				ShowMessage("错误: 网络连接错误!", null, MessageBoxButtons.OK);
 				AbortDownload();
 				return;
 			}
@@ -361,7 +361,7 @@ namespace FirmwareDownloader
 		private void HandleIoError(IOException exception)
 		{
 			speedStopwatch.Stop();
-			requestState.HttpWebResponse_0?.Close();
+			requestState.Response?.Close();
 			if (downloadStream != null)
 			{
 				downloadStream.Close();
@@ -369,13 +369,13 @@ namespace FirmwareDownloader
 			}
 			CloseFileStreams();
 			Directory.Delete(targetFolder, true);
-			method_15("错误: 网络连接错误!", null, MessageBoxButtons.OK);
+			ShowMessage("错误: 网络连接错误!", null, MessageBoxButtons.OK);
 			AbortDownload();
 		}
 
 		private void OnUnpackCompleted(object sender, WorkCompletedEventArgs e)
 		{
-			unpackWorker.GDelegate6_0 = null;
+			unpackWorker.Work = null;
 			fileIndex = 0;
 			progressBar.Value = 0;
 			autoUnpackCheckBox.Enabled = true;
@@ -455,11 +455,11 @@ namespace FirmwareDownloader
 			}
 		}
 
-		public DialogResult method_15(string text, string caption = null, MessageBoxButtons buttons = MessageBoxButtons.OK)
+		public DialogResult ShowMessage(string text, string caption = null, MessageBoxButtons buttons = MessageBoxButtons.OK)
 		{
 			if (base.InvokeRequired)
 			{
-				object result = base.Invoke(new DownloadWindow.ShowMessageCallback(method_15), new object[]
+				object result = base.Invoke(new DownloadWindow.ShowMessageCallback(ShowMessage), new object[]
 				{
 					text,
 					caption,
@@ -470,11 +470,11 @@ namespace FirmwareDownloader
 			return MessageBox.Show(text, caption, buttons);
 		}
 
-		public void method_16(string text)
+		public void SetStatus(string text)
 		{
 			if (base.InvokeRequired)
 			{
-				base.BeginInvoke(new DownloadWindow.SetStatusCallback(method_16), new object[]
+				base.BeginInvoke(new DownloadWindow.SetStatusCallback(SetStatus), new object[]
 				{
 					text
 				});
@@ -508,7 +508,7 @@ namespace FirmwareDownloader
 				base.BeginInvoke(new DownloadWindow.AbortDownloadCallback(AbortDownload));
 				return;
 			}
-			if (!unpackWorker.Boolean_0)
+			if (!unpackWorker.IsBusy)
 			{
 				FinishDownload(false);
 			}
@@ -521,7 +521,7 @@ namespace FirmwareDownloader
 				base.BeginInvoke(new DownloadWindow.UpdateProgressCallback(UpdateProgress));
 				return;
 			}
-			if (unpackWorker.Boolean_0)
+			if (unpackWorker.IsBusy)
 			{
 				statusLabel.Text = "正在解包文件 " + (fileIndex + 1) + " / " + fileCount + "...";
 				int value = (int)((float)fileIndex / (float)fileCount * 100f);
@@ -567,22 +567,22 @@ namespace FirmwareDownloader
 			string[][] urls = new string[fileCount][];
 			for (int i = 0; i < fileCount; i++)
 			{
-				FirmwareFile file = firmware.gclass11_0[i];
-				string id = file.ulong_0.ToString();
-				string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.ulong_0;
-				int parts = file.gclass14_0.Length;
+				FirmwareFile file = firmware.Files[i];
+				string id = file.Id.ToString();
+				string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.Id;
+				int parts = file.Parts.Length;
 				string[] fileUrls = new string[parts];
 				if (parts == 1)
 				{
-					fileUrls[0] = serviceUrl + path + "_" + ServiceToken.smethod_0(path) + ".bin";
+					fileUrls[0] = serviceUrl + path + "_" + ServiceToken.Compute(path) + ".bin";
 				}
 				else
 				{
-					string prefix = path + "_" + file.ulong_2 + "_";
+					string prefix = path + "_" + file.ChunkSize + "_";
 					for (int j = 0; j < parts; j++)
 					{
 						string partPath = prefix + (j + 1);
-						fileUrls[j] = serviceUrl + partPath + "_" + ServiceToken.smethod_0(partPath) + ".bin";
+						fileUrls[j] = serviceUrl + partPath + "_" + ServiceToken.Compute(partPath) + ".bin";
 					}
 				}
 				urls[i] = fileUrls;
@@ -634,11 +634,11 @@ namespace FirmwareDownloader
 			downloadButton.Enabled = false;
 			closeButton.Enabled = false;
 			closeButton.Text = "取消";
-			unpackWorker.GDelegate6_0 = delegate(Worker worker)
+			unpackWorker.Work = delegate(Worker worker)
 			{
 				PrepareManualUnpack(worker, partNames);
 			};
-			unpackWorker.method_0();
+			unpackWorker.Start();
 		}
 
 		private void PrepareManualUnpack(Worker worker, string[][] partNames)
@@ -647,13 +647,13 @@ namespace FirmwareDownloader
 			{
 				string[] joinedFiles = new string[fileCount];
 				string[][] localParts = new string[fileCount][];
-				method_16("正在初始化...");
+				SetStatus("正在初始化...");
 				List<string> problems = new List<string>();
 				for (int i = 0; i < fileCount; i++)
 				{
 					string[] names = partNames[i];
 					int parts = names.Length;
-					string baseName = string_0 + firmware.gclass11_0[i].ulong_0;
+					string baseName = FilePrefix + firmware.Files[i].Id;
 					string joinedPath = Path.Combine(targetFolder, baseName);
 					if (File.Exists(joinedPath))
 					{
@@ -698,7 +698,7 @@ namespace FirmwareDownloader
 				}
 				if (problems.Count > 0)
 				{
-					worker.method_1(false);
+					worker.Cancel(false);
 					StringBuilder stringBuilder = new StringBuilder();
 					stringBuilder.AppendLine("如下文件丢失:");
 					stringBuilder.AppendLine();
@@ -708,11 +708,11 @@ namespace FirmwareDownloader
 						stringBuilder.AppendLine(problems[i]);
 					}
 					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					method_15(stringBuilder.ToString(), "准备解包错误", buttons);
+					ShowMessage(stringBuilder.ToString(), "准备解包错误", buttons);
 				}
 				else
 				{
-					method_16("正在验证校验...");
+					SetStatus("正在验证校验...");
 					FileChecksum checksum = new FileChecksum();
 					for (int i = 0; i < fileCount; i++)
 					{
@@ -726,8 +726,8 @@ namespace FirmwareDownloader
 								string path = names[j] ?? targets[j];
 								using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 								{
-									FirmwareFile.Part part = firmware.gclass11_0[i].gclass14_0[j];
-									if ((long)part.ulong_0 != stream.Length || part.uint_0 != checksum.method_0(stream))
+									FirmwareFile.Part part = firmware.Files[i].Parts[j];
+									if ((long)part.Length != stream.Length || part.Crc32 != checksum.Compute(stream))
 									{
 										problems.Add(Path.GetFileName(path));
 									}
@@ -739,8 +739,8 @@ namespace FirmwareDownloader
 							string path = joinedFiles[i];
 							using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 							{
-								FirmwareFile file = firmware.gclass11_0[i];
-								if ((long)file.ulong_1 != stream.Length || file.uint_0 != checksum.method_0(stream))
+								FirmwareFile file = firmware.Files[i];
+								if ((long)file.Length != stream.Length || file.Crc32 != checksum.Compute(stream))
 								{
 									problems.Add(Path.GetFileName(path));
 								}
@@ -749,7 +749,7 @@ namespace FirmwareDownloader
 					}
 					if (problems.Count > 0)
 					{
-						worker.method_1(false);
+						worker.Cancel(false);
 						StringBuilder stringBuilder = new StringBuilder();
 						stringBuilder.AppendLine("如下文件无效或者已损坏:");
 						stringBuilder.AppendLine();
@@ -759,11 +759,11 @@ namespace FirmwareDownloader
 							stringBuilder.AppendLine(problems[i]);
 						}
 						MessageBoxButtons buttons = MessageBoxButtons.OK;
-						method_15(stringBuilder.ToString(), "Preparing to Unpack Error", buttons);
+						ShowMessage(stringBuilder.ToString(), "Preparing to Unpack Error", buttons);
 					}
 					else
 					{
-						method_16("正在准备解包文件...");
+						SetStatus("正在准备解包文件...");
 						for (int i = 0; i < fileCount; i++)
 						{
 							if (joinedFiles[i] == null)
@@ -836,8 +836,8 @@ namespace FirmwareDownloader
 			}
 			catch (Exception ex)
 			{
-				worker.method_1(false);
-				method_15("解包发生未知错误!" + Environment.NewLine + (ex.InnerException ?? ex).Message, "准备解包错误", MessageBoxButtons.OK);
+				worker.Cancel(false);
+				ShowMessage("解包发生未知错误!" + Environment.NewLine + (ex.InnerException ?? ex).Message, "准备解包错误", MessageBoxButtons.OK);
 			}
 		}
 
@@ -876,7 +876,7 @@ namespace FirmwareDownloader
 					File.Move(tempPath, gzipPath);
 					tempPath = DecompressGzip(gzipPath);
 					File.Delete(gzipPath);
-					string outputPath = Path.Combine(directory, firmware.gclass11_0[fileIndex].string_0);
+					string outputPath = Path.Combine(directory, firmware.Files[fileIndex].Name);
 					if (outputPath.EndsWith(".zip"))
 					{
 						if (File.Exists(outputPath))
@@ -942,8 +942,8 @@ namespace FirmwareDownloader
 			}
 			catch (Exception)
 			{
-				worker.method_1(false);
-				method_15("解包发生未知错误!", "解包错误", MessageBoxButtons.OK);
+				worker.Cancel(false);
+				ShowMessage("解包发生未知错误!", "解包错误", MessageBoxButtons.OK);
 			}
 		}
 
@@ -962,15 +962,15 @@ namespace FirmwareDownloader
 				string path = selectedPath;
 				string folderName = string.Concat(new string[]
 				{
-					device.method_1(),
+					device.GetModelName(),
 					"_",
-					regex.Replace(device.string_2, "-"),
+					regex.Replace(device.Operator, "-"),
 					"_",
-					device.string_0,
+					device.Id,
 					"_",
-					firmware.string_2,
+					firmware.Version,
 					"_",
-					firmware.string_3
+					firmware.Revision
 				});
 				StartDownload(Path.Combine(path, folderName));
 			}
@@ -978,7 +978,7 @@ namespace FirmwareDownloader
 
 		private void closeButton_Click(object sender, EventArgs e)
 		{
-			if (!unpackWorker.Boolean_0 && !requestState.method_0())
+			if (!unpackWorker.IsBusy && !requestState.Abort())
 			{
 				base.Close();
 			}
@@ -1128,11 +1128,11 @@ namespace FirmwareDownloader
 			this.UnpackFiles(worker);
 		}
 
-		public const string string_0 = "FILE_";
+		public const string FilePrefix = "FILE_";
 
-		public const string string_1 = "xfdownload";
+		public const string PartialExtension = "xfdownload";
 
-		public const int int_0 = 4096;
+		public const int BufferSize = 4096;
 
 		private static readonly string serviceUrl = ConfigurationManager.AppSettings["ServiceUrl"];
 

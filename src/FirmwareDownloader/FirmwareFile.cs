@@ -10,35 +10,35 @@ namespace FirmwareDownloader
 	{
 		public FirmwareFile(DataFile file, DistributedFileInfo info)
 		{
-			ulong_0 = (ulong)info.aFileContentInfoId;
-			ulong_1 = (ulong)info.aLength;
-			ulong_2 = (ulong)info.aChunkSize;
-			uint_0 = (uint)info.aChecksum;
-			string_0 = file.aFileName;
-			gclass14_0 = new Part[info.aFileParts.Count];
-			for (int i = 0; i < gclass14_0.Length; i++)
+			Id = (ulong)info.aFileContentInfoId;
+			Length = (ulong)info.aLength;
+			ChunkSize = (ulong)info.aChunkSize;
+			Crc32 = (uint)info.aChecksum;
+			Name = file.aFileName;
+			Parts = new Part[info.aFileParts.Count];
+			for (int i = 0; i < Parts.Length; i++)
 			{
-				gclass14_0[i] = new Part(info.aFileParts[i]);
+				Parts[i] = new Part(info.aFileParts[i]);
 			}
 		}
 
 		/// <summary>
 		/// The id the service knows the file by.
 		/// </summary>
-		public ulong ulong_0;
+		public ulong Id;
 
-		public ulong ulong_1;
+		public ulong Length;
 
 		/// <summary>
 		/// The length of each part but the last.
 		/// </summary>
-		public ulong ulong_2;
+		public ulong ChunkSize;
 
-		public uint uint_0;
+		public uint Crc32;
 
-		public string string_0;
+		public string Name;
 
-		public Part[] gclass14_0;
+		public Part[] Parts;
 
 		/// <summary>
 		/// A part of a file, downloaded on its own.
@@ -47,13 +47,13 @@ namespace FirmwareDownloader
 		{
 			public Part(DistributedFilePartInfo part)
 			{
-				ulong_0 = (ulong)part.aLength;
-				uint_0 = (uint)part.aChecksum;
+				Length = (ulong)part.aLength;
+				Crc32 = (uint)part.aChecksum;
 			}
 
-			public ulong ulong_0;
+			public ulong Length;
 
-			public uint uint_0;
+			public uint Crc32;
 		}
 	}
 }

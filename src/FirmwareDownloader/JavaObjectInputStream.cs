@@ -39,7 +39,7 @@ namespace FirmwareDownloader
 
 		private const byte SC_WRITE_METHOD = 0x01;
 
-		private static Dictionary<string, Type> dictionary_0;
+		private static Dictionary<string, Type> javaTypes;
 
 		private readonly List<object> handles = new List<object>();
 
@@ -63,7 +63,7 @@ namespace FirmwareDownloader
 		/// Maps the Java class names to the types of src/com and src/java (the plain type where a
 		/// generic one stands beside it), and java.lang.String to string.
 		/// </summary>
-		public static void smethod_0()
+		public static void RegisterTypes()
 		{
 			Dictionary<string, Type> types = new Dictionary<string, Type>();
 			types["java.lang.String"] = typeof(string);
@@ -74,7 +74,7 @@ namespace FirmwareDownloader
 					types[type.FullName] = type;
 				}
 			}
-			dictionary_0 = types;
+			javaTypes = types;
 		}
 
 		public override object ReadObject()
@@ -389,7 +389,7 @@ namespace FirmwareDownloader
 		private static Type FindType(string name, Type expected)
 		{
 			Type type;
-			if (!dictionary_0.TryGetValue(name, out type))
+			if (!javaTypes.TryGetValue(name, out type))
 			{
 				throw new InvalidDataException("Unknown Java class " + name + ".");
 			}

@@ -86,9 +86,9 @@ namespace FirmwareDownloader {
 					}
 				case 3:
 					{
-						// Release strings are compared by Release.VersionOrder.smethod_0 rather than
+						// Release strings are compared by Release.VersionOrder.Compare rather than
 						// as plain text.
-						result = Release.VersionOrder.smethod_0(left.SubItems[3].Text,right.SubItems[3].Text);
+						result = Release.VersionOrder.Compare(left.SubItems[3].Text,right.SubItems[3].Text);
 						if (result == 0) {
 							result = String.Compare(left.Text,right.Text);
 						}
@@ -160,12 +160,12 @@ namespace FirmwareDownloader {
 			this.regionImages.Images.Add("tw",Resources.ic_tw);
 			this.regionImages.Images.Add("us",Resources.ic_us);
 			this.engine = new MainWindowEngine(this);
-			this.engine.Event_2+=new WorkCompletedEventHandler(this.OnCheckCompleted);
+			this.engine.Completed+=new WorkCompletedEventHandler(this.OnCheckCompleted);
 			this.InitializeComponent();
-			// Default sort is by market ascending; method_0 shows the matching header state.
+			// Default sort is by market ascending; ShowSortOrder shows the matching header state.
 			this.cdaList.ListViewItemSorter = new MainWindow.CdaListSorter(1,SortOrder.Ascending);
-			this.cdaList.method_0(1,SortOrder.Ascending);
-			this.method_1(false,IdleText);
+			this.cdaList.ShowSortOrder(1,SortOrder.Ascending);
+			this.SetStatus(false,IdleText);
 			this.ActiveControl = this.deviceTree;
 			this.versionLabel = new ToolStripStatusLabel(String.Concat("版本 ","3.5"));
 			this.versionLabel.BackColor = Color.Transparent;
@@ -183,16 +183,16 @@ namespace FirmwareDownloader {
 			this.OnResize(e);
 			this.SetControlsEnabled(false,false);
 			try {
-				// JavaObjectInputStream.smethod_0 failing is reported as a Java error and closes the form
+				// JavaObjectInputStream.RegisterTypes failing is reported as a Java error and closes the form
 				// before the engine starts.
-				JavaObjectInputStream.smethod_0();
+				JavaObjectInputStream.RegisterTypes();
 			}
 			catch (Exception ex) {
 				MessageBox.Show(ex.Message,"Java Error");
 				this.Close();
 				return;
 			}
-			this.engine.method_10();
+			this.engine.LoadDevices();
 		}
 		void MainWindow_FormClosing(object sender,FormClosingEventArgs e) {
 			// Closing is blocked while any download window is open. Otherwise, a running check is
@@ -202,9 +202,9 @@ namespace FirmwareDownloader {
 				MessageBox.Show("你必须先关闭所有的XperiaFirm下载任务!");
 			}
 			else {
-				this.engine.Event_2 -= new WorkCompletedEventHandler(this.OnCheckCompleted);
-				if (this.engine.Boolean_0) {
-					this.engine.method_1(false);
+				this.engine.Completed -= new WorkCompletedEventHandler(this.OnCheckCompleted);
+				if (this.engine.IsBusy) {
+					this.engine.Cancel(false);
 				}
 			}
         }
@@ -276,11 +276,11 @@ namespace FirmwareDownloader {
 			if (e.Node.Name.Equals(ModelNode)) {
 				if (e.Node!=this.selectedModel) {
 					this.selectedModel = e.Node;
-					// The tree node text is the key into Dictionary_0.
-					DeviceModel model = this.engine.Dictionary_0[e.Node.Text];
+					// The tree node text is the key into Models.
+					DeviceModel model = this.engine.Models[e.Node.Text];
 					if (model != null) {
 						this.SetControlsEnabled(false,false);
-						this.engine.method_15(model.string_0);
+						this.engine.LoadCdas(model.Name);
 					}
 				}
 			}
@@ -292,20 +292,20 @@ namespace FirmwareDownloader {
 		void cdaList_ColumnClick(object sender,ColumnClickEventArgs e) {
 			CdaListSorter sorter = this.cdaList.ListViewItemSorter as MainWindow.CdaListSorter;
 			// Clicking a new column sorts it ascending; clicking the same column toggles the
-			// direction. method_0 is called with the same state so the header matches the sorter.
+			// direction. ShowSortOrder is called with the same state so the header matches the sorter.
 			if (e.Column != sorter.Column) {
 				sorter.Column = e.Column;
 				sorter.Order = SortOrder.Ascending;
-				this.cdaList.method_0(e.Column,SortOrder.Ascending);
+				this.cdaList.ShowSortOrder(e.Column,SortOrder.Ascending);
 			}
 			else {
 				if (sorter.Order == SortOrder.Ascending) {
 					sorter.Order = SortOrder.Descending;
-					this.cdaList.method_0(e.Column,SortOrder.Descending);
+					this.cdaList.ShowSortOrder(e.Column,SortOrder.Descending);
 				}
 				else {
 					sorter.Order = SortOrder.Ascending;
-					this.cdaList.method_0(e.Column,SortOrder.Ascending);
+					this.cdaList.ShowSortOrder(e.Column,SortOrder.Ascending);
 				}
 			}
 			this.cdaList.Sort();
@@ -316,10 +316,10 @@ namespace FirmwareDownloader {
 				// A release lookup is started only for a single selected variant; the list index
 				// is passed so the result can be written back to that row.
 				if (this.cdaList.SelectedItems.Count == 1) {
-					DeviceModel model = this.engine.Dictionary_0[this.selectedModel.Text];
+					DeviceModel model = this.engine.Models[this.selectedModel.Text];
 					if (model != null) {
 						this.SetControlsEnabled(false,false);
-						this.engine.method_17(model.string_0,this.cdaList.SelectedItems[0].Text,this.cdaList.SelectedIndices[0]);
+						this.engine.LoadReleases(model.Name,this.cdaList.SelectedItems[0].Text,this.cdaList.SelectedIndices[0]);
 					}
 				}
 			}
@@ -333,10 +333,10 @@ namespace FirmwareDownloader {
 		void releaseList_SelectedIndexChanged(object sender,EventArgs e) {
 			if (this.releaseList.SelectedIndex!=-1) {
 				if (this.selectedModel != null) {
-					DeviceModel model = this.engine.Dictionary_0[this.selectedModel.Text];
+					DeviceModel model = this.engine.Models[this.selectedModel.Text];
 					if (model != null) {
 						if (this.cdaList.SelectedItems.Count > 0) {
-							Cda cda = this.engine.Dictionary_1[this.cdaList.SelectedItems[0].Text];
+							Cda cda = this.engine.Cdas[this.cdaList.SelectedItems[0].Text];
 							if (cda != null) {
 								Release release = this.releaseList.SelectedItem as Release;
 								if (release != null) {
@@ -355,13 +355,13 @@ namespace FirmwareDownloader {
 		void checkAllButton_Click(object sender,EventArgs e) {
 			// While a check runs the button acts as Stop and is disabled until the engine reports
 			// completion.
-			if (this.engine.Boolean_0) {
+			if (this.engine.IsBusy) {
 				this.checkAllButton.Enabled = false;
-				this.engine.method_1(false);
+				this.engine.Cancel(false);
 			}
 			else {
 				if (this.selectedModel != null) {
-					DeviceModel model = this.engine.Dictionary_0[this.selectedModel.Text];
+					DeviceModel model = this.engine.Models[this.selectedModel.Text];
 					int count = this.cdaList.Items.Count;
 					if (model != null && count > 0) {
 						if (this.cdaList.SelectedItems.Count == 1) {
@@ -379,7 +379,7 @@ namespace FirmwareDownloader {
 								dictionary.Add(i,item.Text);
 							}
 						}
-						this.engine.method_19(model.string_0,dictionary);
+						this.engine.CheckLatestReleases(model.Name,dictionary);
 					}
 				}
 			}
@@ -391,9 +391,9 @@ namespace FirmwareDownloader {
 		/// Safe to call from worker threads: the call is marshalled with Invoke, which blocks so
 		/// the DialogResult can be returned.
 		/// </summary>
-		public DialogResult method_0(string text,string caption = null,MessageBoxButtons buttons = MessageBoxButtons.OK) {
+		public DialogResult ShowMessage(string text,string caption = null,MessageBoxButtons buttons = MessageBoxButtons.OK) {
 			if (this.InvokeRequired) {
-			    object result = this.Invoke(new MainWindow.ShowMessageCallback(this.method_0),new object[] { text,caption,buttons});
+			    object result = this.Invoke(new MainWindow.ShowMessageCallback(this.ShowMessage),new object[] { text,caption,buttons});
 				return (DialogResult)result;
 			}
 			return MessageBox.Show(text,caption,buttons);
@@ -401,9 +401,9 @@ namespace FirmwareDownloader {
 		/// <summary>
 		/// Uses BeginInvoke, so callers on other threads do not wait for the update.
 		/// </summary>
-		public void method_1(bool busy,string text = IdleText) {
+		public void SetStatus(bool busy,string text = IdleText) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.SetStatusCallback(this.method_1),new object[] { busy,text});
+			    this.BeginInvoke(new MainWindow.SetStatusCallback(this.SetStatus),new object[] { busy,text});
 			}
 			else {
 				if (this.statusLabel != null) {
@@ -428,9 +428,9 @@ namespace FirmwareDownloader {
 				}
 			}
 		}
-		public void method_2(string updated) {
+		public void SetUpdated(string updated) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.SetUpdatedCallback(this.method_2),new object[] { updated});
+			    this.BeginInvoke(new MainWindow.SetUpdatedCallback(this.SetUpdated),new object[] { updated});
 			    return;
 			}
 			// The updated label and its separator are created on first use and inserted at
@@ -452,9 +452,9 @@ namespace FirmwareDownloader {
 			}
 			this.updatedLabel.Text = "更新于: "+updated;
 		}
-		public void method_3(XmlNode root) {
+		public void LoadTree(XmlNode root) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.LoadTreeCallback(this.method_3),new object[] { root});
+			    this.BeginInvoke(new MainWindow.LoadTreeCallback(this.LoadTree),new object[] { root});
 			    return;
 			}
 			if (this.deviceTree != null) {
@@ -506,9 +506,9 @@ namespace FirmwareDownloader {
 				this.deviceTree.EndUpdate();
 			}
 		}
-		public void method_4(XmlNode root) {
+		public void LoadCdaList(XmlNode root) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.LoadCdaListCallback(this.method_4),new object[] { root});
+			    this.BeginInvoke(new MainWindow.LoadCdaListCallback(this.LoadCdaList),new object[] { root});
 			    return;
 			}
 			if (this.cdaList != null) {
@@ -519,7 +519,7 @@ namespace FirmwareDownloader {
 						ListViewItem item = new ListViewItem(cdfXml.Attributes["id"].Value);
 						item.SubItems.Add(cdfXml.Attributes["market"].Value);
 						item.SubItems.Add(cdfXml.Attributes["operator"].Value);
-						// The fourth sub-item is created empty so method_6 can fill in the latest
+						// The fourth sub-item is created empty so SetLatestRelease can fill in the latest
 						// release and the Check All step can tell which rows are still unchecked.
 						item.SubItems.Add(String.Empty);
 						this.cdaList.Items.Add(item);
@@ -528,9 +528,9 @@ namespace FirmwareDownloader {
 				this.cdaList.EndUpdate();
 			}
 		}
-		public void method_5(List<Release> releases) {
+		public void LoadReleases(List<Release> releases) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.LoadReleasesCallback(this.method_5),new object[] { releases});
+			    this.BeginInvoke(new MainWindow.LoadReleasesCallback(this.LoadReleases),new object[] { releases});
 			    return;
 			}
 			if (this.releaseList != null) {
@@ -540,9 +540,9 @@ namespace FirmwareDownloader {
 				this.releaseList.EndUpdate();
 			}
 		}
-		public void method_6(int index,string release) {
+		public void SetLatestRelease(int index,string release) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.SetReleaseCallback(this.method_6),new object[] { index,release});
+			    this.BeginInvoke(new MainWindow.SetReleaseCallback(this.SetLatestRelease),new object[] { index,release});
 			    return;
 			}
 			// The index comes from an earlier request; if the list has been reloaded in the

@@ -12,85 +12,85 @@ namespace FirmwareDownloader
 	/// <summary>
 	/// The main window's engine: fetches the device tree and the CDA lists from the lists host and
 	/// the releases from the firmware service, one piece of work at a time, and hands them to the
-	/// window. Event_2 is raised when each piece of work ends.
+	/// window. Completed is raised when each piece of work ends.
 	/// </summary>
 	public sealed class MainWindowEngine : Worker
 	{
 		public MainWindowEngine(MainWindow form) : base(null)
 		{
-			gform1_0 = form;
-			Dictionary_0 = new Dictionary<string, DeviceModel>();
-			Dictionary_1 = new Dictionary<string, Cda>();
+			window = form;
+			Models = new Dictionary<string, DeviceModel>();
+			Cdas = new Dictionary<string, Cda>();
 		}
 
 		/// <summary>
 		/// The models of the device tree, by name.
 		/// </summary>
-		public Dictionary<string, DeviceModel> Dictionary_0 { get; private set; }
+		public Dictionary<string, DeviceModel> Models { get; private set; }
 
 		/// <summary>
 		/// The CDAs of the model loaded last, by id.
 		/// </summary>
-		public Dictionary<string, Cda> Dictionary_1 { get; private set; }
+		public Dictionary<string, Cda> Cdas { get; private set; }
 
 		/// <summary>
 		/// Loads the device tree.
 		/// </summary>
-		public void method_10()
+		public void LoadDevices()
 		{
 			Run("正在加载设备列表...", delegate(Worker worker)
 			{
 				XmlElement root = LoadXml(ListsUrl + "devices.xml");
-				Dictionary_0.Clear();
+				Models.Clear();
 				foreach (XmlNode model in root.SelectNodes("category/device/model"))
 				{
 					string name = model.Attributes["name"].Value;
-					Dictionary_0[name] = new DeviceModel(name, model.ParentNode.Attributes["name"].Value);
+					Models[name] = new DeviceModel(name, model.ParentNode.Attributes["name"].Value);
 				}
-				gform1_0.method_3(root);
-				gform1_0.method_2(root.GetAttribute("updated"));
+				window.LoadTree(root);
+				window.SetUpdated(root.GetAttribute("updated"));
 			});
 		}
 
 		/// <summary>
 		/// Loads the CDA list of a model.
 		/// </summary>
-		public void method_15(string model)
+		public void LoadCdas(string model)
 		{
 			Run("正在加载CDA列表...", delegate(Worker worker)
 			{
 				XmlElement root = LoadXml(ListsUrl + Uri.EscapeDataString(model) + ".xml");
-				Dictionary_1.Clear();
+				Cdas.Clear();
 				foreach (XmlNode cda in root.SelectNodes("cdf"))
 				{
 					string id = cda.Attributes["id"].Value;
-					Dictionary_1[id] = new Cda(Dictionary_0[model], id, cda.Attributes["market"].Value, cda.Attributes["operator"].Value);
+					Cdas[id] = new Cda(Models[model], id, cda.Attributes["market"].Value, cda.Attributes["operator"].Value);
 				}
-				gform1_0.method_4(root);
+				window.LoadCdaList(root);
 			});
 		}
 
 		/// <summary>
 		/// Loads the releases of one CDA, newest first, and shows the latest on its row.
 		/// </summary>
-		public void method_17(string model, string cda, int index)
+		public void LoadReleases(string model, string cda, int index)
 		{
 			Run("正在检查固件...", delegate(Worker worker)
 			{
 				List<Release> releases = FindReleases(model, cda);
-				gform1_0.method_5(releases);
+				window.LoadReleases(releases);
 				if (releases.Count > 0)
 				{
-					gform1_0.method_6(index, releases[0].string_2);
+					window.SetLatestRelease(index, releases[0].Version);
 				}
 			});
 		}
 
 		/// <summary>
 		/// Shows the latest release on each given row (CDA id by row index), stopping between rows
-		/// once method_1 is called.
+		/// once Cancel is called.
 		/// </summary>
-		public void method_19(string model, Dictionary<int, string> rows)
+		public void CheckLatestReleases(string model, Dictionary<int, string> rows)
 		{
 			Run("正在检查固件...", delegate(Worker worker)
 			{
@@ -101,11 +101,11 @@ namespace FirmwareDownloader
 					{
 						break;
 					}
-					gform1_0.method_1(true, "正在检查固件 " + ++done + " / " + rows.Count + "...");
+					window.SetStatus(true, "正在检查固件 " + ++done + " / " + rows.Count + "...");
 					List<Release> releases = FindReleases(model, row.Value);
 					if (releases.Count > 0)
 					{
-						gform1_0.method_6(row.Key, releases[0].string_2);
+						window.SetLatestRelease(row.Key, releases[0].Version);
 					}
 				}
 			});
@@ -116,20 +116,20 @@ namespace FirmwareDownloader
 		/// </summary>
 		private void Run(string status, WorkMethod work)
 		{
-			GDelegate6_0 = delegate(Worker worker)
+			Work = delegate(Worker worker)
 			{
-				gform1_0.method_1(true, status);
+				window.SetStatus(true, status);
 				try
 				{
 					work(worker);
 				}
 				catch (Exception ex)
 				{
-					gform1_0.method_0(ex.Message, "错误");
+					window.ShowMessage(ex.Message, "错误");
 				}
-				gform1_0.method_1(false);
+				window.SetStatus(false);
 			};
-			method_0();
+			Start();
 		}
 
 		private XmlElement LoadXml(string url)
@@ -163,7 +163,7 @@ namespace FirmwareDownloader
 			}
 			releases.Sort(delegate(Release x, Release y)
 			{
-				return Release.VersionOrder.smethod_0(y.string_2, x.string_2);
+				return Release.VersionOrder.Compare(y.Version, x.Version);
 			});
 			return releases;
 		}
@@ -172,7 +172,7 @@ namespace FirmwareDownloader
 
 		private static readonly string ServiceUrl = ConfigurationManager.AppSettings["ServiceUrl"];
 
-		private readonly MainWindow gform1_0;
+		private readonly MainWindow window;
 
 		private readonly FirmwareWebClient client = new FirmwareWebClient();
 	}

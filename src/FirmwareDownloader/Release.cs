@@ -22,13 +22,13 @@ namespace FirmwareDownloader
 				switch (identifier.aIdentifierCategory)
 				{
 				case "Release":
-					string_2 = identifier.aIdentifierValue;
+					Version = identifier.aIdentifierValue;
 					break;
 				case "Revision":
-					string_3 = identifier.aIdentifierValue;
+					Revision = identifier.aIdentifierValue;
 					break;
 				case "Network":
-					string_4 = identifier.aIdentifierValue;
+					Network = identifier.aIdentifierValue;
 					break;
 				}
 			}
@@ -43,21 +43,21 @@ namespace FirmwareDownloader
 					}
 				}
 			}
-			gclass11_0 = files.ToArray();
+			Files = files.ToArray();
 		}
 
 		public override string ToString()
 		{
-			return string_2;
+			return Version;
 		}
 
-		public string string_2;
+		public string Version;
 
-		public string string_3;
+		public string Revision;
 
-		public string string_4;
+		public string Network;
 
-		public FirmwareFile[] gclass11_0;
+		public FirmwareFile[] Files;
 
 		public static class VersionOrder
 		{
@@ -65,7 +65,7 @@ namespace FirmwareDownloader
 			/// Orders release strings part by part ('.' between parts): numeric parts as numbers,
 			/// others as text, so an empty string comes first.
 			/// </summary>
-			public static int smethod_0(string x, string y)
+			public static int Compare(string x, string y)
 			{
 				string[] left = x.Split('.');
 				string[] right = y.Split('.');

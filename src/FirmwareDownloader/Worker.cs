@@ -22,21 +22,21 @@ namespace FirmwareDownloader
 	}
 
 	/// <summary>
-	/// Runs GDelegate6_0 on a background thread and raises Event_2 when it ends, on the thread
+	/// Runs Work on a background thread and raises Completed when it ends, on the thread
 	/// that started it (the UI thread), as BackgroundWorker does.
 	/// </summary>
 	public class Worker
 	{
 		public Worker(WorkMethod work)
 		{
-			GDelegate6_0 = work;
+			Work = work;
 		}
 
-		public event WorkCompletedEventHandler Event_2;
+		public event WorkCompletedEventHandler Completed;
 
-		public WorkMethod GDelegate6_0 { get; set; }
+		public WorkMethod Work { get; set; }
 
-		public bool Boolean_0
+		public bool IsBusy
 		{
 			get
 			{
@@ -45,7 +45,7 @@ namespace FirmwareDownloader
 		}
 
 		/// <summary>
-		/// Set by method_1; work that runs in steps stops between them once it is set.
+		/// Set by Cancel; work that runs in steps stops between them once it is set.
 		/// </summary>
 		protected bool Canceled
 		{
@@ -55,20 +55,20 @@ namespace FirmwareDownloader
 			}
 		}
 
-		public void method_0()
+		public void Start()
 		{
 			AsyncOperation operation = AsyncOperationManager.CreateOperation(null);
 			canceled = false;
 			running = true;
 			thread = new Thread(delegate()
 			{
-				GDelegate6_0(this);
+				Work(this);
 				operation.PostOperationCompleted(delegate
 				{
 					running = false;
-					if (Event_2 != null)
+					if (Completed != null)
 					{
-						Event_2(this, new WorkCompletedEventArgs(canceled));
+						Completed(this, new WorkCompletedEventArgs(canceled));
 					}
 				}, null);
 			});
@@ -80,7 +80,7 @@ namespace FirmwareDownloader
 		/// Ends the work early: it is reported as canceled. With wait, blocks until the thread has
 		/// ended; the UI thread and the work itself call it without.
 		/// </summary>
-		public void method_1(bool wait)
+		public void Cancel(bool wait)
 		{
 			canceled = true;
 			if (wait && thread != null)

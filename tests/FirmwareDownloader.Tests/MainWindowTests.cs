@@ -89,10 +89,10 @@ namespace FirmwareDownloader.Tests
 				Release[] releases = Ui.SelectCda(form, "1300-1001").Items.Cast<Release>().ToArray();
 				Assert.Equal(new[] { "34.2.A.0.33", "34.1.A.2.10" }, releases.Select(release => release.ToString()));
 				Assert.Equal("34.2.A.0.33", Ui.Row(cdas, "1300-1001").SubItems[3].Text);
-				Assert.Equal("R5B GSM/UMTS/LTE", releases[0].string_3 + " " + releases[0].string_4);
-				FirmwareFile modem = releases[0].gclass11_0.Single(file => file.string_0 == "modem.sin");
-				Assert.Equal(2, modem.gclass14_0.Length);
-				Assert.Equal(modem.ulong_1, modem.gclass14_0.Aggregate(0UL, (sum, part) => sum + part.ulong_0));
+				Assert.Equal("R5B GSM/UMTS/LTE", releases[0].Revision + " " + releases[0].Network);
+				FirmwareFile modem = releases[0].Files.Single(file => file.Name == "modem.sin");
+				Assert.Equal(2, modem.Parts.Length);
+				Assert.Equal(modem.Length, modem.Parts.Aggregate(0UL, (sum, part) => sum + part.Length));
 			});
 		}
 
@@ -104,7 +104,7 @@ namespace FirmwareDownloader.Tests
 				MainWindow form = Ui.OpenMainWindow();
 				CdaListView cdas = Ui.SelectModel(form, "A5101");
 				Ui.Get<Button>(form, "checkAllButton").PerformClick();
-				Ui.Until(() => !Ui.Get<MainWindowEngine>(form, "engine").Boolean_0);
+				Ui.Until(() => !Ui.Get<MainWindowEngine>(form, "engine").IsBusy);
 				Assert.Equal(new[] { "1300-1001 34.2.A.0.33", "1300-1002 34.2.A.0.40", "1300-1003 34.1.A.2.10", "1300-1004 " }, cdas.Items.Cast<ListViewItem>().Select(item => item.Text + " " + item.SubItems[3].Text).OrderBy(text => text));
 			});
 		}
@@ -124,7 +124,7 @@ namespace FirmwareDownloader.Tests
 					Assert.Equal("停止", button.Text);
 					Ui.Until(() => cdas.Items.Cast<ListViewItem>().Any(item => item.SubItems[3].Text.Length > 0));
 					button.PerformClick();
-					Ui.Until(() => !Ui.Get<MainWindowEngine>(form, "engine").Boolean_0);
+					Ui.Until(() => !Ui.Get<MainWindowEngine>(form, "engine").IsBusy);
 					Assert.Equal(string.Empty, Ui.Row(cdas, "1300-1002").SubItems[3].Text);
 					Assert.Equal("全部检查", button.Text);
 				});

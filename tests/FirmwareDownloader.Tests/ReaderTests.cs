@@ -67,7 +67,7 @@ namespace FirmwareDownloader.Tests
 		[InlineData("34.2.A.0.33", "34.2.A.0.33", 0)]
 		public void OrdersReleasesPartByPart(string left, string right, int sign)
 		{
-			Assert.Equal(sign, System.Math.Sign(Release.VersionOrder.smethod_0(left, right)));
+			Assert.Equal(sign, System.Math.Sign(Release.VersionOrder.Compare(left, right)));
 		}
 	}
 }

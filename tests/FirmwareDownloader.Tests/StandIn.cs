@@ -19,7 +19,7 @@ namespace FirmwareDownloader.Tests
 
 		public StandIn()
 		{
-			JavaObjectInputStream.smethod_0();
+			JavaObjectInputStream.RegisterTypes();
 			Start(0);
 		}
 

@@ -31,7 +31,7 @@ namespace FirmwareDownloader.Tests
 			{
 				foreach (MainWindow form in Application.OpenForms.OfType<MainWindow>().ToArray())
 				{
-					Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
+					Until(() => !Get<MainWindowEngine>(form, "engine").IsBusy);
 				}
 				foreach (Form form in Application.OpenForms.Cast<Form>().OrderBy(form => form is MainWindow).ToArray())
 				{
@@ -65,7 +65,7 @@ namespace FirmwareDownloader.Tests
 		{
 			MainWindow form = new MainWindow();
 			form.Show();
-			Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
+			Until(() => !Get<MainWindowEngine>(form, "engine").IsBusy);
 			return form;
 		}
 
@@ -78,7 +78,7 @@ namespace FirmwareDownloader.Tests
 			FlatTreeView tree = Get<FlatTreeView>(form, "deviceTree");
 			tree.SelectedNode = Node(tree, model).Parent;
 			tree.SelectedNode = Node(tree, model);
-			Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
+			Until(() => !Get<MainWindowEngine>(form, "engine").IsBusy);
 			return Get<CdaListView>(form, "cdaList");
 		}
 
@@ -88,7 +88,7 @@ namespace FirmwareDownloader.Tests
 		public static ReleaseListBox SelectCda(MainWindow form, string cda)
 		{
 			Row(Get<CdaListView>(form, "cdaList"), cda).Selected = true;
-			Until(() => !Get<MainWindowEngine>(form, "engine").Boolean_0);
+			Until(() => !Get<MainWindowEngine>(form, "engine").IsBusy);
 			return Get<ReleaseListBox>(form, "releaseList");
 		}
 
@@ -99,7 +99,7 @@ namespace FirmwareDownloader.Tests
 		{
 			SelectModel(form, model);
 			ReleaseListBox releases = SelectCda(form, cda);
-			releases.SelectedItem = releases.Items.Cast<Release>().Single(item => item.string_2 == release);
+			releases.SelectedItem = releases.Items.Cast<Release>().Single(item => item.Version == release);
 			return Application.OpenForms.OfType<DownloadWindow>().Single();
 		}
 

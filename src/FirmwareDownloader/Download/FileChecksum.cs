@@ -11,7 +11,7 @@ namespace FirmwareDownloader.Download
 		/// <summary>
 		/// The CRC-32 of the stream's bytes from its position to its end.
 		/// </summary>
-		public uint method_0(Stream stream)
+		public uint Compute(Stream stream)
 		{
 			Crc32 crc = new Crc32();
 			crc.Append(stream);

@@ -9,35 +9,35 @@ namespace FirmwareDownloader.Download
 	{
 		public RequestState()
 		{
-			Byte_0 = new byte[1024];
+			Buffer = new byte[1024];
 		}
 
-		public HttpWebRequest HttpWebRequest_0 { get; set; }
+		public HttpWebRequest Request { get; set; }
 
-		public HttpWebResponse HttpWebResponse_0 { get; set; }
+		public HttpWebResponse Response { get; set; }
 
-		public byte[] Byte_0 { get; private set; }
+		public byte[] Buffer { get; private set; }
 
 		/// <summary>
 		/// Aborts the running request, if there is one, and says whether there was.
 		/// </summary>
-		public bool method_0()
+		public bool Abort()
 		{
-			if (HttpWebRequest_0 == null)
+			if (Request == null)
 			{
 				return false;
 			}
-			HttpWebRequest_0.Abort();
+			Request.Abort();
 			return true;
 		}
 
 		/// <summary>
 		/// Forgets the finished request.
 		/// </summary>
-		public void method_1()
+		public void Clear()
 		{
-			HttpWebRequest_0 = null;
-			HttpWebResponse_0 = null;
+			Request = null;
+			Response = null;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace FirmwareDownloader.Download
 		/// <summary>
 		/// The lower-case hex MD5 of the path's UTF-8 bytes.
 		/// </summary>
-		public static string smethod_0(string path)
+		public static string Compute(string path)
 		{
 			using (MD5 md5 = MD5.Create())
 			{
