@@ -21,7 +21,7 @@ namespace App.Controls
 		/// <inheritdoc/>
 		protected override WebRequest GetWebRequest(System.Uri address)
 		{
-			var req = da.abu(base.GetWebRequest(address));
+			var req = (HttpWebRequest)base.GetWebRequest(address);
 
 			// Turn off automatic decompression.
 			req.AutomaticDecompression = DecompressionMethods.None;

@@ -212,7 +212,7 @@ namespace App.Controls
                     {
                         // The low 16 bits of the value give x and the bits above give y. The node
                         // under the press is kept until release.
-                        this.__pressedNode = this.GetNodeAt(MessageHelper.adc(m.LParam) & 0xFFFF, MessageHelper.adc(m.LParam) >> 16);
+                        this.__pressedNode = this.GetNodeAt(m.LParam.ToInt32() & 0xFFFF, m.LParam.ToInt32() >> 16);
                     }
                     break;
                 // WM_LBUTTONUP. Selection is set here only when the release lands on the node that
@@ -220,9 +220,9 @@ namespace App.Controls
                 case 0x0202:
                     if (!this.FullRowSelect && this.__pressedNode != null)
                     {
-                        if (this.__pressedNode == this.GetNodeAt(MessageHelper.adc(m.LParam) & 0xFFFF, MessageHelper.adc(m.LParam) >> 16))
+                        if (this.__pressedNode == this.GetNodeAt(m.LParam.ToInt32() & 0xFFFF, m.LParam.ToInt32() >> 16))
                             this.SelectedNode = this.__pressedNode;
-                        this.__pressedNode = NodeHolder.acf;
+                        this.__pressedNode = null;
                     }
                     break;
                 // WM_LBUTTONDBLCLK is dropped, so a double-click never reaches the base tree.
@@ -318,7 +318,7 @@ namespace App.Controls
                 // No highlight is painted under a node being edited.
                 if (!e.Node.IsEditing)
                 {
-                    if (ColorHelper.acz(bg, Color.Transparent))
+                    if (bg != Color.Transparent)
                     {
                         using (Brush br = new SolidBrush(bg))
                         {
@@ -452,15 +452,15 @@ namespace App.Controls
                         TextRenderer.DrawText(g, e.Node.Text, fn, ir, fg);
 
                         // A null result means the node has no tag caption.
-                        var gh = TagHelper.aeq(e.Node.Tag);
-                        if (gh != null)
+                        var caption = e.Node.Tag?.ToString();
+                        if (caption != null)
                         {
                             // The caption uses a font one point smaller and starts 2 pixels before
                             // the measured end of the text.
                             fn = new Font(fn.FontFamily, fn.Size - 1);
                             ir.X = ir.X + (ir.Width - 2);
-                            ir.Width = TextRenderer.MeasureText(gh, fn).Width;
-                            TextRenderer.DrawText(g, gh, fn, ir, tc);
+                            ir.Width = TextRenderer.MeasureText(caption, fn).Width;
+                            TextRenderer.DrawText(g, caption, fn, ir, tc);
                             fn.Dispose();
                         }
                     }
@@ -520,18 +520,18 @@ namespace App.Controls
                         rc.Width += this.__iconList.ImageSize.Width + 1;
                     }
 
-                    var s = TagHelper.aeq(this.Tag);
+                    var s = this.Tag?.ToString();
                     if (s != null)
                     {
                         var f = this.NodeFont;
 
-                        // Falls back to the tree font, and to FontHolder.aea while the node is not
+                        // Falls back to the tree font, and to Control.DefaultFont while the node is not
                         // in a tree.
                         if (f == null)
                         {
                             var tv = this.TreeView;
 
-                            f = tv == null ? FontHolder.aea : tv.Font;
+                            f = tv == null ? Control.DefaultFont : tv.Font;
                         }
 
                         if(f != null)
