@@ -235,7 +235,7 @@ namespace FirmwareDownloader
 						bytesPerSecond = (long)(bytesSinceMeasure * 1000.0 / speedStopwatch.ElapsedMilliseconds);
 						if (bytesPerSecond > 0L)
 						{
-							remainingTime = TimeSpan.FromMilliseconds((double)((totalSize - downloadedBytes) / bytesPerSecond * 1000L));
+							remainingTime = TimeSpan.FromMilliseconds((totalSize - downloadedBytes) / bytesPerSecond * 1000L);
 						}
 						speedStopwatch.Reset();
 						bytesSinceMeasure = 0L;
@@ -243,7 +243,7 @@ namespace FirmwareDownloader
 					}
 					downloadedBytes += read;
 					int previousPercent = percent;
-					percent = (int)((double)downloadedBytes / (double)totalSize * 100.0);
+					percent = (int)((double)downloadedBytes / totalSize * 100.0);
 					if (previousPercent != percent)
 					{
 						refresh = true;
@@ -332,7 +332,7 @@ namespace FirmwareDownloader
 				ShowMessage(message, "Missing File!", MessageBoxButtons.OK);
 				bytesPerSecond = 0L;
 				downloadedBytes += (long)(file.Length - file.ChunkSize * (ulong)(partNumber - 1));
-				percent = (int)((double)downloadedBytes / (double)totalSize * 100.0);
+				percent = (int)((double)downloadedBytes / totalSize * 100.0);
 				UpdateProgress();
 				if (fileIndex == fileCount - 1)
 				{
@@ -404,9 +404,9 @@ namespace FirmwareDownloader
 				{
 					using (FileStream output = new FileStream(outputPath, FileMode.Create, FileAccess.Write, FileShare.None))
 					{
-						byte[] buffer = new byte[4096];
+						byte[] buffer = new byte[BufferSize];
 						int read;
-						while ((read = gzipStream.Read(buffer, 0, 4096)) > 0)
+						while ((read = gzipStream.Read(buffer, 0, BufferSize)) > 0)
 						{
 							output.Write(buffer, 0, read);
 						}
@@ -421,7 +421,7 @@ namespace FirmwareDownloader
 		{
 			using (ZipArchive zipArchive = ZipArchive.OpenOnFile(zipPath, FileMode.Open, FileAccess.Read, FileShare.Read, false))
 			{
-				byte[] buffer = new byte[4096];
+				byte[] buffer = new byte[BufferSize];
 				string root = Path.GetFullPath(destination);
 				if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
@@ -444,7 +444,7 @@ namespace FirmwareDownloader
 						using (FileStream output = new FileStream(outputPath, FileMode.Create, FileAccess.Write, FileShare.None))
 						{
 							int read;
-							while ((read = stream.Read(buffer, 0, 4096)) > 0)
+							while ((read = stream.Read(buffer, 0, BufferSize)) > 0)
 							{
 								output.Write(buffer, 0, read);
 							}
@@ -459,15 +459,14 @@ namespace FirmwareDownloader
 		{
 			if (base.InvokeRequired)
 			{
-				object result = base.Invoke(new DownloadWindow.ShowMessageCallback(ShowMessage), new object[]
+				return (DialogResult)base.Invoke(new DownloadWindow.ShowMessageCallback(ShowMessage), new object[]
 				{
 					text,
 					caption,
 					buttons
 				});
-				return (DialogResult)result;
 			}
-			return MessageBox.Show(text, caption, buttons);
+			return MessageBox.Show(text, caption, MessageBoxButtons.OK);
 		}
 
 		public void SetStatus(string text)
@@ -524,13 +523,9 @@ namespace FirmwareDownloader
 			if (unpackWorker.IsBusy)
 			{
 				statusLabel.Text = "正在解包文件 " + (fileIndex + 1) + " / " + fileCount + "...";
-				int value = (int)((float)fileIndex / (float)fileCount * 100f);
+				int value = (int)((float)fileIndex / fileCount * 100f);
 				if (value != progressBar.Value)
 				{
-					if (value < progressBar.Maximum)
-					{
-						progressBar.Value = value;
-					}
 					progressBar.Value = value;
 					return;
 				}
@@ -553,10 +548,6 @@ namespace FirmwareDownloader
 				});
 				if (percent != progressBar.Value)
 				{
-					if (percent < progressBar.Maximum)
-					{
-						progressBar.Value = percent;
-					}
 					progressBar.Value = percent;
 				}
 			}
@@ -609,8 +600,7 @@ namespace FirmwareDownloader
 				string selectedPath = manualFolderDialog.SelectedPath;
 				if (!Directory.Exists(selectedPath))
 				{
-					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					MessageBox.Show("所选文件夹不存在!", "输入错误", buttons);
+					MessageBox.Show("所选文件夹不存在!", "输入错误", MessageBoxButtons.OK);
 					return;
 				}
 				for (int i = 0; i < fileCount; i++)
@@ -707,8 +697,7 @@ namespace FirmwareDownloader
 					{
 						stringBuilder.AppendLine(problems[i]);
 					}
-					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					ShowMessage(stringBuilder.ToString(), "准备解包错误", buttons);
+					ShowMessage(stringBuilder.ToString(), "准备解包错误", MessageBoxButtons.OK);
 				}
 				else
 				{
@@ -758,8 +747,7 @@ namespace FirmwareDownloader
 						{
 							stringBuilder.AppendLine(problems[i]);
 						}
-						MessageBoxButtons buttons = MessageBoxButtons.OK;
-						ShowMessage(stringBuilder.ToString(), "Preparing to Unpack Error", buttons);
+						ShowMessage(stringBuilder.ToString(), "Preparing to Unpack Error", MessageBoxButtons.OK);
 					}
 					else
 					{
@@ -799,7 +787,7 @@ namespace FirmwareDownloader
 								fileStreams[i] = new FileStream(joinedFiles[i], FileMode.Open, FileAccess.Read, FileShare.None);
 							}
 						}
-						byte[] buffer = new byte[4096];
+						byte[] buffer = new byte[BufferSize];
 						int read = 0;
 						for (int i = 0; i < fileCount; i++)
 						{
@@ -816,9 +804,9 @@ namespace FirmwareDownloader
 										output.Position = output.Length;
 										for (int j = 1; j < parts; j++)
 										{
-											using (FileStream input = new FileStream(targets[j], FileMode.Open, FileAccess.Read, FileShare.None, 4096, FileOptions.DeleteOnClose))
+											using (FileStream input = new FileStream(targets[j], FileMode.Open, FileAccess.Read, FileShare.None, BufferSize, FileOptions.DeleteOnClose))
 											{
-												while ((read = input.Read(buffer, 0, 4096)) > 0)
+												while ((read = input.Read(buffer, 0, BufferSize)) > 0)
 												{
 													output.Write(buffer, 0, read);
 												}
@@ -862,9 +850,9 @@ namespace FirmwareDownloader
 					{
 						using (FileStream output = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
 						{
-							byte[] buffer = new byte[4096];
+							byte[] buffer = new byte[BufferSize];
 							int read;
-							while ((read = decryptor.Read(buffer, 0, 4096)) > 0)
+							while ((read = decryptor.Read(buffer, 0, BufferSize)) > 0)
 							{
 								output.Write(buffer, 0, read);
 							}
@@ -893,27 +881,21 @@ namespace FirmwareDownloader
 						{
 							foreach (ZipArchive.ZipFileInfo zipFileInfo in zipArchive.Files)
 							{
-								string name;
-								if ((name = zipFileInfo.Name) != null)
+								switch (zipFileInfo.Name)
 								{
-									if (!(name == "update.xml"))
+								case "update.xml":
+									updateXmlPath = Path.Combine(directory, zipFileInfo.Name);
+									if (File.Exists(updateXmlPath))
 									{
-										if (name == "boot.zip")
-										{
-											bootZipPath = Path.Combine(directory, zipFileInfo.Name);
-											extractBoot = true;
-										}
+										previousUpdateXml = XDocument.Load(updateXmlPath);
+										File.Delete(updateXmlPath);
+										mergeUpdateXml = true;
 									}
-									else
-									{
-										updateXmlPath = Path.Combine(directory, zipFileInfo.Name);
-										if (File.Exists(updateXmlPath))
-										{
-											previousUpdateXml = XDocument.Load(updateXmlPath);
-											File.Delete(updateXmlPath);
-											mergeUpdateXml = true;
-										}
-									}
+									break;
+								case "boot.zip":
+									bootZipPath = Path.Combine(directory, zipFileInfo.Name);
+									extractBoot = true;
+									break;
 								}
 							}
 						}
@@ -954,12 +936,10 @@ namespace FirmwareDownloader
 				string selectedPath = downloadFolderDialog.SelectedPath;
 				if (!Directory.Exists(selectedPath))
 				{
-					MessageBoxButtons buttons = MessageBoxButtons.OK;
-					MessageBox.Show("所选文件夹不存在!", "输入错误", buttons);
+					MessageBox.Show("所选文件夹不存在!", "输入错误", MessageBoxButtons.OK);
 					return;
 				}
 				Regex regex = new Regex(string.Format("[{0}]", Regex.Escape(new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars()))));
-				string path = selectedPath;
 				string folderName = string.Concat(new string[]
 				{
 					device.GetModelName(),
@@ -972,7 +952,7 @@ namespace FirmwareDownloader
 					"_",
 					firmware.Revision
 				});
-				StartDownload(Path.Combine(path, folderName));
+				StartDownload(Path.Combine(selectedPath, folderName));
 			}
 		}
 
@@ -1002,7 +982,7 @@ namespace FirmwareDownloader
 				"bytes"
 			};
 			int count = units.Length;
-			long divisor = (long)Math.Pow(1024.0, (double)(units.Length - 1));
+			long divisor = (long)Math.Pow(1024.0, units.Length - 1);
 			int index = 0;
 			while (index < count)
 			{

@@ -370,16 +370,16 @@ namespace FirmwareDownloader {
 							this.cdaList.SelectedItems[0].Selected = false;
 						}
 						this.SetControlsEnabled(false,true);
-						Dictionary<int,string> dictionary = new Dictionary<int,string>();
+						Dictionary<int,string> rows = new Dictionary<int,string>();
 						// Only rows whose release column is still empty are queued, keyed by row
 						// index so results land on the right row.
 						for (int i = 0; i < count; i++) {
 							ListViewItem item = this.cdaList.Items[i];
 							if (String.IsNullOrEmpty(item.SubItems[3].Text)) {
-								dictionary.Add(i,item.Text);
+								rows.Add(i,item.Text);
 							}
 						}
-						this.engine.CheckLatestReleases(model.Name,dictionary);
+						this.engine.CheckLatestReleases(model.Name,rows);
 					}
 				}
 			}
@@ -393,8 +393,7 @@ namespace FirmwareDownloader {
 		/// </summary>
 		public DialogResult ShowMessage(string text,string caption = null,MessageBoxButtons buttons = MessageBoxButtons.OK) {
 			if (this.InvokeRequired) {
-			    object result = this.Invoke(new MainWindow.ShowMessageCallback(this.ShowMessage),new object[] { text,caption,buttons});
-				return (DialogResult)result;
+			    return (DialogResult)this.Invoke(new MainWindow.ShowMessageCallback(this.ShowMessage),new object[] { text,caption,buttons});
 			}
 			return MessageBox.Show(text,caption,buttons);
 		}

@@ -38,7 +38,7 @@ namespace java.util
 		protected void ReadObject(ObjectInputStream stream)
 		{
 			stream.DefaultReadObject();
-			int num = stream.ReadInt32();
+			stream.ReadInt32();
 			for (int i = 0; i < size; i++)
 			{
 				// A stream object that is not a T throws InvalidCastException.

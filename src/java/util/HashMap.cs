@@ -24,8 +24,8 @@ namespace java.util
 			stream.DefaultReadObject();
 			// The first int is read only to move past it.
 			stream.ReadInt32();
-			int num = stream.ReadInt32();
-			for (int i = 0; i < num; i++)
+			int count = stream.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
 				// Keys and values alternate in the stream; Add throws ArgumentException on a
 				// duplicate key.

@@ -38,9 +38,9 @@ namespace java.util
 			// ArgumentOutOfRangeException.
 			this.Capacity = stream.ReadInt32();
 			// Read only to keep the stream aligned before the element count.
-			float num = stream.ReadSingle();
-			int num2 = stream.ReadInt32();
-			for (int i = 0; i < num2; i++)
+			stream.ReadSingle();
+			int count = stream.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
 				Add((T)stream.ReadObject());
 			}

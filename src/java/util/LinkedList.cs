@@ -40,8 +40,8 @@ namespace java.util
 		protected void ReadObject(ObjectInputStream stream)
 		{
 			stream.DefaultReadObject();
-			int num = stream.ReadInt32();
-			for (int i = 0; i < num; i++)
+			int count = stream.ReadInt32();
+			for (int i = 0; i < count; i++)
 			{
 				// A stream object that is not a T throws InvalidCastException.
 				Add((T)stream.ReadObject());
