@@ -19,12 +19,12 @@ namespace FirmwareDownloader
 {
 	public sealed class DownloadWindow : Form
 	{
-		public DownloadWindow(Cda device, Release firmware)
+		public DownloadWindow(Cda cda, Release release)
 		{
-			this.device = device;
-			this.firmware = firmware;
-			fileCount = firmware.Files.Length;
-			foreach (FirmwareFile file in firmware.Files)
+			this.cda = cda;
+			this.release = release;
+			fileCount = release.Files.Length;
+			foreach (FirmwareFile file in release.Files)
 			{
 				totalSize += (long)file.Length;
 			}
@@ -39,24 +39,24 @@ namespace FirmwareDownloader
 			infoTextBox.Text = string.Concat(new string[]
 			{
 				"设备: ",
-				device.ToString(),
+				cda.ToString(),
 				Environment.NewLine,
 				"CDA: ",
-				device.Id,
+				cda.Id,
 				Environment.NewLine,
 				"国家: ",
-				device.Market,
+				cda.Market,
 				Environment.NewLine,
 				"运营商: ",
-				device.Operator,
+				cda.Operator,
 				Environment.NewLine,
 				"网络: ",
-				firmware.Network,
+				release.Network,
 				Environment.NewLine,
 				"发布: ",
-				firmware.Version,
+				release.Version,
 				" / ",
-				firmware.Revision,
+				release.Revision,
 				Environment.NewLine,
 				"大小: ",
 				DownloadWindow.FormatSize(totalSize)
@@ -168,7 +168,7 @@ namespace FirmwareDownloader
 		private void RequestNextPart()
 		{
 			UpdateProgress();
-			FirmwareFile file = firmware.Files[fileIndex];
+			FirmwareFile file = release.Files[fileIndex];
 			string id = file.Id.ToString();
 			string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.Id;
 			if (file.Parts.Length == 1)
@@ -198,7 +198,7 @@ namespace FirmwareDownloader
 				state.Response = response;
 				if (downloadStream == null)
 				{
-					string fileName = FilePrefix + firmware.Files[fileIndex].Id + "." + PartialExtension;
+					string fileName = FilePrefix + release.Files[fileIndex].Id + "." + PartialExtension;
 					downloadStream = new FileStream(Path.Combine(targetFolder, fileName), FileMode.Append, FileAccess.Write);
 				}
 				response.GetResponseStream().BeginRead(state.Buffer, 0, 1024, new AsyncCallback(OnRead), state);
@@ -258,7 +258,7 @@ namespace FirmwareDownloader
 				{
 					speedStopwatch.Stop();
 					state.Response.Close();
-					if (partNumber == firmware.Files[fileIndex].Parts.Length)
+					if (partNumber == release.Files[fileIndex].Parts.Length)
 					{
 						if (downloadStream != null)
 						{
@@ -317,7 +317,7 @@ namespace FirmwareDownloader
 			{
 			case WebExceptionStatus.ProtocolError:
 			{
-				FirmwareFile file = firmware.Files[fileIndex];
+				FirmwareFile file = release.Files[fileIndex];
 				string message = string.Concat(new object[]
 				{
 					"WARNING: The file '",
@@ -558,7 +558,7 @@ namespace FirmwareDownloader
 			string[][] urls = new string[fileCount][];
 			for (int i = 0; i < fileCount; i++)
 			{
-				FirmwareFile file = firmware.Files[i];
+				FirmwareFile file = release.Files[i];
 				string id = file.Id.ToString();
 				string path = "common/1/file/" + id.Substring(id.Length - 3) + "/" + file.Id;
 				int parts = file.Parts.Length;
@@ -643,7 +643,7 @@ namespace FirmwareDownloader
 				{
 					string[] names = partNames[i];
 					int parts = names.Length;
-					string baseName = FilePrefix + firmware.Files[i].Id;
+					string baseName = FilePrefix + release.Files[i].Id;
 					string joinedPath = Path.Combine(targetFolder, baseName);
 					if (File.Exists(joinedPath))
 					{
@@ -715,7 +715,7 @@ namespace FirmwareDownloader
 								string path = names[j] ?? targets[j];
 								using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 								{
-									FirmwareFile.Part part = firmware.Files[i].Parts[j];
+									FirmwareFile.Part part = release.Files[i].Parts[j];
 									if ((long)part.Length != stream.Length || part.Crc32 != checksum.Compute(stream))
 									{
 										problems.Add(Path.GetFileName(path));
@@ -728,7 +728,7 @@ namespace FirmwareDownloader
 							string path = joinedFiles[i];
 							using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 							{
-								FirmwareFile file = firmware.Files[i];
+								FirmwareFile file = release.Files[i];
 								if ((long)file.Length != stream.Length || file.Crc32 != checksum.Compute(stream))
 								{
 									problems.Add(Path.GetFileName(path));
@@ -864,7 +864,7 @@ namespace FirmwareDownloader
 					File.Move(tempPath, gzipPath);
 					tempPath = DecompressGzip(gzipPath);
 					File.Delete(gzipPath);
-					string outputPath = Path.Combine(directory, firmware.Files[fileIndex].Name);
+					string outputPath = Path.Combine(directory, release.Files[fileIndex].Name);
 					if (outputPath.EndsWith(".zip"))
 					{
 						if (File.Exists(outputPath))
@@ -942,15 +942,15 @@ namespace FirmwareDownloader
 				Regex regex = new Regex(string.Format("[{0}]", Regex.Escape(new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars()))));
 				string folderName = string.Concat(new string[]
 				{
-					device.GetModelName(),
+					cda.GetModelName(),
 					"_",
-					regex.Replace(device.Operator, "-"),
+					regex.Replace(cda.Operator, "-"),
 					"_",
-					device.Id,
+					cda.Id,
 					"_",
-					firmware.Version,
+					release.Version,
 					"_",
-					firmware.Revision
+					release.Revision
 				});
 				StartDownload(Path.Combine(selectedPath, folderName));
 			}
@@ -1116,9 +1116,9 @@ namespace FirmwareDownloader
 
 		private static readonly string serviceUrl = ConfigurationManager.AppSettings["ServiceUrl"];
 
-		private Cda device;
+		private Cda cda;
 
-		private Release firmware;
+		private Release release;
 
 		private int fileCount;
 
