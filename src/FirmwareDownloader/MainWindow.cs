@@ -160,7 +160,7 @@ namespace FirmwareDownloader {
 			this.regionImages.Images.Add("tw",Resources.ic_tw);
 			this.regionImages.Images.Add("us",Resources.ic_us);
 			this.engine = new MainWindowEngine(this);
-			this.engine.Completed+=new WorkCompletedEventHandler(this.OnCheckCompleted);
+			this.engine.Completed+=new WorkCompletedEventHandler(this.OnEngineCompleted);
 			this.InitializeComponent();
 			// Default sort is by market ascending; ShowSortOrder shows the matching header state.
 			this.cdaList.ListViewItemSorter = new MainWindow.CdaListSorter(1,SortOrder.Ascending);
@@ -202,7 +202,7 @@ namespace FirmwareDownloader {
 				MessageBox.Show("你必须先关闭所有的XperiaFirm下载任务!");
 			}
 			else {
-				this.engine.Completed -= new WorkCompletedEventHandler(this.OnCheckCompleted);
+				this.engine.Completed -= new WorkCompletedEventHandler(this.OnEngineCompleted);
 				if (this.engine.IsBusy) {
 					this.engine.Cancel(false);
 				}
@@ -550,7 +550,7 @@ namespace FirmwareDownloader {
 				this.cdaList.Items[index].SubItems[3].Text = release;
 			}
 		}
-		void OnCheckCompleted(object sender,WorkCompletedEventArgs e) {
+		void OnEngineCompleted(object sender,WorkCompletedEventArgs e) {
 			this.SetControlsEnabled(true,false);
 			// Results arrive per row, so the list is re-sorted only once at the end, and only when
 			// sorting by release.
