@@ -36,31 +36,13 @@ namespace FirmwareDownloader
 			unpackWorker = new Worker(null);
 			unpackWorker.Completed += OnUnpackCompleted;
 			InitializeComponent();
-			infoTextBox.Text = string.Concat(new string[]
-			{
-				"设备: ",
-				cda.ToString(),
-				Environment.NewLine,
-				"CDA: ",
-				cda.Id,
-				Environment.NewLine,
-				"国家: ",
-				cda.Market,
-				Environment.NewLine,
-				"运营商: ",
-				cda.Operator,
-				Environment.NewLine,
-				"网络: ",
-				release.Network,
-				Environment.NewLine,
-				"发布: ",
-				release.Version,
-				" / ",
-				release.Revision,
-				Environment.NewLine,
-				"大小: ",
-				DownloadWindow.FormatSize(totalSize)
-			});
+			infoTextBox.Text = "设备: " + cda.ToString() + Environment.NewLine +
+				"CDA: " + cda.Id + Environment.NewLine +
+				"国家: " + cda.Market + Environment.NewLine +
+				"运营商: " + cda.Operator + Environment.NewLine +
+				"网络: " + release.Network + Environment.NewLine +
+				"发布: " + release.Version + " / " + release.Revision + Environment.NewLine +
+				"大小: " + DownloadWindow.FormatSize(totalSize);
 		}
 
 		private void DownloadWindow_FormClosing(object sender, FormClosingEventArgs e)
@@ -318,17 +300,8 @@ namespace FirmwareDownloader
 			case WebExceptionStatus.ProtocolError:
 			{
 				FirmwareFile file = release.Files[fileIndex];
-				string message = string.Concat(new object[]
-				{
-					"WARNING: The file '",
-					FilePrefix,
-					file.Id,
-					"' (",
-					file.Name,
-					") is missing from Sony Mobile's server and will be skipped.",
-					Environment.NewLine,
-					"Proceed with caution!"
-				});
+				string message = "WARNING: The file '" + FilePrefix + file.Id + "' (" + file.Name + ") is missing from Sony Mobile's server and will be skipped." + Environment.NewLine +
+					"Proceed with caution!";
 				ShowMessage(message, "Missing File!", MessageBoxButtons.OK);
 				bytesPerSecond = 0L;
 				downloadedBytes += (long)(file.Length - file.ChunkSize * (ulong)(partNumber - 1));
@@ -457,9 +430,9 @@ namespace FirmwareDownloader
 
 		public DialogResult ShowMessage(string text, string caption = null, MessageBoxButtons buttons = MessageBoxButtons.OK)
 		{
-			if (base.InvokeRequired)
+			if (this.InvokeRequired)
 			{
-				return (DialogResult)base.Invoke(new DownloadWindow.ShowMessageCallback(ShowMessage), new object[]
+				return (DialogResult)this.Invoke(new DownloadWindow.ShowMessageCallback(ShowMessage), new object[]
 				{
 					text,
 					caption,
@@ -471,9 +444,9 @@ namespace FirmwareDownloader
 
 		public void SetStatus(string text)
 		{
-			if (base.InvokeRequired)
+			if (this.InvokeRequired)
 			{
-				base.BeginInvoke(new DownloadWindow.SetStatusCallback(SetStatus), new object[]
+				this.BeginInvoke(new DownloadWindow.SetStatusCallback(SetStatus), new object[]
 				{
 					text
 				});
@@ -484,9 +457,9 @@ namespace FirmwareDownloader
 
 		private void ContinueDownload(bool allDone)
 		{
-			if (base.InvokeRequired)
+			if (this.InvokeRequired)
 			{
-				base.BeginInvoke(new DownloadWindow.ContinueDownloadCallback(ContinueDownload), new object[]
+				this.BeginInvoke(new DownloadWindow.ContinueDownloadCallback(ContinueDownload), new object[]
 				{
 					allDone
 				});
@@ -502,9 +475,9 @@ namespace FirmwareDownloader
 
 		private void AbortDownload()
 		{
-			if (base.InvokeRequired)
+			if (this.InvokeRequired)
 			{
-				base.BeginInvoke(new DownloadWindow.AbortDownloadCallback(AbortDownload));
+				this.BeginInvoke(new DownloadWindow.AbortDownloadCallback(AbortDownload));
 				return;
 			}
 			if (!unpackWorker.IsBusy)
@@ -515,9 +488,9 @@ namespace FirmwareDownloader
 
 		private void UpdateProgress()
 		{
-			if (base.InvokeRequired)
+			if (this.InvokeRequired)
 			{
-				base.BeginInvoke(new DownloadWindow.UpdateProgressCallback(UpdateProgress));
+				this.BeginInvoke(new DownloadWindow.UpdateProgressCallback(UpdateProgress));
 				return;
 			}
 			if (unpackWorker.IsBusy)
@@ -532,20 +505,7 @@ namespace FirmwareDownloader
 			}
 			else
 			{
-				statusLabel.Text = string.Concat(new string[]
-				{
-					"正在下载文件 ",
-					(fileIndex + 1).ToString(),
-					" / ",
-					fileCount.ToString(),
-					"...   ",
-					percent.ToString(),
-					"%   (",
-					DownloadWindow.FormatSize(bytesPerSecond),
-					"/秒 - ",
-					string.Format("{0:D2}:{1:D2}:{2:D2}", this.remainingTime.Hours, this.remainingTime.Minutes, this.remainingTime.Seconds),
-					" 剩余)"
-				});
+				statusLabel.Text = "正在下载文件 " + (fileIndex + 1) + " / " + fileCount + "...   " + percent + "%   (" + DownloadWindow.FormatSize(bytesPerSecond) + "/秒 - " + string.Format("{0:D2}:{1:D2}:{2:D2}", this.remainingTime.Hours, this.remainingTime.Minutes, this.remainingTime.Seconds) + " 剩余)";
 				if (percent != progressBar.Value)
 				{
 					progressBar.Value = percent;
@@ -940,18 +900,7 @@ namespace FirmwareDownloader
 					return;
 				}
 				Regex regex = new Regex(string.Format("[{0}]", Regex.Escape(new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars()))));
-				string folderName = string.Concat(new string[]
-				{
-					cda.GetModelName(),
-					"_",
-					regex.Replace(cda.Operator, "-"),
-					"_",
-					cda.Id,
-					"_",
-					release.Version,
-					"_",
-					release.Revision
-				});
+				string folderName = cda.GetModelName() + "_" + regex.Replace(cda.Operator, "-") + "_" + cda.Id + "_" + release.Version + "_" + release.Revision;
 				StartDownload(Path.Combine(selectedPath, folderName));
 			}
 		}
@@ -960,7 +909,7 @@ namespace FirmwareDownloader
 		{
 			if (!unpackWorker.IsBusy && !requestState.Abort())
 			{
-				base.Close();
+				this.Close();
 			}
 		}
 
@@ -968,7 +917,7 @@ namespace FirmwareDownloader
 		{
 			if (e.KeyCode == Keys.Escape)
 			{
-				base.Close();
+				this.Close();
 			}
 		}
 
@@ -1021,7 +970,7 @@ namespace FirmwareDownloader
 			this.downloadFolderDialog = new System.Windows.Forms.FolderBrowserDialog();
 			this.manualFolderDialog = new System.Windows.Forms.FolderBrowserDialog();
 			this.infoGroupBox.SuspendLayout();
-			base.SuspendLayout();
+			this.SuspendLayout();
 			this.infoGroupBox.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
 			this.infoGroupBox.Controls.Add(this.infoTextBox);
 			this.infoGroupBox.Location = new System.Drawing.Point(12, 7);
@@ -1081,26 +1030,26 @@ namespace FirmwareDownloader
 			this.manualButton.Click += this.manualButton_Click;
 			this.manualButton.KeyDown += this.button_KeyDown;
 			this.manualFolderDialog.ShowNewFolderButton = false;
-			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.BackColor = System.Drawing.Color.White;
-			base.ClientSize = new System.Drawing.Size(534, 240);
-			base.Controls.Add(this.manualButton);
-			base.Controls.Add(this.closeButton);
-			base.Controls.Add(this.downloadButton);
-			base.Controls.Add(this.autoUnpackCheckBox);
-			base.Controls.Add(this.statusLabel);
-			base.Controls.Add(this.progressBar);
-			base.Controls.Add(this.infoGroupBox);
-			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
-			base.Icon = Resources.icon;
-			base.MaximizeBox = false;
-			base.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.ClientSize = new System.Drawing.Size(534, 240);
+			this.Controls.Add(this.manualButton);
+			this.Controls.Add(this.closeButton);
+			this.Controls.Add(this.downloadButton);
+			this.Controls.Add(this.autoUnpackCheckBox);
+			this.Controls.Add(this.statusLabel);
+			this.Controls.Add(this.progressBar);
+			this.Controls.Add(this.infoGroupBox);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+			this.Icon = Resources.icon;
+			this.MaximizeBox = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "XperiFirm下载器";
-			base.FormClosing += this.DownloadWindow_FormClosing;
+			this.FormClosing += this.DownloadWindow_FormClosing;
 			this.infoGroupBox.ResumeLayout(false);
-			base.ResumeLayout(false);
-			base.PerformLayout();
+			this.ResumeLayout(false);
+			this.PerformLayout();
 		}
 
 		private void UnpackDownloaded(Worker worker)
