@@ -352,9 +352,9 @@ namespace App.Controls
 
                         p.DashStyle = this.LineStyle;
 
-                        var b1 = (e.Node.Level == 0 && this.ShowRootLines) || (e.Node.Level > 0 && this.ShowLines);
+                        var linesAtLevel = (e.Node.Level == 0 && this.ShowRootLines) || (e.Node.Level > 0 && this.ShowLines);
 
-                        if (b1 && e.Node.IsExpanded)
+                        if (linesAtLevel && e.Node.IsExpanded)
                         {
                             // The stem below an expanded node starts under its icon centre. At
                             // level 1 with Indent 19 and 16-pixel icons it sits at 5 + 19 + 8 =
@@ -365,17 +365,17 @@ namespace App.Controls
 
                         if (e.Node.Level > 0)
                         {
-                            var imgwidth1 = 0;
-                            var node1 = e.Node.Parent as FlatTreeNode;
-                            if (node1 != null)
+                            var parentIconCentre = 0;
+                            var parentNode = e.Node.Parent as FlatTreeNode;
+                            if (parentNode != null)
                             {
-                                if (node1.IconList != null)
+                                if (parentNode.IconList != null)
                                 {
-                                    imgwidth1 = node1.IconList.ImageSize.Width / 2;
+                                    parentIconCentre = parentNode.IconList.ImageSize.Width / 2;
                                 }
                             }
     
-                            var b2 = (e.Node.Level == 1 && this.ShowRootLines) || (e.Node.Level > 1 && this.ShowLines);
+                            var linesToParent = (e.Node.Level == 1 && this.ShowRootLines) || (e.Node.Level > 1 && this.ShowLines);
     
                             // For each ancestor column, a full-height line passes through this row
                             // when that ancestor's child on the path here has later siblings.
@@ -383,30 +383,30 @@ namespace App.Controls
                             // only column 0 is drawn.
                             for (int i = !this.ShowRootLines ? 1 : 0; i < (this.ShowLines ? e.Node.Level : 1); ++i)
                             {
-                                var node2 = e.Node;
-                                var node3 = e.Node;
-                                for (; node2.Level != i; node2 = node2.Parent)
+                                var ancestor = e.Node;
+                                var pathChild = e.Node;
+                                for (; ancestor.Level != i; ancestor = ancestor.Parent)
                                 {
-                                    node3 = node2;
+                                    pathChild = ancestor;
                                 }
-                                if (node3 != node2.LastNode)
+                                if (pathChild != ancestor.LastNode)
                                 {
-                                    if (node2 == e.Node)
+                                    if (ancestor == e.Node)
                                     {
-                                        sx = 5 + i * this.Indent + imgwidth1;
+                                        sx = 5 + i * this.Indent + parentIconCentre;
                                     }
                                     else
                                     {
-                                        var imgwidth2 = 0;
-                                        var node4 = node2 as FlatTreeNode;
-                                        if (node4 != null)
+                                        var ancestorIconCentre = 0;
+                                        var flatAncestor = ancestor as FlatTreeNode;
+                                        if (flatAncestor != null)
                                         {
-                                            if (node4.IconList != null)
+                                            if (flatAncestor.IconList != null)
                                             {
-                                                imgwidth2 = node4.IconList.ImageSize.Width / 2;
+                                                ancestorIconCentre = flatAncestor.IconList.ImageSize.Width / 2;
                                             }
                                         }
-                                        sx = 5 + i * this.Indent + imgwidth2;
+                                        sx = 5 + i * this.Indent + ancestorIconCentre;
                                     }
                                     g.DrawLine(p, sx, e.Bounds.Top, sx, e.Bounds.Top + e.Bounds.Height);
                                 }
@@ -415,8 +415,8 @@ namespace App.Controls
                             // half of the vertical, so the line ends at its elbow; other children
                             // get the full vertical from the loop above. The horizontal part runs
                             // to this node's icon centre.
-                            sx = 5 + (e.Node.Level - 1) * this.Indent + imgwidth1;
-                            if (b2)
+                            sx = 5 + (e.Node.Level - 1) * this.Indent + parentIconCentre;
+                            if (linesToParent)
                             {
                                 if (e.Node.Parent.LastNode == e.Node)
                                 {
