@@ -167,7 +167,7 @@ namespace FirmwareDownloader {
 			this.cdaList.ShowSortOrder(1,SortOrder.Ascending);
 			this.SetStatus(false,IdleText);
 			this.ActiveControl = this.deviceTree;
-			this.versionLabel = new ToolStripStatusLabel(String.Concat("版本 ","3.5"));
+			this.versionLabel = new ToolStripStatusLabel("版本 3.5");
 			this.versionLabel.BackColor = Color.Transparent;
 			this.statusStrip.Items.Add(this.versionLabel);
 			ToolStripStatusLabel authorLabel = new ToolStripStatusLabel("by John Sample");
