@@ -177,13 +177,13 @@ namespace App.Controls
         {
             get
             {
-                var e = base.CreateParams;
+                var parameters = base.CreateParams;
 
                 // WS_EX_COMPOSITED paints the window and its children bottom-to-top into one
                 // buffer. This keeps the owner-drawn rows from flickering.
-                e.ExStyle |= 0x02000000;
+                parameters.ExStyle |= 0x02000000;
 
-                return e;
+                return parameters;
             }
         }
 
@@ -246,64 +246,64 @@ namespace App.Controls
             var g = e.Graphics;
             // Plain TreeNode instances use Bounds and system highlight colours. FlatTreeNode
             // instances use their own colours and the wider ExtendedBounds.
-            var nd = e.Node as FlatTreeNode;
-            var ir = nd == null ? e.Node.Bounds : nd.ExtendedBounds;
+            var flatNode = e.Node as FlatTreeNode;
+            var bounds = flatNode == null ? e.Node.Bounds : flatNode.ExtendedBounds;
             // A node with Focusable false is painted as unselected even when it is the selected
             // node.
-            var sl = nd == null || nd.Focusable ? e.Node.IsSelected : false;
-            var bg = nd == null ? SystemColors.Highlight : sl ? nd.HighlightColor : nd.BackgroundColor;
-            var fg = nd == null ? SystemColors.HighlightText : sl ? nd.HighlightTextColor : nd.TextColor;
+            var selected = flatNode == null || flatNode.Focusable ? e.Node.IsSelected : false;
+            var backColor = flatNode == null ? SystemColors.Highlight : selected ? flatNode.HighlightColor : flatNode.BackgroundColor;
+            var textColor = flatNode == null ? SystemColors.HighlightText : selected ? flatNode.HighlightTextColor : flatNode.TextColor;
             // While selected, the tag caption takes the text colour so it stays readable on the
             // highlight.
-            var tc = nd == null ? SystemColors.GrayText : sl ? fg : nd.TagColor;
+            var tagColor = flatNode == null ? SystemColors.GrayText : selected ? textColor : flatNode.TagColor;
 
-            int idx = -1;
+            int iconIndex = -1;
 
             // Icon choice on a selected node tries SelectedIconKey, then SelectedIconIndex if it
             // lies within the list. If that yields -1, IconKey and then IconIndex are tried. A key
             // that is set but missing from the list gives -1, and the index behind it is not
             // tried. A whitespace key counts as unset.
-            if (nd != null && nd.IconList != null)
+            if (flatNode != null && flatNode.IconList != null)
             {
-                if (sl)
+                if (selected)
                 {
-                    if (!String.IsNullOrWhiteSpace(nd.SelectedIconKey))
+                    if (!String.IsNullOrWhiteSpace(flatNode.SelectedIconKey))
                     {
-                        idx = nd.IconList.Images.IndexOfKey(nd.SelectedIconKey);
+                        iconIndex = flatNode.IconList.Images.IndexOfKey(flatNode.SelectedIconKey);
                     }
-                    else if (nd.SelectedIconIndex >= 0 && nd.SelectedIconIndex < nd.IconList.Images.Count)
+                    else if (flatNode.SelectedIconIndex >= 0 && flatNode.SelectedIconIndex < flatNode.IconList.Images.Count)
                     {
-                        idx = nd.SelectedIconIndex;
+                        iconIndex = flatNode.SelectedIconIndex;
                     }
                 }
 
-                if (idx == -1)
+                if (iconIndex == -1)
                 {
-                    if (!String.IsNullOrWhiteSpace(nd.IconKey))
+                    if (!String.IsNullOrWhiteSpace(flatNode.IconKey))
                     {
-                        idx = nd.IconList.Images.IndexOfKey(nd.IconKey);
+                        iconIndex = flatNode.IconList.Images.IndexOfKey(flatNode.IconKey);
                     }
-                    else if (nd.IconIndex >= 0 && nd.IconIndex < nd.IconList.Images.Count)
+                    else if (flatNode.IconIndex >= 0 && flatNode.IconIndex < flatNode.IconList.Images.Count)
                     {
-                        idx = nd.IconIndex;
+                        iconIndex = flatNode.IconIndex;
                     }
                 }
             }
 
-            if (!ir.IsEmpty)
+            if (!bounds.IsEmpty)
             {
                 // The whole row from x 0 is cleared with BackColor, since WndProc suppresses the
                 // background erase.
                 using (Brush br = new SolidBrush(this.BackColor))
                 {
-                    g.FillRectangle(br, new Rectangle(0, ir.Y, ir.Width - 1, ir.Height - 1));
+                    g.FillRectangle(br, new Rectangle(0, bounds.Y, bounds.Width - 1, bounds.Height - 1));
                 }
     
-                var imgwidth = nd == null || nd.IconList == null ? 0 : nd.IconList.ImageSize.Width;
+                var iconWidth = flatNode == null || flatNode.IconList == null ? 0 : flatNode.IconList.ImageSize.Width;
                 // Left edge of the node's icon. With Indent 19 and Margin 3 on each side, a
                 // level-2 node starts at 2 * 19 + 6 = 44.
                 var x = e.Node.Level * this.Indent + this.Margin.Size.Width;
-                var rc = new Rectangle(0, ir.Y, 0, ir.Height - 1);
+                var rc = new Rectangle(0, bounds.Y, 0, bounds.Height - 1);
 
                 if (this.FullRowSelect)
                 {
@@ -311,23 +311,23 @@ namespace App.Controls
                 }
                 else
                 {
-                    rc.X = idx == -1 ? x : x + imgwidth;
-                    rc.Width = ir.Width - imgwidth;
+                    rc.X = iconIndex == -1 ? x : x + iconWidth;
+                    rc.Width = bounds.Width - iconWidth;
                 }
 
                 // No highlight is painted under a node being edited.
                 if (!e.Node.IsEditing)
                 {
-                    if (bg != Color.Transparent)
+                    if (backColor != Color.Transparent)
                     {
-                        using (Brush br = new SolidBrush(bg))
+                        using (Brush br = new SolidBrush(backColor))
                         {
                             g.FillRectangle(br, rc);
                         }
                     }
                 }
 
-                if (sl)
+                if (selected)
                 {
                     if (this.ShowFocusCues)
                     {
@@ -347,8 +347,9 @@ namespace App.Controls
                 {
                     using (var p = new Pen(Color.Black))
                     {
-                        // cx is the vertical middle of the row, where each connector's elbow sits.
-                        int sx, cx = (e.Bounds.Top + e.Bounds.Bottom) / 2;
+                        // middleY is the vertical middle of the row, where each connector's elbow
+                        // sits.
+                        int lineX, middleY = (e.Bounds.Top + e.Bounds.Bottom) / 2;
 
                         p.DashStyle = this.LineStyle;
 
@@ -359,8 +360,8 @@ namespace App.Controls
                             // The stem below an expanded node starts under its icon centre. At
                             // level 1 with Indent 19 and 16-pixel icons it sits at 5 + 19 + 8 =
                             // 32.
-                            sx = 5 + e.Node.Level * this.Indent + imgwidth / 2;
-                            g.DrawLine(p, sx, cx + 1, sx, e.Bounds.Bottom);
+                            lineX = 5 + e.Node.Level * this.Indent + iconWidth / 2;
+                            g.DrawLine(p, lineX, middleY + 1, lineX, e.Bounds.Bottom);
                         }
 
                         if (e.Node.Level > 0)
@@ -393,7 +394,7 @@ namespace App.Controls
                                 {
                                     if (ancestor == e.Node)
                                     {
-                                        sx = 5 + i * this.Indent + parentIconCentre;
+                                        lineX = 5 + i * this.Indent + parentIconCentre;
                                     }
                                     else
                                     {
@@ -406,31 +407,31 @@ namespace App.Controls
                                                 ancestorIconCentre = flatAncestor.IconList.ImageSize.Width / 2;
                                             }
                                         }
-                                        sx = 5 + i * this.Indent + ancestorIconCentre;
+                                        lineX = 5 + i * this.Indent + ancestorIconCentre;
                                     }
-                                    g.DrawLine(p, sx, e.Bounds.Top, sx, e.Bounds.Top + e.Bounds.Height);
+                                    g.DrawLine(p, lineX, e.Bounds.Top, lineX, e.Bounds.Top + e.Bounds.Height);
                                 }
                             }
                             // Connector from the parent's column. A last child gets only the upper
                             // half of the vertical, so the line ends at its elbow; other children
                             // get the full vertical from the loop above. The horizontal part runs
                             // to this node's icon centre.
-                            sx = 5 + (e.Node.Level - 1) * this.Indent + parentIconCentre;
+                            lineX = 5 + (e.Node.Level - 1) * this.Indent + parentIconCentre;
                             if (linesToParent)
                             {
                                 if (e.Node.Parent.LastNode == e.Node)
                                 {
-                                    g.DrawLine(p, sx, e.Bounds.Top, sx, cx);
+                                    g.DrawLine(p, lineX, e.Bounds.Top, lineX, middleY);
                                 }
-                                g.DrawLine(p, sx + 1, cx, x + imgwidth / 2, cx);
+                                g.DrawLine(p, lineX + 1, middleY, x + iconWidth / 2, middleY);
                             }
                         }
                     }
                 }
 
-                if (idx >= 0)
+                if (iconIndex >= 0)
                 {
-                    var img = nd.IconList.Images[idx];
+                    var img = flatNode.IconList.Images[iconIndex];
                     // The icon is centred vertically in the row, and x moves past it so the text
                     // follows.
                     g.DrawImage(img, new Rectangle(x, e.Bounds.Y + e.Bounds.Height / 2 - img.Height / 2, img.Width, img.Height), new Rectangle(0, 0, img.Width, img.Height), GraphicsUnit.Pixel);
@@ -438,18 +439,18 @@ namespace App.Controls
                     img.Dispose();
                 }
 
-                if (!ir.IsEmpty)
+                if (!bounds.IsEmpty)
                 {
                     if (!e.Node.IsEditing)
                     {
-                        var fn = e.Node.NodeFont ?? this.Font;
+                        var font = e.Node.NodeFont ?? this.Font;
 
                         // Text starts 1 pixel after the icon, in the node font or else the tree
                         // font.
-                        ir.X = x + 1;
-                        ir.Width = TextRenderer.MeasureText(e.Node.Text, fn).Width;
+                        bounds.X = x + 1;
+                        bounds.Width = TextRenderer.MeasureText(e.Node.Text, font).Width;
 
-                        TextRenderer.DrawText(g, e.Node.Text, fn, ir, fg);
+                        TextRenderer.DrawText(g, e.Node.Text, font, bounds, textColor);
 
                         // A null result means the node has no tag caption.
                         var caption = e.Node.Tag?.ToString();
@@ -457,11 +458,11 @@ namespace App.Controls
                         {
                             // The caption uses a font one point smaller and starts 2 pixels before
                             // the measured end of the text.
-                            fn = new Font(fn.FontFamily, fn.Size - 1);
-                            ir.X = ir.X + (ir.Width - 2);
-                            ir.Width = TextRenderer.MeasureText(caption, fn).Width;
-                            TextRenderer.DrawText(g, caption, fn, ir, tc);
-                            fn.Dispose();
+                            font = new Font(font.FontFamily, font.Size - 1);
+                            bounds.X = bounds.X + (bounds.Width - 2);
+                            bounds.Width = TextRenderer.MeasureText(caption, font).Width;
+                            TextRenderer.DrawText(g, caption, font, bounds, tagColor);
+                            font.Dispose();
                         }
                     }
                 }
@@ -520,25 +521,25 @@ namespace App.Controls
                         rc.Width += this.__iconList.ImageSize.Width + 1;
                     }
 
-                    var s = this.Tag?.ToString();
-                    if (s != null)
+                    var caption = this.Tag?.ToString();
+                    if (caption != null)
                     {
-                        var f = this.NodeFont;
+                        var font = this.NodeFont;
 
                         // Falls back to the tree font, and to Control.DefaultFont while the node is not
                         // in a tree.
-                        if (f == null)
+                        if (font == null)
                         {
                             var tv = this.TreeView;
 
-                            f = tv == null ? Control.DefaultFont : tv.Font;
+                            font = tv == null ? Control.DefaultFont : tv.Font;
                         }
 
-                        if(f != null)
+                        if(font != null)
                         { 
-                            f = new Font(f.FontFamily, f.Size - 1);
-                            rc.Width += TextRenderer.MeasureText(s, f).Width - 1;
-                            f.Dispose();
+                            font = new Font(font.FontFamily, font.Size - 1);
+                            rc.Width += TextRenderer.MeasureText(caption, font).Width - 1;
+                            font.Dispose();
                         }
                     }
 
