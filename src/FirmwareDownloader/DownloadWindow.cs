@@ -30,7 +30,6 @@ namespace FirmwareDownloader
 			}
 			requestState = new RequestState();
 			speedStopwatch = new Stopwatch();
-			remainingTime = default(TimeSpan);
 			fileStreams = new FileStream[fileCount];
 			doneSound = new SoundPlayer(Resources.done);
 			unpackWorker = new Worker(null);
@@ -42,7 +41,7 @@ namespace FirmwareDownloader
 				"运营商: " + cda.Operator + Environment.NewLine +
 				"网络: " + release.Network + Environment.NewLine +
 				"发布: " + release.Version + " / " + release.Revision + Environment.NewLine +
-				"大小: " + DownloadWindow.FormatSize(totalSize);
+				"大小: " + FormatSize(totalSize);
 		}
 
 		private void DownloadWindow_FormClosing(object sender, FormClosingEventArgs e)
@@ -432,21 +431,21 @@ namespace FirmwareDownloader
 		{
 			if (this.InvokeRequired)
 			{
-				return (DialogResult)this.Invoke(new DownloadWindow.ShowMessageCallback(ShowMessage), new object[]
+				return (DialogResult)this.Invoke(new ShowMessageCallback(ShowMessage), new object[]
 				{
 					text,
 					caption,
 					buttons
 				});
 			}
-			return MessageBox.Show(text, caption, MessageBoxButtons.OK);
+			return MessageBox.Show(text, caption, buttons);
 		}
 
 		public void SetStatus(string text)
 		{
 			if (this.InvokeRequired)
 			{
-				this.BeginInvoke(new DownloadWindow.SetStatusCallback(SetStatus), new object[]
+				this.BeginInvoke(new SetStatusCallback(SetStatus), new object[]
 				{
 					text
 				});
@@ -459,7 +458,7 @@ namespace FirmwareDownloader
 		{
 			if (this.InvokeRequired)
 			{
-				this.BeginInvoke(new DownloadWindow.ContinueDownloadCallback(ContinueDownload), new object[]
+				this.BeginInvoke(new ContinueDownloadCallback(ContinueDownload), new object[]
 				{
 					allDone
 				});
@@ -477,7 +476,7 @@ namespace FirmwareDownloader
 		{
 			if (this.InvokeRequired)
 			{
-				this.BeginInvoke(new DownloadWindow.AbortDownloadCallback(AbortDownload));
+				this.BeginInvoke(new AbortDownloadCallback(AbortDownload));
 				return;
 			}
 			if (!unpackWorker.IsBusy)
@@ -490,7 +489,7 @@ namespace FirmwareDownloader
 		{
 			if (this.InvokeRequired)
 			{
-				this.BeginInvoke(new DownloadWindow.UpdateProgressCallback(UpdateProgress));
+				this.BeginInvoke(new UpdateProgressCallback(UpdateProgress));
 				return;
 			}
 			if (unpackWorker.IsBusy)
@@ -505,7 +504,7 @@ namespace FirmwareDownloader
 			}
 			else
 			{
-				statusLabel.Text = "正在下载文件 " + (fileIndex + 1) + " / " + fileCount + "...   " + percent + "%   (" + DownloadWindow.FormatSize(bytesPerSecond) + "/秒 - " + string.Format("{0:D2}:{1:D2}:{2:D2}", this.remainingTime.Hours, this.remainingTime.Minutes, this.remainingTime.Seconds) + " 剩余)";
+				statusLabel.Text = "正在下载文件 " + (fileIndex + 1) + " / " + fileCount + "...   " + percent + "%   (" + FormatSize(bytesPerSecond) + "/秒 - " + string.Format("{0:D2}:{1:D2}:{2:D2}", remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds) + " 剩余)";
 				if (percent != progressBar.Value)
 				{
 					progressBar.Value = percent;

@@ -37,8 +37,8 @@ namespace FirmwareDownloader {
 					{
 						// Columns 1 and 2 share one ordering: "Internal" market rows always sort
 						// after every other row, and among themselves only by operator text.
-						bool leftInternal = left.SubItems[1].Text.Equals(CdaListSorter.InternalMarket);
-						bool rightInternal = right.SubItems[1].Text.Equals(CdaListSorter.InternalMarket);
+						bool leftInternal = left.SubItems[1].Text.Equals(InternalMarket);
+						bool rightInternal = right.SubItems[1].Text.Equals(InternalMarket);
 						if (leftInternal && rightInternal) {
 							result = String.Compare(left.SubItems[2].Text,right.SubItems[2].Text);
 						}
@@ -54,8 +54,8 @@ namespace FirmwareDownloader {
 									// A variant whose operator starts with "Customized" sorts
 									// ahead of the plain ones once the market is tied (column 1)
 									// or always (column 2).
-									bool leftCustomized = left.SubItems[2].Text.IndexOf(CdaListSorter.CustomizedPrefix) == 0;
-									bool rightCustomized = right.SubItems[2].Text.IndexOf(CdaListSorter.CustomizedPrefix) == 0;
+									bool leftCustomized = left.SubItems[2].Text.IndexOf(CustomizedPrefix) == 0;
+									bool rightCustomized = right.SubItems[2].Text.IndexOf(CustomizedPrefix) == 0;
 									// Only column 1 compares the market first; column 2 goes
 									// straight to the Customized rule and the operator text.
 									if (this.Column == 1) {
@@ -163,7 +163,7 @@ namespace FirmwareDownloader {
 			this.engine.Completed+=new WorkCompletedEventHandler(this.OnEngineCompleted);
 			this.InitializeComponent();
 			// Default sort is by market ascending; ShowSortOrder shows the matching header state.
-			this.cdaList.ListViewItemSorter = new MainWindow.CdaListSorter(1,SortOrder.Ascending);
+			this.cdaList.ListViewItemSorter = new CdaListSorter(1,SortOrder.Ascending);
 			this.cdaList.ShowSortOrder(1,SortOrder.Ascending);
 			this.SetStatus(false,IdleText);
 			this.ActiveControl = this.deviceTree;
@@ -290,7 +290,7 @@ namespace FirmwareDownloader {
             }
 		}
 		void cdaList_ColumnClick(object sender,ColumnClickEventArgs e) {
-			CdaListSorter sorter = this.cdaList.ListViewItemSorter as MainWindow.CdaListSorter;
+			CdaListSorter sorter = this.cdaList.ListViewItemSorter as CdaListSorter;
 			// Clicking a new column sorts it ascending; clicking the same column toggles the
 			// direction. ShowSortOrder is called with the same state so the header matches the sorter.
 			if (e.Column != sorter.Column) {
@@ -393,7 +393,7 @@ namespace FirmwareDownloader {
 		/// </summary>
 		public DialogResult ShowMessage(string text,string caption = null,MessageBoxButtons buttons = MessageBoxButtons.OK) {
 			if (this.InvokeRequired) {
-			    return (DialogResult)this.Invoke(new MainWindow.ShowMessageCallback(this.ShowMessage),new object[] { text,caption,buttons});
+			    return (DialogResult)this.Invoke(new ShowMessageCallback(this.ShowMessage),new object[] { text,caption,buttons});
 			}
 			return MessageBox.Show(text,caption,buttons);
 		}
@@ -402,7 +402,7 @@ namespace FirmwareDownloader {
 		/// </summary>
 		public void SetStatus(bool busy,string text = IdleText) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.SetStatusCallback(this.SetStatus),new object[] { busy,text});
+			    this.BeginInvoke(new SetStatusCallback(this.SetStatus),new object[] { busy,text});
 			}
 			else {
 				if (this.statusLabel != null) {
@@ -429,7 +429,7 @@ namespace FirmwareDownloader {
 		}
 		public void SetUpdated(string updated) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.SetUpdatedCallback(this.SetUpdated),new object[] { updated});
+			    this.BeginInvoke(new SetUpdatedCallback(this.SetUpdated),new object[] { updated});
 			    return;
 			}
 			// The updated label and its separator are created on first use and inserted at
@@ -453,7 +453,7 @@ namespace FirmwareDownloader {
 		}
 		public void LoadTree(XmlNode root) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.LoadTreeCallback(this.LoadTree),new object[] { root});
+			    this.BeginInvoke(new LoadTreeCallback(this.LoadTree),new object[] { root});
 			    return;
 			}
 			if (this.deviceTree != null) {
@@ -507,7 +507,7 @@ namespace FirmwareDownloader {
 		}
 		public void LoadCdaList(XmlNode root) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.LoadCdaListCallback(this.LoadCdaList),new object[] { root});
+			    this.BeginInvoke(new LoadCdaListCallback(this.LoadCdaList),new object[] { root});
 			    return;
 			}
 			if (this.cdaList != null) {
@@ -529,7 +529,7 @@ namespace FirmwareDownloader {
 		}
 		public void LoadReleases(List<Release> releases) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.LoadReleasesCallback(this.LoadReleases),new object[] { releases});
+			    this.BeginInvoke(new LoadReleasesCallback(this.LoadReleases),new object[] { releases});
 			    return;
 			}
 			if (this.releaseList != null) {
@@ -541,7 +541,7 @@ namespace FirmwareDownloader {
 		}
 		public void SetLatestRelease(int index,string release) {
 			if (this.InvokeRequired) {
-			    this.BeginInvoke(new MainWindow.SetReleaseCallback(this.SetLatestRelease),new object[] { index,release});
+			    this.BeginInvoke(new SetReleaseCallback(this.SetLatestRelease),new object[] { index,release});
 			    return;
 			}
 			// The index comes from an earlier request; if the list has been reloaded in the
@@ -554,7 +554,7 @@ namespace FirmwareDownloader {
 			this.SetControlsEnabled(true,false);
 			// Results arrive per row, so the list is re-sorted only once at the end, and only when
 			// sorting by release.
-			if (((MainWindow.CdaListSorter)this.cdaList.ListViewItemSorter).Column == 3) {
+			if (((CdaListSorter)this.cdaList.ListViewItemSorter).Column == 3) {
 				this.cdaList.Sort();
 			}
 		}
