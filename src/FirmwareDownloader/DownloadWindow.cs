@@ -57,8 +57,7 @@ namespace FirmwareDownloader
 
 		private void CloseFileStreams()
 		{
-			int count = fileStreams.Length;
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < fileStreams.Length; i++)
 			{
 				FileStream stream = fileStreams[i];
 				if (stream != null)
@@ -651,8 +650,7 @@ namespace FirmwareDownloader
 					StringBuilder stringBuilder = new StringBuilder();
 					stringBuilder.AppendLine("如下文件丢失:");
 					stringBuilder.AppendLine();
-					int count = problems.Count;
-					for (int i = 0; i < count; i++)
+					for (int i = 0; i < problems.Count; i++)
 					{
 						stringBuilder.AppendLine(problems[i]);
 					}
@@ -701,8 +699,7 @@ namespace FirmwareDownloader
 						StringBuilder stringBuilder = new StringBuilder();
 						stringBuilder.AppendLine("如下文件无效或者已损坏:");
 						stringBuilder.AppendLine();
-						int count = problems.Count;
-						for (int i = 0; i < count; i++)
+						for (int i = 0; i < problems.Count; i++)
 						{
 							stringBuilder.AppendLine(problems[i]);
 						}
@@ -747,7 +744,7 @@ namespace FirmwareDownloader
 							}
 						}
 						byte[] buffer = new byte[BufferSize];
-						int read = 0;
+						int read;
 						for (int i = 0; i < fileCount; i++)
 						{
 							if (joinedFiles[i] == null)
@@ -929,10 +926,9 @@ namespace FirmwareDownloader
 				"KB",
 				"bytes"
 			};
-			int count = units.Length;
 			long divisor = (long)Math.Pow(1024.0, units.Length - 1);
 			int index = 0;
-			while (index < count)
+			while (index < units.Length)
 			{
 				if (size <= divisor)
 				{
