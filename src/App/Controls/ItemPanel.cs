@@ -55,27 +55,27 @@ namespace App.Controls
         {
             add
             {
-                var l = this.__itemClicked;
-                ItemClickHandler l1, l2;
+                var current = this.__itemClicked;
+                ItemClickHandler expected, updated;
                 // Retries until no other thread has swapped the handler list between the read and
                 // the exchange.
                 do
                 {
-                    l1 = l;
-                    l2 = DelegateHelper.ads(Delegate.Combine(l1, value));
+                    expected = current;
+                    updated = (ItemClickHandler)Delegate.Combine(expected, value);
                 }
-                while ((object)(l = Interlocked.CompareExchange(ref this.__itemClicked, l2, l1)) != l1);
+                while ((object)(current = Interlocked.CompareExchange(ref this.__itemClicked, updated, expected)) != expected);
             }
             remove
             {
-                var l = this.__itemClicked;
-                ItemClickHandler l1, l2;
+                var current = this.__itemClicked;
+                ItemClickHandler expected, updated;
                 do
                 {
-                    l1 = l;
-                    l2 = DelegateHelper.ads(Delegate.Remove(l1, value));
+                    expected = current;
+                    updated = (ItemClickHandler)Delegate.Remove(expected, value);
                 }
-                while ((object)(l = Interlocked.CompareExchange(ref this.__itemClicked, l2, l1)) != l1);
+                while ((object)(current = Interlocked.CompareExchange(ref this.__itemClicked, updated, expected)) != expected);
             }
         }
 
@@ -88,19 +88,19 @@ namespace App.Controls
                 return;
             }
 
-            if (this.__items == null || (int)ArrayHelper.acw(this.__items) == 0)
+            if (this.__items == null || this.__items.Length == 0)
             {
                 return;
             }
 
             // With RowHeight 22, y 50 gives row 2.
-            var p = e.Y / this.__rowHeight;
-            if (p < 0 || p >= (int)ArrayHelper.acw(this.__items))
+            var row = e.Y / this.__rowHeight;
+            if (row < 0 || row >= this.__items.Length)
             {
                 return;
             }
 
-            this.__pressedIndex = p;
+            this.__pressedIndex = row;
             this.Invalidate();
 
             base.OnMouseDown(e);
@@ -117,11 +117,11 @@ namespace App.Controls
             // to Width still counts.
             if (e.X >= 0 && e.X <= this.Width && e.Y >= 0)
             {
-                var p = e.Y / this.__rowHeight;
+                var row = e.Y / this.__rowHeight;
 
-                if (p == this.__pressedIndex)
+                if (row == this.__pressedIndex)
                 {
-                    this.__itemClicked?.Invoke(this, new ItemClickEventArgs(this.__items[p]));
+                    this.__itemClicked?.Invoke(this, new ItemClickEventArgs(this.__items[row]));
                 }
             }
 
@@ -137,12 +137,12 @@ namespace App.Controls
 
             g.Clear(this.BackColor);
 
-            if (this.__items == null || (int)ArrayHelper.acw(this.__items) == 0)
+            if (this.__items == null || this.__items.Length == 0)
             {
                 return;
             }
 
-            for (var i = 0; i < (int)ArrayHelper.acw(this.__items); ++i)
+            for (var i = 0; i < this.__items.Length; ++i)
             {
                 var rc = new Rectangle(0, i * this.__rowHeight, this.Width, this.__rowHeight);
 
