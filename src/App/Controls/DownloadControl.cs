@@ -349,7 +349,7 @@ namespace App.Controls
 			/// <summary>
 			/// The buffer to copy data from response to output.
 			/// </summary>
-			private readonly byte[] m_buffer = dj.acd(1024);
+			private readonly byte[] m_buffer = new byte[1024];
 
 			/// <summary>
 			/// Gets or sets the request sent to the server.

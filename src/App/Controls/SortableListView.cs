@@ -52,7 +52,7 @@ namespace App.Controls
                 case 0x0104: // WM_SYSKEYDOWN
                     // Masking to 0xFFFF drops the Keys modifier bits, so a combination such as
                     // Shift+Down is treated like Down.
-                    switch ((Keys)(((int)KeyHelper.acc(m.WParam) | (int)Control.ModifierKeys) & 0xFFFF))
+                    switch ((Keys)(((int)m.WParam | (int)Control.ModifierKeys) & 0xFFFF))
                     {
                         case Keys.PageUp:
                         case Keys.PageDown:
@@ -100,8 +100,8 @@ namespace App.Controls
             var g = e.Graphics;
             // Every column must be an AlignedColumnHeader or this cast throws. The alignment is
             // read from its hiding TextAlign, not from the base.
-            var hdr = (AlignedColumnHeader)e.Header;
-            var cmp = this.ListViewItemSorter as ColumnSorter;
+            var header = (AlignedColumnHeader)e.Header;
+            var sorter = this.ListViewItemSorter as ColumnSorter;
 
             e.DrawBackground();
 
@@ -110,25 +110,25 @@ namespace App.Controls
                 g.FillRectangle(Palette.la, e.Bounds);
             }
 
-            var tf = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter;
+            var flags = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter;
 
-            switch (hdr.TextAlign)
+            switch (header.TextAlign)
             {
                 case HorizontalAlignment.Right:
-                    tf |= TextFormatFlags.Right;
+                    flags |= TextFormatFlags.Right;
                     break;
                 case HorizontalAlignment.Center:
-                    tf |= TextFormatFlags.HorizontalCenter;
+                    flags |= TextFormatFlags.HorizontalCenter;
                     break;
             }
 
             // Text is inset 3 pixels on the left and 2 on the right.
-            TextRenderer.DrawText(g, e.Header.Text.Replace(Strings.mf(10944), Strings.mf(10947)), this.Font, new Rectangle(e.Bounds.X + 3, e.Bounds.Y, e.Bounds.Width - 5, e.Bounds.Height), this.ForeColor, tf);
+            TextRenderer.DrawText(g, e.Header.Text.Replace(Strings.mf(10944), Strings.mf(10947)), this.Font, new Rectangle(e.Bounds.X + 3, e.Bounds.Y, e.Bounds.Width - 5, e.Bounds.Height), this.ForeColor, flags);
 
-            if (cmp != null)
+            if (sorter != null)
             {
                 // A 3-pixel bar along the bottom marks the column the sorter is set to.
-                if (e.ColumnIndex == cmp.Column)
+                if (e.ColumnIndex == sorter.Column)
                 {
                     using (Pen pen = new Pen(Color.FromArgb(0xCD, 0xCD, 0xCD), 3))
                     {
@@ -143,7 +143,7 @@ namespace App.Controls
         protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
         {
             var g = e.Graphics;
-            var hdr = (AlignedColumnHeader)e.Header;
+            var header = (AlignedColumnHeader)e.Header;
 
             if (e.Item.Selected)
             {
@@ -154,37 +154,37 @@ namespace App.Controls
                 e.DrawBackground();
             }
 
-            var tf = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter;
+            var flags = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter;
 
-            switch (hdr.ItemTextAlign)
+            switch (header.ItemTextAlign)
             {
                 case HorizontalAlignment.Right:
-                    tf |= TextFormatFlags.Right;
+                    flags |= TextFormatFlags.Right;
                     break;
                 case HorizontalAlignment.Center:
-                    tf |= TextFormatFlags.HorizontalCenter;
+                    flags |= TextFormatFlags.HorizontalCenter;
                     break;
             }
 
-            TextRenderer.DrawText(g, e.SubItem.Text.Replace(Strings.mf(10944), Strings.mf(10947)), this.Font, new Rectangle(e.Bounds.X + 3, e.Bounds.Y, e.Bounds.Width - 5, e.Bounds.Height), this.ForeColor, tf);
+            TextRenderer.DrawText(g, e.SubItem.Text.Replace(Strings.mf(10944), Strings.mf(10947)), this.Font, new Rectangle(e.Bounds.X + 3, e.Bounds.Y, e.Bounds.Width - 5, e.Bounds.Height), this.ForeColor, flags);
 
             base.OnDrawSubItem(e);
         }
 
         protected override void OnColumnClick(ColumnClickEventArgs e)
         {
-            if (this.ListViewItemSorter is ColumnSorter cmp)
+            if (this.ListViewItemSorter is ColumnSorter sorter)
             {
                 // Clicking the sorted column flips the order; another column starts ascending.
                 // Refresh repaints the headers so the sort bar moves.
-                if (e.Column == cmp.Column)
+                if (e.Column == sorter.Column)
                 {
-                    cmp.Order = cmp.Order == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
+                    sorter.Order = sorter.Order == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
                 }
                 else
                 {
-                    cmp.Column = e.Column;
-                    cmp.Order = SortOrder.Ascending;
+                    sorter.Column = e.Column;
+                    sorter.Order = SortOrder.Ascending;
                 }
 
                 this.Sort();
@@ -270,7 +270,7 @@ namespace App.Controls
 
             public int Compare(object x, object y)
             {
-                return aaz(SortKeys.adg(ItemAccess.aby(x).Tag), SortKeys.adg(ItemAccess.aby(y).Tag));
+                return aaz(SortKeys.adg(((ListViewItem)x).Tag), SortKeys.adg(((ListViewItem)y).Tag));
             }
         }
     }
