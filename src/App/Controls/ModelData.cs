@@ -22,7 +22,7 @@ namespace App.Controls
 		/// </summary>
 		public static readonly List<av> Sources = new List<av>();
 
-		public static readonly Dictionary<string, Bitmap>[] Images = fy.aes(3);
+		public static readonly Dictionary<string, Bitmap>[] Images = new Dictionary<string, Bitmap>[3];
 
 		public static readonly Dictionary<string, ColorLabel> ColorLabels = new Dictionary<string, ColorLabel>();
 

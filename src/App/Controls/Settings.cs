@@ -139,7 +139,7 @@ namespace App.Controls
 				}
 				else if (s_key.GetValueKind(Strings.mf(5746)) == RegistryValueKind.String)
 				{
-					value = ec.acv(regValue);
+					value = (string)regValue;
 				}
 				else
 				{
@@ -233,7 +233,7 @@ namespace App.Controls
 				}
 				else if (s_key.GetValueKind(Strings.mf(5799)) == RegistryValueKind.String)
 				{
-					value = ec.acv(regValue);
+					value = (string)regValue;
 				}
 				else
 				{
@@ -325,7 +325,7 @@ namespace App.Controls
 				}
 				else if (s_key.GetValueKind(Strings.mf(5862)) == RegistryValueKind.String)
 				{
-					value = ec.acv(regValue);
+					value = (string)regValue;
 				}
 				else
 				{
@@ -354,7 +354,7 @@ namespace App.Controls
 				}
 				else if (s_key.GetValueKind(Strings.mf(5889)) == RegistryValueKind.String)
 				{
-					value = ec.acv(regValue);
+					value = (string)regValue;
 				}
 				else
 				{
@@ -384,7 +384,7 @@ namespace App.Controls
 				}
 				else if (s_key.GetValueKind(Strings.mf(4348)) == RegistryValueKind.MultiString)
 				{
-					value = dh.acb(regValue);
+					value = (string[])regValue;
 				}
 				else
 				{
