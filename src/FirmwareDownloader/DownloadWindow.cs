@@ -181,7 +181,7 @@ namespace FirmwareDownloader
 					string fileName = FilePrefix + release.Files[fileIndex].Id + "." + PartialExtension;
 					downloadStream = new FileStream(Path.Combine(targetFolder, fileName), FileMode.Append, FileAccess.Write);
 				}
-				response.GetResponseStream().BeginRead(state.Buffer, 0, 1024, new AsyncCallback(OnRead), state);
+				response.GetResponseStream().BeginRead(state.Buffer, 0, state.Buffer.Length, new AsyncCallback(OnRead), state);
 			}
 			catch (WebException ex)
 			{
@@ -232,7 +232,7 @@ namespace FirmwareDownloader
 					{
 						UpdateProgress();
 					}
-					stream.BeginRead(state.Buffer, 0, 1024, new AsyncCallback(OnRead), state);
+					stream.BeginRead(state.Buffer, 0, state.Buffer.Length, new AsyncCallback(OnRead), state);
 				}
 				else
 				{
@@ -542,8 +542,7 @@ namespace FirmwareDownloader
 				for (int i = 0; i < fileCount; i++)
 				{
 					string[] fileUrls = urls[i];
-					int parts = fileUrls.Length;
-					for (int j = 0; j < parts; j++)
+					for (int j = 0; j < fileUrls.Length; j++)
 					{
 						stringBuilder.AppendLine(fileUrls[j]);
 					}
@@ -552,8 +551,7 @@ namespace FirmwareDownloader
 				string message = "固件地址已经复制到你的剪切板中." + Environment.NewLine + "使用任何下载工具将这些文件下载到相同目录." + Environment.NewLine + Environment.NewLine + "下载完成后，点击 \"OK\" 继续.";
 				MessageBox.Show(message, "网址已复制!");
 			}
-			string question = "你想要现在解包这些加密文件吗?";
-			if (MessageBox.Show(question, "解包?", MessageBoxButtons.YesNo) == DialogResult.Yes && manualFolderDialog.ShowDialog() == DialogResult.OK)
+			if (MessageBox.Show("你想要现在解包这些加密文件吗?", "解包?", MessageBoxButtons.YesNo) == DialogResult.Yes && manualFolderDialog.ShowDialog() == DialogResult.OK)
 			{
 				string selectedPath = manualFolderDialog.SelectedPath;
 				if (!Directory.Exists(selectedPath))
@@ -564,8 +562,7 @@ namespace FirmwareDownloader
 				for (int i = 0; i < fileCount; i++)
 				{
 					string[] fileUrls = urls[i];
-					int parts = fileUrls.Length;
-					for (int j = 0; j < parts; j++)
+					for (int j = 0; j < fileUrls.Length; j++)
 					{
 						fileUrls[j] = Path.GetFileName(fileUrls[j]);
 					}
@@ -666,8 +663,7 @@ namespace FirmwareDownloader
 						{
 							string[] names = partNames[i];
 							string[] targets = localParts[i];
-							int parts = names.Length;
-							for (int j = 0; j < parts; j++)
+							for (int j = 0; j < names.Length; j++)
 							{
 								string path = names[j] ?? targets[j];
 								using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
