@@ -77,9 +77,8 @@ namespace App.Controls
 				{
 					long id = long.Parse(node.Attributes[Strings.mf(5387)].Value);
 					// Underscores become hyphens and the name is lowercased, with the original
-					// extension kept. For example, "Foo_Bar" with ".bin" is passed on as "foo-bar"
-					// and ".bin".
-					fileName = ee.acx(node.SelectSingleNode(Strings.mf(5408)).InnerText.Replace('_', '-').ToLowerInvariant(), Path.GetExtension(fileName));
+					// extension kept. For example, "Foo_Bar" with ".bin" becomes "foo-bar.bin".
+					fileName = node.SelectSingleNode(Strings.mf(5408)).InnerText.Replace('_', '-').ToLowerInvariant() + Path.GetExtension(fileName);
 					bool sign = bool.Parse(node.SelectSingleNode(Strings.mf(5425)).InnerText);
 					// HtmlDecode turns entities such as &amp; back into characters before the URL
 					// is requested.
@@ -93,9 +92,9 @@ namespace App.Controls
 					// 150.
 					long metaLength = 0;
 
-					// If the digest node is missing, ew.adq is used instead.
+					// If the digest node is missing, an empty string is used instead.
 					string metaDigest = metaData.SelectSingleNode(Strings.mf(5481))?.InnerText
-						?? ew.adq;
+						?? string.Empty;
 
 					var metaChunks = new System.Collections.Generic.List<az.cl>();
 
@@ -105,7 +104,7 @@ namespace App.Controls
 						long length = long.Parse(chunk.SelectSingleNode(Strings.mf(5538)).InnerText);
 						metaLength += length;
 						string digest = chunk.SelectSingleNode(Strings.mf(5481))?.InnerText
-							?? ew.adq;
+							?? string.Empty;
 						string url = WebUtility.HtmlDecode(chunk.SelectSingleNode(Strings.mf(5440)).Attributes[Strings.mf(5449)].Value);
 						metaChunks.Add(new az.cl(index, length, digest, url));
 					}

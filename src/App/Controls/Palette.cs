@@ -71,8 +71,8 @@ namespace App.Controls
 		/// </summary>
 		private readonly static Mutex s_mutex = new Mutex(true, string.Concat(
 			Strings.mf(5677),
-			ei.adb(System.Reflection.Assembly.GetExecutingAssembly()
-						.GetCustomAttributes(Type.GetTypeFromHandle(fv.aep()), true)[0]).Value,
+			((System.Runtime.InteropServices.GuidAttribute)System.Reflection.Assembly.GetExecutingAssembly()
+						.GetCustomAttributes(typeof(System.Runtime.InteropServices.GuidAttribute), true)[0]).Value,
 			Strings.mf(5680)));
 		#endregion
 
