@@ -1,6 +1,3 @@
-using com.branenia.cs.ma3.common.data.ng;
-
-
 namespace com.branenia.cs.ma3.common.data.ng
 {
 

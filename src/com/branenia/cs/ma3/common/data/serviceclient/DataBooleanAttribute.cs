@@ -1,6 +1,3 @@
-using com.branenia.cs.ma3.common.data.serviceclient;
-
-
 namespace com.branenia.cs.ma3.common.data.serviceclient
 {
 

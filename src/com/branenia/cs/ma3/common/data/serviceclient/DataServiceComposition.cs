@@ -1,4 +1,3 @@
-using com.branenia.cs.ma3.common.data.serviceclient;
 using java.util;
 
 
