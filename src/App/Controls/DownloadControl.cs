@@ -130,9 +130,9 @@ namespace App.Controls
 			m_firmware = firmware;
 			m_localPath = localPath;
 			m_manualMode = manualMode;
-			// hn() runs after the three readonly fields are assigned, so it can already read the
-			// firmware, the path and the mode.
-			hn();
+			// InitializeComponent() runs after the three readonly fields are assigned, so it can
+			// already read the firmware, the path and the mode.
+			InitializeComponent();
 		}
 
 		/// <summary>
@@ -156,7 +156,7 @@ namespace App.Controls
 			m_localPath = localPath;
 			// This constructor restores a download in a given status. m_manualMode is never
 			// assigned here, so it stays false.
-			hn();
+			InitializeComponent();
 			StatusCode = state;
 			// The text is kept only when it has visible characters. Null, empty or whitespace-only
 			// text leaves StatusText and the label unchanged.

@@ -39,7 +39,7 @@ namespace App.Controls
 		/// </summary>
 		public RemoveModelsForm()
 		{
-			ki();
+			InitializeComponent();
 		}
 		#endregion
 

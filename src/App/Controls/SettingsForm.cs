@@ -76,7 +76,7 @@ namespace App.Controls
 		{
 			// Each Settings getter below writes back a default when its value is missing or of the
 			// wrong kind, so opening this form can create registry values.
-			ps();
+			InitializeComponent();
 			if (Settings.DeleteTempFiles)
 			{
 				// Check boxes are only ever set to true. A false setting leaves the designer
