@@ -25,11 +25,11 @@ namespace App.Controls
 
 		private FirmwareFetcher m_fetcher;
 
-		private ac m_failedSound;
+		private Sound m_failedSound;
 
-		private ac m_repeatSound;
+		private Sound m_repeatSound;
 
-		private ac m_completedSound;
+		private Sound m_completedSound;
 
 		private DownloadSession m_session;
 

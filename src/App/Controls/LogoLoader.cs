@@ -18,9 +18,9 @@ namespace App.Controls
 		/// </summary>
 		private readonly MainForm m_form;
 
-		private readonly ac m_sound;
+		private readonly Sound m_sound;
 
-		private ac m_secondSound;
+		private Sound m_secondSound;
 
 		private readonly FirmwareWebClient m_client;
 
@@ -49,7 +49,7 @@ namespace App.Controls
 			m_form = form;
 			// Only this sound is created here. m_secondSound stays null until it is assigned
 			// elsewhere.
-			m_sound = new ac(ea.act);
+			m_sound = new Sound(ea.act);
 			// Two separate clients are used because a single WebClient cannot run concurrent
 			// operations.
 			m_client = new FirmwareWebClient();
@@ -60,9 +60,9 @@ namespace App.Controls
 
 		#region Events
 
-		public event EventHandler<v> LogoLoaded;
+		public event EventHandler<LogoLoadedEventArgs> LogoLoaded;
 
-		public event EventHandler<ab> ResourceLoaded;
+		public event EventHandler<ResourceLoadedEventArgs> ResourceLoaded;
 		#endregion
 
 		#region Properties
@@ -75,7 +75,7 @@ namespace App.Controls
 			get
 			{
 				// Readiness reflects m_sound only, not m_secondSound.
-				return m_sound.afu;
+				return m_sound.IsReady;
 			}
 		}
 

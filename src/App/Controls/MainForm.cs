@@ -82,8 +82,8 @@ namespace App.Controls
 		/// <inheritdoc/>
 		protected override void OnLoad(EventArgs e)
 		{
-			// nd() is called before base.OnLoad, so it starts before any Load event handler runs.
-			m_logoLoader.nd();
+			// Start() is called before base.OnLoad, so loading begins before any Load event handler runs.
+			m_logoLoader.Start();
 			base.OnLoad(e);
 		}
 
