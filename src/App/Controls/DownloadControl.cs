@@ -90,7 +90,7 @@ namespace App.Controls
 		/// <summary>
 		/// The state code of this download.
 		/// </summary>
-		private d m_stateCode;
+		private DownloadState m_stateCode;
 
 		/// <summary>
 		/// The component list of this control.
@@ -237,7 +237,7 @@ namespace App.Controls
 		/// <summary>
 		/// Gets the state code of this download.
 		/// </summary>
-		public d StateCode
+		public DownloadState StateCode
 		{
 			get
 			{
@@ -297,7 +297,7 @@ namespace App.Controls
 
 			// Width and height are reduced by one so the right and bottom edges fall inside the
 			// client area. A 200x60 control is outlined from 0,0 to 199,59.
-			ae.sh(
+			GraphicsHelper.DrawRoundedRectangle(
 				e.Graphics,
 				borderPen,
 				0f,
