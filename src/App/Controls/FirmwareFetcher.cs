@@ -29,12 +29,12 @@ namespace App.Controls
 		/// <summary>
 		/// Initializes this <see cref="FirmwareFetcher"/> instance.
 		/// </summary>
-		/// <param name="set">
+		/// <param name="firmware">
 		/// The firmware to modify.
 		/// </param>
-		public FirmwareFetcher(ListEntry set)
+		public FirmwareFetcher(ListEntry firmware)
 		{
-			m_firmware = set;
+			m_firmware = firmware;
 			// Cancellation is checked only once, after the whole file list has been built.
 			WorkerSupportsCancellation = true;
 		}
@@ -67,7 +67,7 @@ namespace App.Controls
 			// Network, XML and Parse errors are not caught here. BackgroundWorker reports them as
 			// the Error of RunWorkerCompleted.
 			data.LoadXml(m_client.DownloadString(Firmware.DataUrl));
-			var list = new System.Collections.Generic.List<az>();
+			var list = new System.Collections.Generic.List<FileEntry>();
 
 			foreach (XmlNode node in data.SelectNodes(Strings.mf(5252)))
 			{
@@ -96,7 +96,7 @@ namespace App.Controls
 					string metaDigest = metaData.SelectSingleNode(Strings.mf(5481))?.InnerText
 						?? string.Empty;
 
-					var metaChunks = new System.Collections.Generic.List<az.cl>();
+					var metaChunks = new System.Collections.Generic.List<FileEntry.Chunk>();
 
 					foreach (XmlNode chunk in metaData.SelectNodes(Strings.mf(5504)))
 					{
@@ -106,20 +106,20 @@ namespace App.Controls
 						string digest = chunk.SelectSingleNode(Strings.mf(5481))?.InnerText
 							?? string.Empty;
 						string url = WebUtility.HtmlDecode(chunk.SelectSingleNode(Strings.mf(5440)).Attributes[Strings.mf(5449)].Value);
-						metaChunks.Add(new az.cl(index, length, digest, url));
+						metaChunks.Add(new FileEntry.Chunk(index, length, digest, url));
 					}
 
 					// Only lists with more than one chunk are sorted.
 					if (metaChunks.Count > 1)
 					{
-						metaChunks.Sort(new az.cn());
+						metaChunks.Sort(new FileEntry.ChunkComparer());
 					}
 
-					list.Add(new az(id, fileName, metaLength, metaDigest, metaChunks.ToArray(), sign));
+					list.Add(new FileEntry(id, fileName, metaLength, metaDigest, metaChunks.ToArray(), sign));
 				}
 			}
 
-			list.Sort(new az.cm());
+			list.Sort(new FileEntry.Comparer());
 			// Files is swapped in with a single assignment once the list is complete.
 			Firmware.Files = list.ToArray();
 
