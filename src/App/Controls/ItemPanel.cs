@@ -156,7 +156,7 @@ namespace App.Controls
                 g.DrawRectangle(Pens.Gray, rc.X, rc.Y, rc.Width - 1, rc.Height);
 
                 // Null entries and blank text leave an empty bordered row.
-                var txt = this.Items[i]?.agk ?? string.Empty;
+                var txt = this.Items[i]?.Text ?? string.Empty;
                 if (!String.IsNullOrWhiteSpace(txt))
                 {
                     TextRenderer.DrawText(g, txt, this.Font, rc, this.ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);

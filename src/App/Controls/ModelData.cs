@@ -15,12 +15,12 @@ namespace App.Controls
 		/// Built once when the type loads. Its first string index, 4348, is also the registry value
 		/// name that Settings.SearchOptions uses.
 		/// </summary>
-		public static readonly av DefaultSource = new av(Strings.mf(4348), Strings.mf(4367));
+		public static readonly Source DefaultSource = new Source(Strings.mf(4348), Strings.mf(4367));
 
 		/// <summary>
 		/// Starts empty. Nothing in this class fills it.
 		/// </summary>
-		public static readonly List<av> Sources = new List<av>();
+		public static readonly List<Source> Sources = new List<Source>();
 
 		public static readonly Dictionary<string, Bitmap>[] Images = new Dictionary<string, Bitmap>[3];
 

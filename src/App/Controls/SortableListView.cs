@@ -270,7 +270,7 @@ namespace App.Controls
 
             public int Compare(object x, object y)
             {
-                return aaz(SortKeys.adg(((ListViewItem)x).Tag), SortKeys.adg(((ListViewItem)y).Tag));
+                return CompareKeys(SortKeys.FromTag(((ListViewItem)x).Tag), SortKeys.FromTag(((ListViewItem)y).Tag));
             }
         }
     }
