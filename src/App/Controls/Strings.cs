@@ -25,8 +25,8 @@ namespace App.Controls
 				var tmp = Convert.FromBase64String(base64String);
 				base64String = Encoding.UTF8.GetString(tmp, 0, tmp.Length);
 				// GetManifestResourceStream returns null when no resource has this name.
-				var counter = Assembly.GetExecutingAssembly().GetManifestResourceStream(base64String);
-				Data = ResourceDecoder.ot(0x61, counter);
+				var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(base64String);
+				Data = ResourceDecoder.ot(0x61, stream);
 			}
 		}
 	}
