@@ -34,7 +34,7 @@ namespace App.Controls
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Module, AllowMultiple = false, Inherited = false)]
 	[Obfuscation]
-	internal sealed class SerializableFirmware : Attribute
+	internal sealed class ModuleVersionAttribute : Attribute
 	{
 		/// <summary>
 		/// Gets the version number.
@@ -42,12 +42,12 @@ namespace App.Controls
 		public readonly int Version;
 
 		/// <summary>
-		/// Initializes this <see cref="SerializableFirmware"/> instance.
+		/// Initializes this <see cref="ModuleVersionAttribute"/> instance.
 		/// </summary>
 		/// <param name="version">
 		/// The version number.
 		/// </param>
-		public SerializableFirmware(int version)
+		public ModuleVersionAttribute(int version)
 		{
 			// Set once here and read back through this public readonly field. AttributeUsage
 			// allows at most one instance per module, and it is not inherited.
