@@ -27,10 +27,10 @@ namespace App.Controls
 		private static bool s_flag;
 
 		/// <summary>
-		/// Fixed when the type is first used. It depends on Palette.DataDirectory having been
+		/// Fixed when the type is first used. It depends on ProgramConstants.DataDirectory having been
 		/// initialised.
 		/// </summary>
-		private static readonly string s_filePath = Path.Combine(Palette.DataDirectory, Strings.mf(4304));
+		private static readonly string s_filePath = Path.Combine(ProgramConstants.DataDirectory, Strings.mf(4304));
 
 		/// <summary>
 		/// OrderedDictionary keeps insertion order and also allows lookup by key.

@@ -148,7 +148,7 @@ namespace App.Controls
 
                 if (i == this.__pressedIndex)
                 {
-                    g.FillRectangle(Palette.FillBrush, rc);
+                    g.FillRectangle(ProgramConstants.FillBrush, rc);
                 }
 
                 // The height is not reduced by 1, so each row's bottom edge overlaps the next

@@ -107,7 +107,7 @@ namespace App.Controls
 
             if ((e.State & ListViewItemStates.Selected) != 0)
             {
-                g.FillRectangle(Palette.FillBrush, e.Bounds);
+                g.FillRectangle(ProgramConstants.FillBrush, e.Bounds);
             }
 
             var flags = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter;
@@ -147,7 +147,7 @@ namespace App.Controls
 
             if (e.Item.Selected)
             {
-                g.FillRectangle(Palette.FillBrush, e.Bounds);
+                g.FillRectangle(ProgramConstants.FillBrush, e.Bounds);
             }
             else
             {

@@ -8,7 +8,7 @@ namespace App.Controls
 	/// <summary>
 	/// Wraps various program constant fields.
 	/// </summary>
-	internal static class Palette
+	internal static class ProgramConstants
 	{
 		#region Fields
 		public static string TempPath;
